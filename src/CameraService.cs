@@ -1,4 +1,3 @@
-using CameraBehaviors;
 using UnityEngine;
 
 public class CameraService

@@ -1,8 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using Controllers;
-using DalviRelCommon;
+using static Controllers;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,7 +1,7 @@
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
-using Controllers;
+using static Controllers;
 
 /// <summary>
 /// Holds one challenge setup screen, reading and writing the per-challenge settings on

@@ -1,9 +1,5 @@
 using System;
 using Data;
-using ZendeVoPlay;
-using UI.Screens.Activity;
-using UI.Screens.Challenges;
-using UI.Screens.Leaderboard;
 using UnityEngine;
 using UnityEngine.Events;
 

@@ -2,6 +2,7 @@ using Data;
 using UnityEngine;
 using UnityEngine.UI;
 using Debug = UnityEngine.Debug;
+using Origin;
 
 /// <summary>
 /// Screen with two tabs, bag stats and bag management, over the signed-in user's first bag. It

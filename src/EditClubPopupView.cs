@@ -5,6 +5,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.UI.Modified;
 using Dropdown = UnityEngine.UI.Dropdown;
+using Origin;
 
 /// <summary>
 /// Popup for editing a club's brand and model, or deleting it. The club name cannot be changed

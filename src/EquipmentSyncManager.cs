@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Data;
-using MainScreen;
 using UnityEngine;
 using Utilities;
 

@@ -1,6 +1,3 @@
-using CommonControls;
-using CommonControls.NewDesign;
-using DalviRel.Audio;
 using UnityEngine;
 
 /// <summary>

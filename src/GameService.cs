@@ -1,5 +1,3 @@
-using CameraBehaviors;
-using ObteTra.Movie.Database;
 using UnityEngine;
 using UnityEngine.UI;
 

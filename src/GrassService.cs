@@ -1,4 +1,3 @@
-using NorbeVan.Competitions.Model;
 using UnityEngine;
 
 public class GrassService

@@ -6,6 +6,7 @@ using Data;
 using UnityEngine;
 using UnityEngine.UI;
 using Utilities;
+using Origin;
 
 /// <summary>
 /// Bag slots are cells 1–14 and the scroll collection uses cells above 14. Every change is written

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Security;
-using Controllers;
+using static Controllers;
 using Data;
 using Newtonsoft.Json;
 using System.Linq;

@@ -1,5 +1,4 @@
 using System;
-using com.dorberia.common.ui;
 using UnityEngine;
 using UnityEngine.UI;
 

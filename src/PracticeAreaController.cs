@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using API;
 using Data;
 using UnityEngine;
 using Shot = Data.Shot;

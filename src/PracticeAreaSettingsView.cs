@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using System;
-using UI.Holders;
 
 /// <summary>
 /// Settings screen that hands apply, back and shutdown actions to the practice-area controller and

@@ -4,13 +4,8 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using BestHTTP;
-using MibeTia.Utils;
 using Ionic.Zip;
 using Newtonsoft.Json;
-using MibeTia.Storage;
-using FTNative;
-using NOTIFICATION;
-using MibeTia.REST;
 
 public class RegistrationView : UIScreen
 {

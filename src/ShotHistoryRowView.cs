@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using Controllers;
+using static Controllers;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;

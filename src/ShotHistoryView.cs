@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Controllers;
+using static Controllers;
 using Data;
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Data;
-using RalbeRen.Core;
 using UnityEngine;
 using Security;
 

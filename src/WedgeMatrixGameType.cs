@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Linq;
 using DalviRel;
 using MelriTix;
-using Swing;
 using UnityEngine;
 using DG.Tweening;
 

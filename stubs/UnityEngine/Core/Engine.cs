@@ -1,0 +1,719 @@
+// Stand-in of the Unity engine: the runtime behind the object model (lifecycle messages in engine order,
+// coroutines, Invoke, Destroy, Instantiate, scene loading and the filling of serialized fields that a scene file would do).
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+
+namespace UnityEngine
+{
+    internal static class Engine
+    {
+        private const BindingFlags InstanceMembers = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+        private static readonly object NextFrame = new object();
+        private static int lastId;
+        private static readonly List<GameObject> objects = new List<GameObject>();
+        private static readonly List<Component> behaviours = new List<Component>();
+        private static readonly List<Component> pendingStart = new List<Component>();
+        private static readonly List<Coroutine> coroutines = new List<Coroutine>();
+        private static readonly List<(MonoBehaviour target, string method, float at)> invokes = new List<(MonoBehaviour, string, float)>();
+        private static readonly List<(Object target, float at)> destroys = new List<(Object, float)>();
+        private static readonly Dictionary<(Type, string), MethodInfo> messages = new Dictionary<(Type, string), MethodInfo>();
+        private static readonly Dictionary<Type, int> orders = new Dictionary<Type, int>();
+        private static List<Component> deferred;
+
+        internal static readonly List<(string name, Action build)> Scenes = new List<(string, Action)>();
+        internal static readonly List<AsyncOperation> Loading = new List<AsyncOperation>();
+        internal static readonly List<string> Errors = new List<string>();
+        internal static string PendingScene;
+        internal static string ActiveScene;
+        internal static float Clock;
+        internal static float DeltaTime = 1f / 60f;
+        internal static int FrameCount;
+        internal static bool BuildingAssets;
+
+        internal static int NextId() => ++lastId;
+
+        internal static void Register(GameObject go) => objects.Add(go);
+
+        internal static IEnumerable<GameObject> LiveObjects() => objects.Where(g => !g.destroyed).ToArray();
+
+        internal static int SceneIndex(string name) => Scenes.FindIndex(s => s.name == name);
+
+        internal static string SceneName(int index) => Scenes[index].name;
+
+        internal static void Report(Exception e)
+        {
+            Exception inner = e is TargetInvocationException t && t.InnerException != null ? t.InnerException : e;
+            Errors.Add(inner.ToString());
+            Console.Error.WriteLine("Exception: " + inner);
+        }
+
+        // ---- messages ----
+
+        private static MethodInfo Message(Type type, string name)
+        {
+            if (messages.TryGetValue((type, name), out MethodInfo found))
+                return found;
+            for (Type t = type; t != null && found == null; t = t.BaseType)
+                found = t.GetMethod(name, InstanceMembers | BindingFlags.DeclaredOnly, null, Type.EmptyTypes, null);
+            return messages[(type, name)] = found;
+        }
+
+        internal static void CallMessage(object target, string name)
+        {
+            MethodInfo method = Message(target.GetType(), name);
+            if (method == null)
+                return;
+            try
+            {
+                object result = method.Invoke(target, null);
+                if (result is IEnumerator routine && target is MonoBehaviour mb)
+                    StartCoroutine(mb, routine);
+            }
+            catch (Exception e)
+            {
+                Report(e);
+            }
+        }
+
+        private static int Order(Type type)
+        {
+            if (orders.TryGetValue(type, out int order))
+                return order;
+            CustomAttributeData attribute = type.GetCustomAttributesData().FirstOrDefault(a => a.AttributeType == typeof(DefaultExecutionOrder));
+            return orders[type] = attribute == null ? 0 : (int)attribute.ConstructorArguments[0].Value;
+        }
+
+        private static IEnumerable<Component> InOrder(IEnumerable<Component> list) => list.OrderBy(c => Order(c.GetType())).ThenBy(c => c.instanceId);
+
+        // ---- components and activation ----
+
+        internal static Component CreateComponent(GameObject go, Type type)
+        {
+            foreach (CustomAttributeData required in type.GetCustomAttributesData().Where(a => a.AttributeType == typeof(RequireComponent)))
+                foreach (CustomAttributeTypedArgument argument in required.ConstructorArguments)
+                    if (argument.Value is Type requiredType && go.GetComponent(requiredType) == null && !requiredType.IsAbstract)
+                        Added(CreateComponent(go, requiredType));
+            var c = (Component)Activator.CreateInstance(type, true);
+            c.owner = go;
+            go.components.Add(c);
+            if (c is Behaviour)
+                behaviours.Add(c);
+            return c;
+        }
+
+        internal static void Added(Component c)
+        {
+            if (deferred != null)
+                deferred.Add(c);
+            else if (c.owner.activeInHierarchy)
+                Wake(c);
+        }
+
+        private static void Wake(Component c)
+        {
+            if (c.destroyed || !c.owner.activeInHierarchy)
+                return;
+            if (!c.awoken)
+            {
+                c.awoken = true;
+                CallMessage(c, "Awake");
+            }
+            if (c is Behaviour b && b.enabled && !c.live && !c.destroyed && c.owner.activeInHierarchy)
+            {
+                c.live = true;
+                CallMessage(c, "OnEnable");
+                if (!c.started && c is MonoBehaviour && !pendingStart.Contains(c))
+                    pendingStart.Add(c);
+            }
+        }
+
+        private static void Sleep(Component c)
+        {
+            if (!c.live)
+                return;
+            c.live = false;
+            CallMessage(c, "OnDisable");
+        }
+
+        internal static void ActiveChanged(GameObject go, bool wasActive)
+        {
+            if (go.activeInHierarchy == wasActive || deferred != null)
+                return;
+            if (wasActive)
+                Deactivate(go);
+            else
+                Activate(go);
+        }
+
+        private static void Activate(GameObject go)
+        {
+            foreach (Component c in go.components.ToArray())
+                Wake(c);
+            foreach (Transform child in go.transform.children.ToArray())
+                if (child.gameObject.activeFlag && go.activeInHierarchy)
+                    Activate(child.gameObject);
+        }
+
+        private static void Deactivate(GameObject go)
+        {
+            foreach (Component c in go.components.ToArray())
+            {
+                Sleep(c);
+                if (c is MonoBehaviour mb)
+                    StopAllCoroutines(mb);
+            }
+            foreach (Transform child in go.transform.children.ToArray())
+                if (child.gameObject.activeFlag)
+                    Deactivate(child.gameObject);
+        }
+
+        internal static void EnabledChanged(Behaviour b)
+        {
+            if (!b.awoken || b.owner == null || !b.owner.activeInHierarchy)
+                return;
+            if (b.enabled)
+                Wake(b);
+            else
+                Sleep(b);
+        }
+
+        internal static void ChildrenChanged(Transform parent)
+        {
+            if (parent == null || parent.destroyed)
+                return;
+            foreach (Component c in parent.gameObject.components.ToArray())
+                if (c.awoken)
+                    CallMessage(c, "OnTransformChildrenChanged");
+        }
+
+        // ---- destroy ----
+
+        internal static void QueueDestroy(Object obj, float at) => destroys.Add((obj, at));
+
+        internal static void ProcessDestroys()
+        {
+            foreach (var entry in destroys.Where(d => d.at <= Clock).ToArray())
+            {
+                destroys.Remove(entry);
+                DestroyNow(entry.target);
+            }
+        }
+
+        internal static void DestroyNow(Object obj)
+        {
+            if (ReferenceEquals(obj, null) || obj.destroyed)
+                return;
+            switch (obj)
+            {
+                case GameObject go:
+                    if (go.activeInHierarchy)
+                        Deactivate(go);
+                    DestroyTree(go);
+                    go.transform.Detach();
+                    break;
+                case Transform _:
+                    break;
+                case Component c:
+                    Sleep(c);
+                    if (c.awoken)
+                        CallMessage(c, "OnDestroy");
+                    DestroyComponent(c);
+                    c.owner.components.Remove(c);
+                    break;
+                default:
+                    obj.destroyed = true;
+                    break;
+            }
+        }
+
+        private static void DestroyTree(GameObject go)
+        {
+            foreach (Transform child in go.transform.children.ToArray())
+                DestroyTree(child.gameObject);
+            foreach (Component c in go.components.ToArray())
+            {
+                if (c.awoken)
+                    CallMessage(c, "OnDestroy");
+                DestroyComponent(c);
+            }
+            go.destroyed = true;
+            objects.Remove(go);
+        }
+
+        private static void DestroyComponent(Component c)
+        {
+            c.destroyed = true;
+            behaviours.Remove(c);
+            pendingStart.Remove(c);
+            if (c is MonoBehaviour mb)
+            {
+                StopAllCoroutines(mb);
+                CancelInvoke(mb);
+            }
+        }
+
+        // ---- coroutines and Invoke ----
+
+        internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
+        {
+            if (routine == null)
+                return null;
+            if (!owner.gameObject.activeInHierarchy)
+            {
+                Debug.LogError("Coroutine couldn't be started because the the game object '" + owner.name + "' is inactive!");
+                return null;
+            }
+            var co = new Coroutine { owner = owner };
+            co.stack.Push(routine);
+            coroutines.Add(co);
+            Advance(co);
+            return co;
+        }
+
+        private static void Advance(Coroutine co)
+        {
+            co.waitingFor = null;
+            while (!co.done)
+            {
+                if (co.stack.Count == 0)
+                {
+                    Finish(co);
+                    return;
+                }
+                IEnumerator top = co.stack.Peek();
+                bool moved;
+                try
+                {
+                    moved = top.MoveNext();
+                }
+                catch (Exception e)
+                {
+                    Report(e);
+                    Finish(co);
+                    return;
+                }
+                if (!moved)
+                {
+                    co.stack.Pop();
+                    continue;
+                }
+                switch (top.Current)
+                {
+                    case WaitForSeconds wait:
+                        co.resumeAt = Clock + wait.seconds;
+                        co.waitingFor = wait;
+                        return;
+                    case Coroutine inner:
+                        if (inner.done)
+                            continue;
+                        co.waitingFor = inner;
+                        return;
+                    case AsyncOperation operation:
+                        if (operation.isDone)
+                            continue;
+                        co.waitingFor = operation;
+                        return;
+                    case IEnumerator nested:
+                        co.stack.Push(nested);
+                        continue;
+                    case WaitForEndOfFrame endOfFrame:
+                        co.waitingFor = endOfFrame;
+                        co.resumeAt = FrameCount;
+                        return;
+                    default:
+                        co.waitingFor = NextFrame;
+                        co.resumeAt = FrameCount;
+                        return;
+                }
+            }
+        }
+
+        private static void Finish(Coroutine co)
+        {
+            co.done = true;
+            coroutines.Remove(co);
+        }
+
+        private static bool Ready(Coroutine co, bool endOfFrame)
+        {
+            switch (co.waitingFor)
+            {
+                case WaitForEndOfFrame _:
+                    return endOfFrame;
+                case WaitForSeconds _:
+                    return !endOfFrame && Clock >= co.resumeAt - 1e-5f;
+                case Coroutine inner:
+                    return inner.done;
+                case AsyncOperation operation:
+                    return operation.isDone;
+                default:
+                    return !endOfFrame && FrameCount > co.resumeAt;
+            }
+        }
+
+        private static void ResumeCoroutines(bool endOfFrame)
+        {
+            foreach (Coroutine co in coroutines.ToArray())
+                if (!co.done && Ready(co, endOfFrame))
+                    Advance(co);
+        }
+
+        internal static void StopCoroutine(Coroutine co)
+        {
+            if (co != null)
+                Finish(co);
+        }
+
+        internal static void StopCoroutine(MonoBehaviour owner, IEnumerator routine)
+        {
+            foreach (Coroutine co in coroutines.Where(c => c.owner == owner && c.stack.Contains(routine)).ToArray())
+                Finish(co);
+        }
+
+        internal static void StopAllCoroutines(MonoBehaviour owner)
+        {
+            foreach (Coroutine co in coroutines.Where(c => ReferenceEquals(c.owner, owner)).ToArray())
+                Finish(co);
+        }
+
+        internal static void Invoke(MonoBehaviour target, string method, float delay) => invokes.Add((target, method, Clock + delay));
+
+        internal static void CancelInvoke(MonoBehaviour target) => invokes.RemoveAll(i => ReferenceEquals(i.target, target));
+
+        internal static bool IsInvoking(MonoBehaviour target, string method) => invokes.Any(i => ReferenceEquals(i.target, target) && i.method == method);
+
+        private static void RunInvokes()
+        {
+            foreach (var entry in invokes.Where(i => i.at <= Clock + 1e-5f).ToArray())
+            {
+                invokes.Remove(entry);
+                if (entry.target.isActiveAndEnabled)
+                    CallMessage(entry.target, entry.method);
+            }
+        }
+
+        // ---- frames ----
+
+        internal static void Step(float dt)
+        {
+            FrameCount++;
+            DeltaTime = dt;
+            Clock += dt;
+            foreach (AsyncOperation operation in Loading.ToArray())
+            {
+                operation.progress = 0.9f;
+                if (operation.allowSceneActivation && --operation.framesLeft < 0)
+                {
+                    Loading.Remove(operation);
+                    LoadSceneNow(operation.sceneName);
+                    operation.progress = 1f;
+                    operation.isDone = true;
+                }
+            }
+            foreach (Component c in InOrder(pendingStart.ToArray()))
+            {
+                if (c.destroyed || !c.live || c.started)
+                    continue;
+                c.started = true;
+                pendingStart.Remove(c);
+                CallMessage(c, "Start");
+            }
+            RunAll("Update");
+            RunInvokes();
+            ResumeCoroutines(false);
+            RunAll("LateUpdate");
+            ResumeCoroutines(true);
+            Input.Down.Clear();
+            EndCommand();
+        }
+
+        internal static void EndCommand()
+        {
+            ProcessDestroys();
+            if (PendingScene != null)
+            {
+                string scene = PendingScene;
+                PendingScene = null;
+                LoadSceneNow(scene);
+            }
+        }
+
+        private static void RunAll(string message)
+        {
+            foreach (Component c in InOrder(behaviours.Where(b => b.started && b.live && Message(b.GetType(), message) != null).ToArray()))
+                if (c.live && !c.destroyed)
+                    CallMessage(c, message);
+        }
+
+        // ---- scenes ----
+
+        internal static void LoadSceneNow(string name)
+        {
+            int index = SceneIndex(name);
+            if (index < 0)
+            {
+                Debug.LogError("Scene '" + name + "' couldn't be loaded because it has not been added to the build settings.");
+                return;
+            }
+            foreach (GameObject go in LiveObjects().Where(g => g.transform.parent == null && !g.dontDestroyOnLoad && !g.isAsset))
+                DestroyNow(go);
+            ActiveScene = name;
+            deferred = new List<Component>();
+            try
+            {
+                Scenes[index].build();
+                for (int i = 0; i < deferred.Count && i < 20000; i++)
+                    FillFields(deferred[i]);
+            }
+            finally
+            {
+                List<Component> built = deferred;
+                deferred = null;
+                foreach (Component c in InOrder(built))
+                    Wake(c);
+            }
+        }
+
+        // ---- serialized fields: what a scene file would have filled ----
+
+        private static bool Serialized(FieldInfo f) =>
+            !f.IsStatic && !f.IsInitOnly && !f.IsNotSerialized && (f.IsPublic || f.IsDefined(typeof(SerializeField), true));
+
+        private static bool IsEngineType(Type t) => t.Assembly == typeof(Object).Assembly;
+
+        private static bool IsPrefabName(string name) => name.IndexOf("prefab", StringComparison.OrdinalIgnoreCase) >= 0;
+
+        internal static void FillAsset(object target)
+        {
+            for (Type t = target.GetType(); t != null && !IsEngineType(t); t = t.BaseType)
+                foreach (FieldInfo f in t.GetFields(InstanceMembers | BindingFlags.DeclaredOnly).Where(Serialized))
+                    if (f.GetValue(target) == null)
+                        f.SetValue(target, Make(f.FieldType, f.Name, null, 0));
+        }
+
+        private static void FillFields(Component c)
+        {
+            for (Type t = c.GetType(); t != typeof(Component); t = t.BaseType)
+                FillFields(c, t, c.gameObject, 0);
+        }
+
+        private static void FillFields(object target, Type type, GameObject owner, int depth)
+        {
+            foreach (FieldInfo f in type.GetFields(InstanceMembers | BindingFlags.DeclaredOnly).Where(Serialized))
+            {
+                if (IsEngineType(type) && !f.IsDefined(typeof(SerializeField), true))
+                    continue;
+                object value = f.GetValue(target);
+                if (value is Object o ? o : value != null)
+                {
+                    if (depth < 3 && IsPlainSerializable(f.FieldType))
+                        FillFields(value, value.GetType(), owner, depth + 1);
+                    continue;
+                }
+                object made = Make(f.FieldType, f.Name, owner, depth);
+                if (made != null)
+                    f.SetValue(target, made);
+            }
+        }
+
+        private static bool IsPlainSerializable(Type t) =>
+            t.IsClass && !t.IsAbstract && !typeof(Object).IsAssignableFrom(t) && t.IsSerializable && !IsEngineType(t)
+            && t.Namespace?.StartsWith("System") != true && t.GetConstructor(Type.EmptyTypes) != null;
+
+        private static object Make(Type type, string name, GameObject owner, int depth)
+        {
+            bool asset = owner == null || owner.isAsset || IsPrefabName(name);
+            if (type == typeof(GameObject))
+                return NewChild(name, owner, asset);
+            if (typeof(Component).IsAssignableFrom(type))
+            {
+                if (!asset && !IsEngineType(type))
+                {
+                    Component existing = LiveObjects().Where(g => !g.isAsset).SelectMany(g => g.components)
+                        .FirstOrDefault(x => !x.destroyed && type.IsInstanceOfType(x));
+                    if (existing != null)
+                        return existing;
+                }
+                if (type.IsAbstract)
+                    return null;
+                GameObject child = NewChild(name, owner, asset);
+                return typeof(Transform).IsAssignableFrom(type) ? child.transform : child.AddComponent(type);
+            }
+            if (typeof(ScriptableObject).IsAssignableFrom(type))
+                return type.IsAbstract ? null : ScriptableObject.CreateInstance(type);
+            if (typeof(Object).IsAssignableFrom(type))
+                return type.IsAbstract || type.GetConstructor(Type.EmptyTypes) == null ? null : Named((Object)Activator.CreateInstance(type), name);
+            if (type == typeof(string))
+                return "";
+            if (type.IsArray)
+                return Array.CreateInstance(type.GetElementType(), 0);
+            if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))
+                return Activator.CreateInstance(type);
+            if (typeof(UnityEngine.Events.UnityEventBase).IsAssignableFrom(type) && !type.IsAbstract || type == typeof(AnimationCurve))
+                return Activator.CreateInstance(type);
+            if (depth < 3 && IsPlainSerializable(type))
+            {
+                object value = Activator.CreateInstance(type);
+                FillFields(value, type, owner, depth + 1);
+                return value;
+            }
+            return null;
+        }
+
+        private static Object Named(Object o, string name)
+        {
+            o.name = name;
+            return o;
+        }
+
+        private static GameObject NewChild(string name, GameObject owner, bool asset)
+        {
+            bool was = BuildingAssets;
+            BuildingAssets = asset && (owner == null || owner.isAsset || IsPrefabName(name));
+            try
+            {
+                var child = new GameObject(name);
+                if (owner != null && (!BuildingAssets || owner.isAsset))
+                    child.transform.SetParent(owner.transform, false);
+                return child;
+            }
+            finally
+            {
+                BuildingAssets = was;
+            }
+        }
+
+        // ---- Instantiate ----
+
+        internal static Object Clone(Object original, Transform parent)
+        {
+            if (original is GameObject || original is Component)
+            {
+                GameObject source = original as GameObject ?? ((Component)original).gameObject;
+                var map = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
+                var pairs = new List<(Component from, Component to)>();
+                GameObject copy = CopyTree(source, map, pairs);
+                copy.name = source.name + "(Clone)";
+                foreach (var (from, to) in pairs)
+                    CopyFields(from, to, map);
+                if (parent != null)
+                    copy.transform.SetParent(parent, false);
+                if (copy.activeInHierarchy)
+                    Activate(copy);
+                return (Object)map[original];
+            }
+            Object clone = original.CloneAsset();
+            typeof(Object).GetField("instanceId", InstanceMembers).SetValue(clone, NextId());
+            clone.name = original.name + "(Clone)";
+            return clone;
+        }
+
+        private static GameObject CopyTree(GameObject source, Dictionary<object, object> map, List<(Component, Component)> pairs)
+        {
+            bool was = BuildingAssets;
+            BuildingAssets = false;
+            var go = new GameObject(source.name) { tag = source.tag, layer = source.layer };
+            BuildingAssets = was;
+            go.activeFlag = source.activeFlag;
+            map[source] = go;
+            map[source.transform] = go.transform;
+            Transform from = source.transform, to = go.transform;
+            to.localPosition = from.localPosition;
+            to.localRotation = from.localRotation;
+            to.localScale = from.localScale;
+            if (from is RectTransform rf && to is RectTransform rt)
+            {
+                rt.sizeDelta = rf.sizeDelta;
+                rt.pivot = rf.pivot;
+                rt.anchorMin = rf.anchorMin;
+                rt.anchorMax = rf.anchorMax;
+            }
+            foreach (Component c in source.components.Where(c => !(c is Transform) && !c.destroyed).ToArray())
+            {
+                Component made = go.components.FirstOrDefault(x => x.GetType() == c.GetType() && !map.Values.Any(v => ReferenceEquals(v, x)))
+                    ?? CreateComponent(go, c.GetType());
+                if (made is Behaviour mb)
+                    mb.enabledFlag = ((Behaviour)c).enabledFlag;
+                map[c] = made;
+                pairs.Add((c, made));
+            }
+            foreach (Transform child in from.children.ToArray())
+            {
+                GameObject childCopy = CopyTree(child.gameObject, map, pairs);
+                childCopy.transform.SetParent(go.transform, false);
+            }
+            return go;
+        }
+
+        private static void CopyFields(object from, object to, Dictionary<object, object> map)
+        {
+            for (Type t = from.GetType(); t != null && t != typeof(Component) && t != typeof(Behaviour) && t != typeof(MonoBehaviour)
+                && t != typeof(Transform) && t != typeof(RectTransform) && t != typeof(object); t = t.BaseType)
+                foreach (FieldInfo f in t.GetFields(InstanceMembers | BindingFlags.DeclaredOnly))
+                    f.SetValue(to, Remap(f.GetValue(from), map, 0));
+        }
+
+        private static object Remap(object value, Dictionary<object, object> map, int depth)
+        {
+            switch (value)
+            {
+                case null:
+                    return null;
+                case string _:
+                    return value;
+                case Object o:
+                    return map.TryGetValue(o, out object mapped) ? mapped : o;
+                case Delegate _:
+                    return null;
+                case Array array:
+                    Array newArray = Array.CreateInstance(array.GetType().GetElementType(), array.Length);
+                    for (int i = 0; i < array.Length; i++)
+                        newArray.SetValue(Remap(array.GetValue(i), map, depth), i);
+                    return newArray;
+            }
+            Type type = value.GetType();
+            if (value is UnityEngine.Events.UnityEventBase)
+                return Activator.CreateInstance(type);
+            if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))
+            {
+                var list = (IList)Activator.CreateInstance(type);
+                foreach (object item in (IList)value)
+                    list.Add(Remap(item, map, depth));
+                return list;
+            }
+            if (depth < 3 && type.IsClass && (IsPlainSerializable(type) || IsEngineType(type)))
+            {
+                object copy = System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(type);
+                for (Type t = type; t != typeof(object); t = t.BaseType)
+                    foreach (FieldInfo f in t.GetFields(InstanceMembers | BindingFlags.DeclaredOnly))
+                        f.SetValue(copy, Remap(f.GetValue(value), map, depth + 1));
+                return copy;
+            }
+            return value;
+        }
+
+        // ---- reset between runs of the player in one process (tests) ----
+
+        internal static void Reset()
+        {
+            foreach (GameObject go in LiveObjects().Where(g => g.transform.parent == null))
+                DestroyNow(go);
+            objects.Clear();
+            behaviours.Clear();
+            pendingStart.Clear();
+            coroutines.Clear();
+            invokes.Clear();
+            destroys.Clear();
+            Loading.Clear();
+            Errors.Clear();
+            Input.Down.Clear();
+            PendingScene = null;
+            ActiveScene = null;
+            Clock = 0f;
+            FrameCount = 0;
+        }
+    }
+}

@@ -1,0 +1,27 @@
+using EnginePlayer;
+using Xunit;
+
+[Collection("Player")]
+public class SceneTests
+{
+    public SceneTests()
+    {
+        Player.Reset();
+        Scenes.Register();
+    }
+
+    [Fact]
+    public void PauseMenuExitButtonSlidesTheMenuOut()
+    {
+        Player.LoadScene("DrivingRangePC");
+        Player.Frames(2);
+        Player.Press("PauseMenu", "Show");
+        var slide = Player.FindComponent<ShowHideSlideAnimationController>();
+        Assert.True(slide.IsShown);
+
+        Player.Click("PauseMenu/_exitButton");
+
+        Assert.False(slide.IsShown);
+        Assert.Empty(Player.Errors);
+    }
+}
