@@ -1,6 +1,8 @@
 // The engine's part, in short: registers the game's three scenes with the root objects that their scripts
 // show they hold (a scene file would), loads the splash scene and hands standard input to the player.
 using System;
+using System.Linq;
+using System.Reflection;
 using EnginePlayer;
 using UnityEngine;
 
@@ -9,8 +11,8 @@ public static class Program
     public static void Main(string[] args)
     {
         Scenes.Register();
-        Player.LoadScene("SplashSceneNew");
-        Player.Run(Console.In, 3f);
+        Scenes.Start();
+        Player.Run(Console.In, 5f);
     }
 }
 
@@ -18,22 +20,108 @@ public static class Scenes
 {
     public static void Register()
     {
-        Player.IsScreen = c => c is UIScreen;
-        Player.RegisterScene("SplashSceneNew", () => { });
-        Player.RegisterScene("MainNew", () => { });
-        Player.RegisterScene("DrivingRangePC", () =>
+        Player.IsScreen = c => c is UIScreen screen ? Visible(screen) : c is MenuPopupUI || c is UpgradeRequiredWindowUI || c is EvaluationPeriodWindowUI;
+        Player.RegisterScene(LoadLvls.SplashLevelName, () =>
         {
-            Transform canvas = Root("Canvas");
-            Child<PauseMenu>(canvas, "PauseMenu", typeof(ShowHideSlideAnimationController));
+            Root<SecurityWrapperInitializer>();
+            PopupsOf(Root<UIData>());
+            Root<AppInitializeManager>();
+            Canvas().gameObject.AddComponent<LoadLvls>();
+        });
+        Player.RegisterScene(LoadLvls.MainMenuLevelName, () =>
+        {
+            Transform canvas = Canvas();
+            ScreensUnder(canvas);
+            canvas.gameObject.AddComponent<LoadLvls>();
+            Root<MainMenuUIController>();
+            Root<MainMenuCompositionRoot>();
+        });
+        Player.RegisterScene(LoadLvls.GameLevelName, () =>
+        {
+            ScreensUnder(Canvas());
+            Root<GameSceneUIController>();
+            Root<GameSceneCompositionRoot>();
         });
     }
 
-    private static Transform Root(string name) => new GameObject(name).transform;
-
-    private static T Child<T>(Transform parent, string name, params Type[] with) where T : Component
+    // The splash scene's end hands on to the menu through the loading view, as a button or animation event wired to LoadLvls.Load would.
+    public static void Start()
     {
-        var go = new GameObject(name, with);
-        go.transform.SetParent(parent, false);
-        return go.AddComponent<T>();
+        Player.LoadScene(LoadLvls.SplashLevelName);
+        Player.Press(nameof(LoadLvls), nameof(LoadLvls.Load), LoadLvls.MainMenuLevelName);
+    }
+
+    private static readonly string[] ActiveScreens =
+    {
+        "ClubManagementView", "DeleteUserView", "EnterPasswordView", "LoginScreenView", "NewPolicyAndPasswordView", "PauseMenu",
+        "ProfileSelectionView", "RegistrationView", "SessionHistoryView", "ShotHistoryView", "UserListView"
+    };
+
+    // What is drawn: a screen that is not hidden, whose sliding or expanding panels are shown and whose background panel is on.
+    private static bool Visible(UIScreen screen)
+    {
+        if (screen.IsHidden)
+            return false;
+        foreach (var field in screen.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
+        {
+            object value = field.GetValue(screen);
+            if (value is ShowHideSlideAnimationController slide && slide && !slide.IsShown
+                || value is ShowHideExpandAnimationController expand && expand && !expand.IsShown
+                || value is GameObject background && IsPanel(field) && background && !background.activeSelf)
+                return false;
+        }
+        return true;
+    }
+
+    // The menu popup, saved hidden, with the button that it copies for each answer (a Button with a child named "Text").
+    private static void PopupsOf(UIData uiData)
+    {
+        var popup = new GameObject(nameof(MenuPopupUI));
+        popup.transform.SetParent(uiData.transform, false);
+        popup.SetActive(false);
+        uiData.MenuPopupData.Ui = popup.AddComponent<MenuPopupUI>();
+        GameObject button = HiddenChild(uiData.transform, "PopupButton");
+        button.AddComponent<UnityEngine.UI.Image>();
+        button.AddComponent<UnityEngine.UI.Button>();
+        var label = new GameObject("Text", typeof(UnityEngine.UI.Text));
+        label.transform.SetParent(button.transform, false);
+        typeof(MenuPopupUI).GetField("_buttonPrefab", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(uiData.MenuPopupData.Ui, button);
+    }
+
+    // The background or holder panel that a screen switches on to show itself (saved off).
+    private static bool IsPanel(FieldInfo field) => field.FieldType == typeof(GameObject) && (field.Name.Contains("BG") || field.Name.Contains("Holder"));
+
+    private static GameObject HiddenChild(Transform parent, string name)
+    {
+        var child = new GameObject(name);
+        child.transform.SetParent(parent, false);
+        child.SetActive(false);
+        return child;
+    }
+
+    private static T Root<T>() where T : Component => new GameObject(typeof(T).Name).AddComponent<T>();
+
+    private static Transform Canvas()
+    {
+        var canvas = new GameObject("Canvas", typeof(Canvas)) { tag = "MainCanvas" };
+        return canvas.transform;
+    }
+
+    // The screen stack: one hidden child per concrete screen class of the game.
+    private static void ScreensUnder(Transform canvas)
+    {
+        var controller = new GameObject(nameof(ScreenController));
+        controller.transform.SetParent(canvas, false);
+        foreach (Type type in typeof(UIScreen).Assembly.GetTypes().Where(t => !t.IsAbstract && typeof(UIScreen).IsAssignableFrom(t)).OrderBy(t => t.Name))
+        {
+            var screen = new GameObject(type.Name);
+            screen.transform.SetParent(controller.transform, false);
+            // Screens that show themselves by sliding, expanding or switching on a panel are saved active; the others start hidden.
+            screen.SetActive(ActiveScreens.Contains(type.Name));
+            Component component = screen.AddComponent(type);
+            foreach (FieldInfo background in type.GetFields(BindingFlags.Instance | BindingFlags.NonPublic).Where(IsPanel))
+                background.SetValue(component, HiddenChild(screen.transform, background.Name));
+        }
+        controller.AddComponent<ScreenController>();
     }
 }

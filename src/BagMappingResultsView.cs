@@ -173,7 +173,7 @@ public class BagMappingResultsView : UIScreen
             _pointNumberLabel.text = "";
             // With no points the individual view is still initialised with an empty point, which
             // needs GameData to be non-null.
-            _individualView.Init(null, 0, 0, false, GameData.IntendedGap, GameData.GapTolerance);
+            _individualView.Init(null, 0, 0, false, GameData.IntendedGap, GameData.GapTolerance, () => { });
             return;
         }
 

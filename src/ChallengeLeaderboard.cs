@@ -399,7 +399,7 @@ public class ChallengeLeaderboard : UIScreen
         topScores = topScores.Where(score => score.Score > 0).ToArray();
 
         _scoreCard = new CGameScoreCard();
-        _scoreCard.SetUp(entries, new List<PLAYER> { new PLAYER(1) }, pointsType, history.DistanceToPin);
+        _scoreCard.SetUp(entries, new List<PLAYER> { new PLAYER(1, "", "1", false, false) }, pointsType, history.DistanceToPin);
         SetUp(1, entries, history.DistanceToPin, gameRulesType, _scoreCard, history.ScoringMode, GAME_TYPE.SINGLE_PLAYER);
         UpdateShots(history.AllShotScores, history.DistanceToPin, _bestScore, pointsType);
         MarkBestScore(pointsType, _bestScore, history.AllShotScores);

@@ -238,7 +238,7 @@ public class ChallengeOptions : UIScreen
 		_gameModel.GamePlayersType = _gameType;
 		
 		var username = LocalizationManager.GetLocalizedString("ChallengeCTP_Player1");
-		var playerLefty = ApplicationDataManager.GetPlayerHandednessIsLefty();
+		var playerLefty = Controllers.ApplicationDataManager.GetPlayerHandednessIsLefty();
 		if (LoginManager.IsUserLoggedIn)
 		{
 			username = LoginManager.CurrentUserData.NickName ?? "";

@@ -275,7 +275,7 @@ public class ChallengeSettingsContainer : MonoBehaviour
 
     if (val < 0.0f)
     {
-      _isLefty = ApplicationDataManager.GetPlayerHandednessIsLefty ();
+      _isLefty = Controllers.ApplicationDataManager.GetPlayerHandednessIsLefty ();
       // Switch convention: 0 means lefty, 1 means righty, matching the val < 0.5 test in the
       // handler.
       _playerHandednessSwitch.value = (_isLefty ? 0 : 1);

@@ -69,7 +69,7 @@ public class ClubSelectionDropdown : MonoBehaviour
 		_clubSelectionPanel.OnClubSelected = OnClubSelected;
 		// Swaps the field for whatever instance the screen controller shows, so later blocking
 		// calls reach the shown panel.
-		_clubSelectionPanel = ScreenController.Instance.ShowScreen<ClubSelectionPanel>(shouldAnimate: false, ShowScreenMode.Push, _clubSelectionPanel.NameOfScreen);
+		_clubSelectionPanel = ScreenController.Instance.ShowScreen<ClubSelectionPanel>(hidePrevScreen: false, ShowScreenMode.Push, _clubSelectionPanel.NameOfScreen);
 	}
 
 	public void SetInteractable(bool enable)

@@ -30,7 +30,7 @@ public class GameSceneUIController : MonoBehaviour
         _hudView.SetPauseButtonListener(() =>
         {
             // Opens the pause menu with the screen history cleared.
-            ScreenController.Instance.ShowScreen<PauseMenu>(true, backMode:ShowScreenMode.ClearHistory);
+            ScreenController.Instance.ShowScreen<PauseMenu>(true, mode: ShowScreenMode.ClearHistory);
         });
         
         _practiceAreaHudView.SetSettingsButtonListener(() =>
@@ -49,7 +49,7 @@ public class GameSceneUIController : MonoBehaviour
             }
 
             // Opens practice settings with the screen history cleared.
-            ScreenController.Instance.ShowScreen<PracticeAreaSettingsView>(false, backMode:ShowScreenMode.ClearHistory);
+            ScreenController.Instance.ShowScreen<PracticeAreaSettingsView>(false, mode: ShowScreenMode.ClearHistory);
         });
         
         _pauseMenu.SetSettingsButtonListener(() =>

@@ -548,7 +548,10 @@ public enum eStartCreatingAccountFrom
 {
 	LoginScreen,
 	ProfileSelectionPanel,
-	UserList
+	UserList,
+	AddNewUsers,
+	Start,
+	StartSessionPanel
 }
 
 public enum eTargetSize

@@ -28,7 +28,7 @@ public class MainMenuCompositionRoot : MonoBehaviour
 		// Nulls are passed because those objects only exist in the game scene; this must run
 		// before anything reads ApplicationDataManager.
 		Controllers.Init(null, null, null, null);
-		ScreenController.Instance.ShowScreen<LoginScreenView>(shouldAnimate: true, ShowScreenMode.Push).Init(Controllers.ApplicationDataManager);
+		ScreenController.Instance.ShowScreen<LoginScreenView>(hidePrevScreen: true, ShowScreenMode.Push).Init(Controllers.ApplicationDataManager);
 		_grassModel = new GrassModel();
 		// No greens detector exists in the menu, so null is passed.
 		_grassService = new GrassService(null, _grassModel);

@@ -72,7 +72,7 @@ public class MainMenuUIController : MonoBehaviour
             ScreenController.Instance.ForceHideAll();
             BlurManager.AddActionOnFinishBlur(() =>
             {
-                ScreenController.Instance.ShowScreen<LoginScreenView>(true, backMode:ShowScreenMode.ClearHistory)
+                ScreenController.Instance.ShowScreen<LoginScreenView>(true, mode: ShowScreenMode.ClearHistory)
                     .LogOut();
             });
         });
@@ -82,7 +82,7 @@ public class MainMenuUIController : MonoBehaviour
             ScreenController.Instance.ForceHideAll();
             BlurManager.AddActionOnFinishBlur(() =>
             {
-                ScreenController.Instance.ShowScreen<LoginScreenView>(true, backMode:ShowScreenMode.ClearHistory)
+                ScreenController.Instance.ShowScreen<LoginScreenView>(true, mode: ShowScreenMode.ClearHistory)
                     .LogOut();
             });
         });

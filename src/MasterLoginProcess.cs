@@ -50,7 +50,7 @@ public class MasterLoginProcess : UserLoginProcess
                                                                                        });
                                                               }).ToList();
 
-        ApplicationDataManager.SetPreviousUsedESNList(esns);
+        Controllers.ApplicationDataManager.SetPreviousUsedESNList(esns);
 
         foreach (var esn in esns)
         {

@@ -23,7 +23,7 @@ public class OnRegestrationReadLicense : UIScreen
     public void OpenTerms() 
     {
         // Pushes this screen before Reset so that paging always starts at the first page.
-        ScreenController.Instance.ShowScreen<OnRegestrationReadLicense>(false, ScreenController.ShowScreenMode.Push, "");
+        ScreenController.Instance.ShowScreen<OnRegestrationReadLicense>(false, ShowScreenMode.Push, "");
         Reset();
     }
 

@@ -13,7 +13,7 @@ public class PLAYER {
     /// </summary>
     [NonSerialized]
     [JsonIgnore]
-    public ClubInfo SelectedClub = null;
+    public ClubInfo SelectedClub = default;
 
     public int Index {
         get;

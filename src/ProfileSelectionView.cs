@@ -162,7 +162,7 @@ public class ProfileSelectionView : UIScreen
             }
 
             _enterPasswordView.EnterPasswordFor(profile.User.NickName);
-            ScreenController.Instance.ShowScreen<EnterPasswordView>(doActivate: false);
+            ScreenController.Instance.ShowScreen<EnterPasswordView>(hidePrevScreen: false);
         }
     }
 

@@ -275,7 +275,7 @@ public class RankItemView : MonoBehaviour
     /// </summary>
     /// <param name="reset">flag denoting whether the clone should be reset</param>
     /// <returns>cloned itself</returns>
-    public RankItemView CloneItself(bool reset)
+    public RankItemView CloneItself(bool reset = false)
     {
         // The clone goes under the same parent as this item, so it lines up as a sibling in the
         // layout.

@@ -106,7 +106,7 @@ public class SetupController
         }
         else
         {
-            _gameModel.AddPlayerToGame(0, LocalizationManager.GetLocalizedString("ChallengesMisc_Player") + "1", "1");
+            _gameModel.AddPlayerToGame(0, LocalizationManager.GetLocalizedString("ChallengesMisc_Player") + "1", "1", _gameSettings.IsHandnessLefty, true);
         }
     }
 

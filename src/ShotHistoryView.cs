@@ -220,7 +220,7 @@ public class ShotHistoryView : UIScreen
         
         // Tracer colours are assigned before grouping, so each new group takes the colour of its
         // first shot.
-        ApplicationDataManager.AssignTracerColorsToTFlightData(ref dataList);
+        Controllers.ApplicationDataManager.AssignTracerColorsToTFlightData(ref dataList);
 
         foreach (var flightData in dataList)
         {

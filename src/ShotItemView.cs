@@ -127,7 +127,7 @@ public class ShotItemView : MonoBehaviour
     /// </summary>
     /// <param name="reset">flag denoting whether the clone should be reset</param>
     /// <returns>cloned itself</returns>
-    public ShotItemView CloneItself(bool reset)
+    public ShotItemView CloneItself(bool reset = false)
     {
         GameObject clonedGo = Instantiate(gameObject, transform.parent);
         clonedGo.SetActive(true);

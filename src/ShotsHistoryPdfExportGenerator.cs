@@ -96,7 +96,7 @@ public static class ShotsHistoryPdfExportGenerator
             {
                 // Shot numbers are one-based. Row shading alternates, starting with white.
                 service.AddRow(GetShotRowData(shotCounter + 1, sessionDataEntry.dataListTFlightData[shotCounter]),
-                    BaseColor.DARK_GRAY, 0, shotCounter % 2 == 0 ? BaseColor.WHITE : new BaseColor(0.9f, 0.9f, 0.9f), separators);
+                    BaseColor.DarkGray, 0, shotCounter % 2 == 0 ? BaseColor.White : new BaseColor(0.9f, 0.9f, 0.9f), separators);
             }
 
             // The blue-styled average row closes each group.

@@ -130,7 +130,7 @@ public class UserLoginProcess : ILoginProcess
                 {
                     LoginManager.SaveInProgressLoginProcess(this);
                     LoginManager.IsUserChangingPasswordWithESN = true;
-                    ScreenController.Instance.ShowScreen<NewPolicyAndPasswordView>(addScreen: false, showMode: ShowScreenMode.Push);
+                    ScreenController.Instance.ShowScreen<NewPolicyAndPasswordView>(hidePrevScreen: false, mode: ShowScreenMode.Push);
                     return;
                 }
             }
@@ -145,7 +145,7 @@ public class UserLoginProcess : ILoginProcess
             {
                 LoginManager.SaveInProgressLoginProcess(this);
                 LoginManager.IsUserChangingPasswordWithESN = false;
-                ScreenController.Instance.ShowScreen<NewPolicyAndPasswordView>(addScreen: false, showMode: ShowScreenMode.Push);
+                ScreenController.Instance.ShowScreen<NewPolicyAndPasswordView>(hidePrevScreen: false, mode: ShowScreenMode.Push);
             }
             else
             {

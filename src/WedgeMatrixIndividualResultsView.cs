@@ -143,7 +143,7 @@ public class WedgeMatrixIndividualResultsView : MonoBehaviour
 		// while the labels above used the earlier one.
 		_metersToPixelCoef = _graphTransform.rect.height / (_maxGraphDistance + distanceMarkerCoefficient);
 
-		_axisTexture.DrawTexture((int)_graphTransform.rect.width, (int)_graphTransform.rect.height, _offsetY: _maxGraphDistance, _distanceMarkers: distanceMarkers.ToArray(), _axisDir: CoordinateAxisTextureUGUI.AxisDirection.Vertical, _axisColor: new Color(0.95f, 0.95f, 0.95f, 1f), _shift: 2);
+		_axisTexture.DrawTexture((int)_graphTransform.rect.width, (int)_graphTransform.rect.height, 0, _maxGraphDistance, distanceMarkers.ToArray(), CoordinateAxisTextureUGUI.AxisDirection.Vertical, new Color(0.95f, 0.95f, 0.95f, 1f), 2);
 	}
 
 	/// <summary>

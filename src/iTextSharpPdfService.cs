@@ -73,7 +73,8 @@ public class iTextSharpPdfService : IGameExport, IShotHistoryExport
                 foreach (var file in fileNames)
                 {
                     reader = new PdfReader(file);
-                    pdf.AddDocument(reader);
+                    for (var page = 1; page <= reader.NumberOfPages; page++)
+                        pdf.AddPage(pdf.GetImportedPage(reader, page));
                     reader.Close();
                 }
             }
@@ -131,7 +132,7 @@ public class iTextSharpPdfService : IGameExport, IShotHistoryExport
                     image.SetAbsolutePosition(document.PageSize.Width * xInPercent,
                         document.PageSize.Height * yInPercent);
                     image.Border = Rectangle.BOX;
-                    image.BorderColor = BaseColor.WHITE;
+                    image.BorderColor = BaseColor.White;
                     image.BorderWidth = borderWidth;
 
                     var content = writer.DirectContent;
@@ -176,8 +177,8 @@ public class iTextSharpPdfService : IGameExport, IShotHistoryExport
                         // has at least as many entries as txtFieldNames, and that each name exists
                         // in the form; otherwise the indexer throws, the error is logged and the
                         // page is left unchanged.
-                        var fieldPosition = stamper.AcroFields.GetFieldPositions(txtFieldNames[i])[0];
-                        var buttonField = new PushbuttonField(stamper.Writer, fieldPosition.position,
+                        var fieldPosition = stamper.AcroFields.GetFieldPositions(txtFieldNames[i]);
+                        var buttonField = new PushbuttonField(stamper.Writer, new Rectangle(fieldPosition[1], fieldPosition[2], fieldPosition[3], fieldPosition[4]),
                             txtFieldNames[i])
                         {
                             Layout = PushbuttonField.LAYOUT_ICON_ONLY
@@ -438,7 +439,7 @@ public class iTextSharpPdfService : IGameExport, IShotHistoryExport
         _currentTable.DefaultCell.Border = 0;
         var cell = new PdfPCell
         {
-            BackgroundColor = iTextSharp.text.BaseColor.DARK_GRAY,
+            BackgroundColor = iTextSharp.text.BaseColor.DarkGray,
             HorizontalAlignment = PdfPCell.ALIGN_JUSTIFIED,
             VerticalAlignment = PdfPCell.ALIGN_CENTER,
             MinimumHeight = 15f,
@@ -451,7 +452,7 @@ public class iTextSharpPdfService : IGameExport, IShotHistoryExport
         _currentTable.AddCell(cell);
 
         var font = FontFactory.GetFont(ArialUniFontName, BaseFont.IDENTITY_H, true, 7, 1,
-            iTextSharp.text.BaseColor.WHITE);
+            iTextSharp.text.BaseColor.White);
         var paragraph = new Paragraph(clubString, font)
         {
             Alignment = Element.ALIGN_CENTER
@@ -459,7 +460,7 @@ public class iTextSharpPdfService : IGameExport, IShotHistoryExport
 
         cell = new PdfPCell
         {
-            BackgroundColor = iTextSharp.text.BaseColor.DARK_GRAY,
+            BackgroundColor = iTextSharp.text.BaseColor.DarkGray,
             HorizontalAlignment = PdfPCell.ALIGN_JUSTIFIED,
             VerticalAlignment = PdfPCell.ALIGN_CENTER,
             MinimumHeight = 15f,
@@ -472,7 +473,7 @@ public class iTextSharpPdfService : IGameExport, IShotHistoryExport
         _currentTable.AddCell(cell);
 
         font = FontFactory.GetFont(ArialUniFontName, BaseFont.IDENTITY_H, true, 8, 0,
-            iTextSharp.text.BaseColor.WHITE);
+            iTextSharp.text.BaseColor.White);
 
         cell = new PdfPCell
         {
@@ -480,7 +481,7 @@ public class iTextSharpPdfService : IGameExport, IShotHistoryExport
             VerticalAlignment = PdfPCell.ALIGN_CENTER,
             MinimumHeight = 15f,
             Colspan = 4,
-            BackgroundColor = iTextSharp.text.BaseColor.DARK_GRAY,
+            BackgroundColor = iTextSharp.text.BaseColor.DarkGray,
             Border = 0,
             PaddingBottom = 5f,
             PaddingTop = -1
@@ -504,7 +505,7 @@ public class iTextSharpPdfService : IGameExport, IShotHistoryExport
         var pair = sectionHeaderValues[0];
         var cell = new PdfPCell
         {
-            BackgroundColor = iTextSharp.text.BaseColor.WHITE,
+            BackgroundColor = iTextSharp.text.BaseColor.White,
             HorizontalAlignment = PdfPCell.ALIGN_JUSTIFIED,
             VerticalAlignment = PdfPCell.ALIGN_CENTER,
             MinimumHeight = 15f,
@@ -517,7 +518,7 @@ public class iTextSharpPdfService : IGameExport, IShotHistoryExport
 
         pair = sectionHeaderValues[1];
         var font = FontFactory.GetFont(ArialUniFontName, BaseFont.IDENTITY_H, true, 8, 1,
-            iTextSharp.text.BaseColor.WHITE);
+            iTextSharp.text.BaseColor.White);
         cell = new PdfPCell();
         var paragraph = new Paragraph(pair.Key, font)
         {
@@ -529,7 +530,7 @@ public class iTextSharpPdfService : IGameExport, IShotHistoryExport
         cell.VerticalAlignment = PdfPCell.ALIGN_CENTER;
         cell.MinimumHeight = 15f;
         cell.Colspan = pair.Value;
-        cell.BorderColor = iTextSharp.text.BaseColor.GRAY;
+        cell.BorderColor = iTextSharp.text.BaseColor.Gray;
         cell.Border = Rectangle.LEFT_BORDER | Rectangle.TOP_BORDER;
         cell.BorderWidthLeft = 1.3f;
         cell.PaddingBottom = 5f;
@@ -544,7 +545,7 @@ public class iTextSharpPdfService : IGameExport, IShotHistoryExport
             MinimumHeight = 15f,
             Colspan = pair.Value,
             BackgroundColor = bgColor,
-            BorderColor = iTextSharp.text.BaseColor.GRAY,
+            BorderColor = iTextSharp.text.BaseColor.Gray,
             Border = Rectangle.LEFT_BORDER | Rectangle.TOP_BORDER,
             BorderWidthLeft = 1.3f,
             PaddingBottom = 5f,
@@ -565,7 +566,7 @@ public class iTextSharpPdfService : IGameExport, IShotHistoryExport
             MinimumHeight = 15f,
             Colspan = pair.Value,
             BackgroundColor = bgColor,
-            BorderColor = iTextSharp.text.BaseColor.GRAY,
+            BorderColor = iTextSharp.text.BaseColor.Gray,
             Border = Rectangle.LEFT_BORDER | Rectangle.TOP_BORDER | Rectangle.RIGHT_BORDER,
             BorderWidthLeft = 1.3f,
             BorderWidthTop = 0.3f,
@@ -584,16 +585,16 @@ public class iTextSharpPdfService : IGameExport, IShotHistoryExport
         foreach (var pair1 in headerValues)
         {
             var elementFont = FontFactory.GetFont(ArialUniFontName, BaseFont.IDENTITY_H, true, 7, 1,
-                iTextSharp.text.BaseColor.BLACK);
+                iTextSharp.text.BaseColor.Black);
             var secondElementFont = FontFactory.GetFont(ArialUniFontName, BaseFont.IDENTITY_H, true, 6,
-                0, iTextSharp.text.BaseColor.BLACK);
+                0, iTextSharp.text.BaseColor.Black);
             cell = new PdfPCell
             {
                 BackgroundColor = bgColor,
                 HorizontalAlignment = PdfPCell.ALIGN_CENTER,
                 VerticalAlignment = PdfPCell.ALIGN_MIDDLE,
                 MinimumHeight = 30,
-                BorderColor = iTextSharp.text.BaseColor.GRAY,
+                BorderColor = iTextSharp.text.BaseColor.Gray,
                 BorderWidthLeft = 0.3f,
                 BorderWidthRight = 0.3f,
                 BorderWidthTop = 0.3f,
@@ -646,7 +647,7 @@ public class iTextSharpPdfService : IGameExport, IShotHistoryExport
                 BackgroundColor = bgColor,
                 HorizontalAlignment = PdfPCell.ALIGN_CENTER,
                 VerticalAlignment = PdfPCell.ALIGN_MIDDLE,
-                BorderColor = iTextSharp.text.BaseColor.LIGHT_GRAY,
+                BorderColor = iTextSharp.text.BaseColor.LightGray,
                 BorderWidthLeft = 0.3f,
                 BorderWidthRight = 0.3f,
                 BorderWidthTop = 0.3f,
@@ -675,7 +676,7 @@ public class iTextSharpPdfService : IGameExport, IShotHistoryExport
 
         var cell = new PdfPCell();
         var font = FontFactory.GetFont(ArialUniFontName, BaseFont.IDENTITY_H, true, 8, 1,
-            iTextSharp.text.BaseColor.WHITE);
+            iTextSharp.text.BaseColor.White);
         var paragraph = new Paragraph(LocalizationManager.GetLocalizedString("ProfileHistory_Notes"), font)
         {
             Alignment = Element.ALIGN_CENTER
@@ -686,7 +687,7 @@ public class iTextSharpPdfService : IGameExport, IShotHistoryExport
         cell.MinimumHeight = 15f;
         cell.Colspan = 1;
         cell.BackgroundColor = new BaseColor(0.651f, 0.91f, 0.08f);
-        cell.BorderColor = iTextSharp.text.BaseColor.GRAY;
+        cell.BorderColor = iTextSharp.text.BaseColor.Gray;
         cell.PaddingBottom = 5f;
         cell.PaddingTop = -1;
         cell.PaddingLeft = 15f;
@@ -696,7 +697,7 @@ public class iTextSharpPdfService : IGameExport, IShotHistoryExport
 
         cell = new PdfPCell();
         font = FontFactory.GetFont(ArialUniFontName, BaseFont.IDENTITY_H, true, 8, 0,
-            iTextSharp.text.BaseColor.DARK_GRAY);
+            iTextSharp.text.BaseColor.DarkGray);
         paragraph = new Paragraph(notes, font)
         {
             Alignment = Element.ALIGN_LEFT
@@ -706,8 +707,8 @@ public class iTextSharpPdfService : IGameExport, IShotHistoryExport
         cell.VerticalAlignment = PdfPCell.ALIGN_TOP;
         cell.MinimumHeight = 70;
         cell.Colspan = 1;
-        cell.BackgroundColor = iTextSharp.text.BaseColor.WHITE;
-        cell.BorderColor = iTextSharp.text.BaseColor.GRAY;
+        cell.BackgroundColor = iTextSharp.text.BaseColor.White;
+        cell.BorderColor = iTextSharp.text.BaseColor.Gray;
         cell.PaddingLeft = 15f;
         table.AddCell(cell);
 
@@ -752,9 +753,9 @@ public class iTextSharpPdfService : IGameExport, IShotHistoryExport
             content.AddImage(headerImg);
 
             var regularFont = FontFactory.GetFont(ArialUniFontName, BaseFont.IDENTITY_H, true, 8, 0,
-                BaseColor.BLACK);
+                BaseColor.Black);
             var boldFont = FontFactory.GetFont(ArialUniFontName, BaseFont.IDENTITY_H, true, 8, 1,
-                BaseColor.BLACK);
+                BaseColor.Black);
             var phrase = new Phrase(LocalizationManager.GetLocalizedString("ProfileHistory_Activity"), boldFont);
             ColumnText.ShowTextAligned(content, Element.ALIGN_LEFT, phrase,
                 15f, document.PageSize.Height - 10, 0);
@@ -787,21 +788,21 @@ public class iTextSharpPdfService : IGameExport, IShotHistoryExport
         public override void OnCloseDocument(PdfWriter writer, Document document)
         {
             var font = FontFactory.GetFont(ArialUniFontName, BaseFont.IDENTITY_H, true, 8, 0,
-                BaseColor.DARK_GRAY);
+                BaseColor.DarkGray);
             var boldFont = FontFactory.GetFont(ArialUniFontName, BaseFont.IDENTITY_H, true, 8, 1,
-                BaseColor.DARK_GRAY);
+                BaseColor.DarkGray);
             // Runs at close, when the total page count is known. Each template was reserved on its
             // own page in OnEndPage and is now filled in, so the total can be printed on every
             // page.
             for (var i = 0; i < _pageNumsList.Count; i++)
             {
                 var ct = new ColumnText(_pageNumsList[i]);
-                ct.SetSimpleColumn(new Rectangle(15, 0, 43, 30));
+                ct.SetSimpleColumn(15, 0, 43, 30);
                 var phrase = new Phrase(LocalizationManager.GetLocalizedString("ProfileHistory_Page"), boldFont);
                 ct.AddElement(phrase);
                 ct.Go();
 
-                ct.SetSimpleColumn(new Rectangle(43, 0, 100, 30));
+                ct.SetSimpleColumn(43, 0, 100, 30);
                 phrase = new Phrase(
                     string.Format(LocalizationManager.GetLocalizedString("ProfileHistory_Of"), i + 1 + _offsetStartPage,
                         _pageNumsList.Count + _offsetStartPage), font);

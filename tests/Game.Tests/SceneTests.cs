@@ -16,12 +16,12 @@ public class SceneTests
         Player.LoadScene("DrivingRangePC");
         Player.Frames(2);
         Player.Press("PauseMenu", "Show");
-        var slide = Player.FindComponent<ShowHideSlideAnimationController>();
+        var slide = Player.Find("PauseMenu").GetComponent<ShowHideSlideAnimationController>();
         Assert.True(slide.IsShown);
 
         Player.Click("PauseMenu/_exitButton");
 
         Assert.False(slide.IsShown);
-        Assert.Empty(Player.Errors);
+        Assert.True(Player.Errors.Count == 0, string.Join("\n", Player.Errors));
     }
 }

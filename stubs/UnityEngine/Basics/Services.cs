@@ -358,7 +358,7 @@ namespace UnityEngine
                 }
                 if (ext == ".prefab" && systemTypeInstance.IsAssignableFrom(typeof(GameObject)))
                 {
-                    return Prefab(baseName);
+                    return Cached(file, typeof(GameObject), () => Engine.BuildPrefab(baseName, File.ReadAllText(file)));
                 }
             }
             if (Directory.Exists(full) && systemTypeInstance.IsAssignableFrom(typeof(GameObject)))

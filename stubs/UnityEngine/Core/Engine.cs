@@ -23,6 +23,9 @@ namespace UnityEngine
         private static readonly Dictionary<Type, int> orders = new Dictionary<Type, int>();
         private static List<Component> deferred;
 
+        // The components that the scene's builder placed; a serialized field of a project class may point at one of them.
+        private static List<Component> sceneMade = new List<Component>();
+
         internal static readonly List<(string name, Action build)> Scenes = new List<(string, Action)>();
         internal static readonly List<AsyncOperation> Loading = new List<AsyncOperation>();
         internal static readonly List<string> Errors = new List<string>();
@@ -96,12 +99,48 @@ namespace UnityEngine
                 foreach (CustomAttributeTypedArgument argument in required.ConstructorArguments)
                     if (argument.Value is Type requiredType && go.GetComponent(requiredType) == null && !requiredType.IsAbstract)
                         Added(CreateComponent(go, requiredType));
+            if ((deferred != null || BuildingAssets) && !IsEngineType(type))
+                foreach (Type companion in Companions(type))
+                    if (go.GetComponent(companion) == null)
+                        Added(CreateComponent(go, companion));
             var c = (Component)Activator.CreateInstance(type, true);
             c.owner = go;
             go.components.Add(c);
             if (c is Behaviour)
                 behaviours.Add(c);
             return c;
+        }
+
+        // The components a scene file puts beside a script: those its code takes from its own object with GetComponent<T>() (this.GetComponent).
+        private static readonly Dictionary<Type, Type[]> companions = new Dictionary<Type, Type[]>();
+
+        private static Type[] Companions(Type type)
+        {
+            if (companions.TryGetValue(type, out Type[] found))
+                return found;
+            var list = new List<Type>();
+            for (Type t = type; t != null && !IsEngineType(t); t = t.BaseType)
+                foreach (MethodBase method in t.GetMethods(InstanceMembers | BindingFlags.Static | BindingFlags.DeclaredOnly).Cast<MethodBase>()
+                    .Concat(t.GetConstructors(InstanceMembers | BindingFlags.DeclaredOnly)))
+                {
+                    byte[] il = method.GetMethodBody()?.GetILAsByteArray();
+                    for (int i = 1; il != null && i + 4 < il.Length; i++)
+                    {
+                        if (il[i] != 0x28 || il[i - 1] != 0x02)
+                            continue;
+                        try
+                        {
+                            MethodBase called = t.Module.ResolveMethod(BitConverter.ToInt32(il, i + 1), t.IsGenericType ? t.GetGenericArguments() : null, null);
+                            Type wanted = called.IsGenericMethod && called.Name == "GetComponent" && called.DeclaringType == typeof(Component) ? called.GetGenericArguments()[0] : null;
+                            if (wanted != null && typeof(Component).IsAssignableFrom(wanted) && !wanted.IsAbstract && wanted != type && !wanted.IsGenericParameter && !list.Contains(wanted))
+                                list.Add(wanted);
+                        }
+                        catch (ArgumentException)
+                        {
+                        }
+                    }
+                }
+            return companions[type] = list.ToArray();
         }
 
         internal static void Added(Component c)
@@ -361,6 +400,10 @@ namespace UnityEngine
                     Advance(co);
         }
 
+        // A coroutine waits on outside work (a web request, a query on another thread) while it waits in a WaitUntil or WaitWhile.
+        internal static bool WaitingOnOutsideWork() =>
+            coroutines.Any(c => !c.done && c.stack.Count > 0 && (c.stack.Peek() is WaitUntil || c.stack.Peek() is WaitWhile));
+
         internal static void StopCoroutine(Coroutine co)
         {
             if (co != null)
@@ -465,6 +508,7 @@ namespace UnityEngine
             try
             {
                 Scenes[index].build();
+                sceneMade = deferred.ToList();
                 for (int i = 0; i < deferred.Count && i < 20000; i++)
                     FillFields(deferred[i]);
             }
@@ -472,6 +516,7 @@ namespace UnityEngine
             {
                 List<Component> built = deferred;
                 deferred = null;
+                sceneMade = new List<Component>();
                 foreach (Component c in InOrder(built))
                     Wake(c);
             }
@@ -532,15 +577,24 @@ namespace UnityEngine
             {
                 if (!asset && !IsEngineType(type))
                 {
-                    Component existing = LiveObjects().Where(g => !g.isAsset).SelectMany(g => g.components)
-                        .FirstOrDefault(x => !x.destroyed && type.IsInstanceOfType(x));
+                    Component existing = sceneMade.FirstOrDefault(x => !x.destroyed && type.IsInstanceOfType(x));
                     if (existing != null)
                         return existing;
                 }
                 if (type.IsAbstract)
                     return null;
                 GameObject child = NewChild(name, owner, asset);
-                return typeof(Transform).IsAssignableFrom(type) ? child.transform : child.AddComponent(type);
+                if (typeof(Transform).IsAssignableFrom(type))
+                    return child.transform;
+                // Unity's default controls carry an Image on their root, and a button a Text child for its label.
+                if (typeof(UnityEngine.UI.Selectable).IsAssignableFrom(type) && IsEngineType(type))
+                    child.AddComponent<UnityEngine.UI.Image>();
+                if (typeof(UnityEngine.UI.Button).IsAssignableFrom(type) && IsEngineType(type))
+                    NewChild("Text", child, asset).AddComponent<UnityEngine.UI.Text>();
+                // A part of the game's own (a sub-view, a panel) is saved switched off until its owner shows it.
+                if (!IsEngineType(type) && !asset)
+                    child.activeFlag = false;
+                return child.AddComponent(type);
             }
             if (typeof(ScriptableObject).IsAssignableFrom(type))
                 return type.IsAbstract ? null : ScriptableObject.CreateInstance(type);
@@ -584,6 +638,50 @@ namespace UnityEngine
             {
                 BuildingAssets = was;
             }
+        }
+
+        // ---- prefabs in Resources: {"components": ["TypeName", ...], "children": {"name": {...}}}; serialized fields filled as in a scene ----
+
+        internal static GameObject BuildPrefab(string name, string json)
+        {
+            bool was = BuildingAssets;
+            BuildingAssets = true;
+            try
+            {
+                using (var document = System.Text.Json.JsonDocument.Parse(json))
+                {
+                    GameObject root = BuildPrefabObject(name, document.RootElement, null);
+                    var filled = new HashSet<Component>();
+                    for (bool more = true; more;)
+                    {
+                        more = false;
+                        foreach (Component c in root.GetComponentsInChildren<Component>(true).Where(filled.Add).ToArray())
+                        {
+                            FillFields(c);
+                            more = true;
+                        }
+                    }
+                    return root;
+                }
+            }
+            finally
+            {
+                BuildingAssets = was;
+            }
+        }
+
+        private static GameObject BuildPrefabObject(string name, System.Text.Json.JsonElement spec, Transform parent)
+        {
+            var go = new GameObject(name);
+            if (parent != null)
+                go.transform.SetParent(parent, false);
+            if (spec.TryGetProperty("components", out var components))
+                foreach (var typeName in components.EnumerateArray())
+                    go.AddComponent(AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(typeName.GetString())).First(t => t != null));
+            if (spec.TryGetProperty("children", out var children))
+                foreach (var child in children.EnumerateObject())
+                    BuildPrefabObject(child.Name, child.Value, go.transform);
+            return go;
         }
 
         // ---- Instantiate ----

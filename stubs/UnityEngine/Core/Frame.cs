@@ -73,6 +73,30 @@ namespace UnityEngine
         public override bool keepWaiting => Time.realtimeSinceStartup < until;
     }
 
+    public sealed class WaitUntil : CustomYieldInstruction
+    {
+        private readonly System.Func<bool> predicate;
+
+        public WaitUntil(System.Func<bool> predicate)
+        {
+            this.predicate = predicate;
+        }
+
+        public override bool keepWaiting => !predicate();
+    }
+
+    public sealed class WaitWhile : CustomYieldInstruction
+    {
+        private readonly System.Func<bool> predicate;
+
+        public WaitWhile(System.Func<bool> predicate)
+        {
+            this.predicate = predicate;
+        }
+
+        public override bool keepWaiting => predicate();
+    }
+
     public sealed class WaitForEndOfFrame : YieldInstruction
     {
     }

@@ -55,7 +55,18 @@ namespace EnginePlayer
                 Engine.Step(FrameTime);
         }
 
-        public static void Seconds(float seconds) => Frames(Mathf.CeilToInt(seconds / FrameTime - 0.001f));
+        // Runs the frames of that much game time, then goes on running frames, at most ten seconds of real time,
+        // while a coroutine waits on outside work, so that a web request or a query has answered before the next command.
+        public static void Seconds(float seconds)
+        {
+            Frames(Mathf.CeilToInt(seconds / FrameTime - 0.001f));
+            var watch = System.Diagnostics.Stopwatch.StartNew();
+            while (Engine.WaitingOnOutsideWork() && watch.ElapsedMilliseconds < 10000 && !QuitRequested)
+            {
+                System.Threading.Thread.Sleep(1);
+                Engine.Step(FrameTime);
+            }
+        }
 
         public static void Key(KeyCode key)
         {

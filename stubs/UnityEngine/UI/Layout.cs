@@ -24,4 +24,9 @@ namespace UnityEngine.UI
     {
         public Vector2 cellSize { get; set; } = new Vector2(100f, 100f);
     }
+
+    public class LayoutElement : UIBehaviour
+    {
+        public float minWidth { get; set; } = -1f;
+    }
 }

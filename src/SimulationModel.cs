@@ -1,0 +1,8 @@
+/// <summary>
+/// State of the flight the simulation is playing: the shot (or replay) the ball on the range is
+/// flying.
+/// </summary>
+public class SimulationModel
+{
+    internal TFlightData CurrentFlight;
+}

@@ -1,0 +1,197 @@
+// Stand-in of the launch-monitor vendor's SDK (not available here): the security wrapper around the device library.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using MelriTix;
+using MelriTix.DalviRelSW;
+using MelriTix.Interfaces;
+using UnityEngine.SceneManagement;
+
+namespace Security
+{
+    /// <summary>
+    /// Reports the device described by the settings LM_CONNECTED (0: no device), LM_ESN, LM_BATTERY
+    /// and LM_CONNECTION. There is no licence server behind it: every licence check refuses, so
+    /// IsLicenseChecked stays false and the licence grants no feature.
+    /// </summary>
+    public class SecurityWrapperService
+    {
+        private const string DefaultEsn = "DEMO-ESN-0001";
+        private const string ConnectionPrefix = "TELDETOR_BOX_CONNECTION_";
+
+        private readonly List<string> _esnCache = new List<string>();
+        private ILogger _logger;
+        private ISWExternalInterface _externalInterface;
+        private bool _started;
+        /// <summary>
+        /// Scene in which the licence was last checked; null until the next scene is seen.
+        /// </summary>
+        private string _licenseScene;
+
+        public SecurityWrapperService()
+        {
+            Instance = this;
+        }
+
+        public static SecurityWrapperService Instance { get; private set; }
+
+        public bool IsConnected { get; private set; }
+
+        public string ESN { get; private set; } = "";
+
+        public string CachedEsn
+        {
+            get { return _esnCache.Count > 0 ? _esnCache[_esnCache.Count - 1] : ""; }
+        }
+
+        public bool IsLicenseChecked
+        {
+            get { return false; }
+        }
+
+        public float BoxBatteryPercent { get; private set; }
+
+        public bool BatteryIsCharging
+        {
+            get { return false; }
+        }
+
+        public TELDETORBoxConnectionType ConnectionType { get; private set; }
+
+        /// <summary>
+        /// Features the licence grants, read by the game after SetMMSData: none.
+        /// </summary>
+        public IReadOnlyCollection<STSWMMSFeatureFlagType> MMSFeatures
+        {
+            get { return Array.Empty<STSWMMSFeatureFlagType>(); }
+        }
+
+        public void Init(ILogger logger, ILogger externalLogger, IInternetVerifier internetVerifier, ISWExternalInterface externalInterface)
+        {
+            _logger = logger;
+            _externalInterface = externalInterface;
+            _logger.Info("Security wrapper initialized");
+        }
+
+        public void OnEnable()
+        {
+            if (_started)
+            {
+                Connect();
+            }
+        }
+
+        public void Start()
+        {
+            _started = true;
+            Connect();
+        }
+
+        /// <summary>
+        /// Checks the licence once each time a connected device enters a scene the game allows MMS
+        /// updates in.
+        /// </summary>
+        public void Update()
+        {
+            if (!IsConnected || _externalInterface == null)
+            {
+                return;
+            }
+
+            Scene scene = SceneManager.GetActiveScene();
+            if (scene.name == _licenseScene)
+            {
+                return;
+            }
+            _licenseScene = scene.name;
+
+            if (_externalInterface.IsCorrectSceneForUpdateMMS(scene))
+            {
+                CheckLicense();
+            }
+        }
+
+        public void OnDisable()
+        {
+            IsConnected = false;
+            ESN = "";
+            _licenseScene = null;
+        }
+
+        public void OnApplicationPause(bool pauseStatus)
+        {
+        }
+
+        public void SetHandedness(bool isLefty)
+        {
+            _logger?.Info("Box handedness set to " + (isLefty ? "left" : "right"));
+        }
+
+        public void AddEsnToCache(string esn)
+        {
+            if (!string.IsNullOrEmpty(esn) && !_esnCache.Contains(esn))
+            {
+                _esnCache.Add(esn);
+            }
+        }
+
+        public void DisarmBox()
+        {
+            _logger?.Info("Box disarmed");
+        }
+
+        private void Connect()
+        {
+            if (Environment.GetEnvironmentVariable("LM_CONNECTED") == "0")
+            {
+                _logger?.Info("No device found");
+                return;
+            }
+
+            ESN = Setting("LM_ESN", DefaultEsn);
+            BoxBatteryPercent = float.TryParse(Setting("LM_BATTERY", "100"), NumberStyles.Float, CultureInfo.InvariantCulture, out float battery) ? battery : 100f;
+            ConnectionType = ReadConnectionType();
+            IsConnected = true;
+            AddEsnToCache(ESN);
+            _logger?.Info("Device " + ESN + " connected, " + ConnectionType);
+        }
+
+        /// <summary>
+        /// LM_CONNECTION takes a member name with or without its prefix, e.g. USB_MODE; anything
+        /// else gives direct mode.
+        /// </summary>
+        private static TELDETORBoxConnectionType ReadConnectionType()
+        {
+            string name = Setting("LM_CONNECTION", "").Trim().ToUpperInvariant();
+            if (!name.StartsWith(ConnectionPrefix))
+            {
+                name = ConnectionPrefix + name;
+            }
+            return Enum.TryParse(name, out TELDETORBoxConnectionType type) && Enum.IsDefined(typeof(TELDETORBoxConnectionType), type)
+                ? type
+                : TELDETORBoxConnectionType.TELDETOR_BOX_CONNECTION_DIRECT_MODE;
+        }
+
+        private static string Setting(string name, string defaultValue)
+        {
+            string value = Environment.GetEnvironmentVariable(name);
+            return string.IsNullOrWhiteSpace(value) ? defaultValue : value;
+        }
+
+        /// <summary>
+        /// No licence server answers here, so the check refuses: the game is told to read the
+        /// licence (which grants nothing) and is shown the unregistered-device notice.
+        /// </summary>
+        private void CheckLicense()
+        {
+            _logger?.Warning("License check refused for device " + ESN);
+            _externalInterface.SetMMSData();
+            _externalInterface.ShowEvaluationPeriodMessage(new MMSLicense
+            {
+                Header = "DEVICE NOT REGISTERED",
+                Body = "This device has no valid license. Register the device to your account to use it.",
+                ValidationResult = STSWMMSValidationResultType.TELDETOR_VALIDATION_DEVICE_NOT_REGISTERED_BLOCK
+            });
+        }
+    }
+}

@@ -1,0 +1,57 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+
+/// <summary>
+/// Starts the program as the README says (the host, in a process of its own, so that every run starts fresh),
+/// types the given lines and returns what it printed. Each run has its own data folder.
+/// </summary>
+public sealed class HostRun
+{
+    public string DataPath { get; } = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
+
+    public Dictionary<string, string> Settings { get; } = new Dictionary<string, string>();
+
+    public HostRun()
+    {
+        Directory.CreateDirectory(DataPath);
+        Settings["UNITY_PERSISTENT_DATA_PATH"] = DataPath;
+        Settings["GAME_SERVER_URL"] = "http://127.0.0.1:" + FreePort();
+    }
+
+    public static int FreePort()
+    {
+        var listener = new TcpListener(IPAddress.Loopback, 0);
+        listener.Start();
+        int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+        listener.Stop();
+        return port;
+    }
+
+    public string Run(params string[] lines)
+    {
+        var start = new ProcessStartInfo("dotnet", Path.Combine(AppContext.BaseDirectory, "Host.dll"))
+        {
+            RedirectStandardInput = true,
+            RedirectStandardOutput = true,
+            RedirectStandardError = true,
+            WorkingDirectory = AppContext.BaseDirectory
+        };
+        foreach (var setting in Settings)
+            start.Environment[setting.Key] = setting.Value;
+        using (Process process = Process.Start(start))
+        {
+            var errors = process.StandardError.ReadToEndAsync();
+            foreach (string line in lines)
+                process.StandardInput.WriteLine(line);
+            process.StandardInput.Close();
+            string output = process.StandardOutput.ReadToEnd();
+            if (!process.WaitForExit(60000))
+                process.Kill();
+            return output + errors.Result;
+        }
+    }
+}
