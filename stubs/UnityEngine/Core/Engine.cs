@@ -114,6 +114,9 @@ namespace UnityEngine
         // The components a scene file puts beside a script: those its code takes from its own object with GetComponent<T>() (this.GetComponent).
         private static readonly Dictionary<Type, Type[]> companions = new Dictionary<Type, Type[]>();
 
+        // The components a script takes from the object in one of its fields (this._field.GetComponent<T>()).
+        private static readonly Dictionary<FieldInfo, List<Type>> fieldCompanions = new Dictionary<FieldInfo, List<Type>>();
+
         private static Type[] Companions(Type type)
         {
             if (companions.TryGetValue(type, out Type[] found))
@@ -124,16 +127,28 @@ namespace UnityEngine
                     .Concat(t.GetConstructors(InstanceMembers | BindingFlags.DeclaredOnly)))
                 {
                     byte[] il = method.GetMethodBody()?.GetILAsByteArray();
+                    Type[] typeArguments = t.IsGenericType ? t.GetGenericArguments() : null;
                     for (int i = 1; il != null && i + 4 < il.Length; i++)
                     {
-                        if (il[i] != 0x28 || il[i - 1] != 0x02)
+                        if (il[i] != 0x28 && il[i] != 0x6F)
                             continue;
                         try
                         {
-                            MethodBase called = t.Module.ResolveMethod(BitConverter.ToInt32(il, i + 1), t.IsGenericType ? t.GetGenericArguments() : null, null);
-                            Type wanted = called.IsGenericMethod && called.Name == "GetComponent" && called.DeclaringType == typeof(Component) ? called.GetGenericArguments()[0] : null;
-                            if (wanted != null && typeof(Component).IsAssignableFrom(wanted) && !wanted.IsAbstract && wanted != type && !wanted.IsGenericParameter && !list.Contains(wanted))
+                            MethodBase called = t.Module.ResolveMethod(BitConverter.ToInt32(il, i + 1), typeArguments, null);
+                            Type wanted = called.IsGenericMethod && called.Name == "GetComponent" && called.GetParameters().Length == 0
+                                && (called.DeclaringType == typeof(Component) || called.DeclaringType == typeof(GameObject)) ? called.GetGenericArguments()[0] : null;
+                            if (wanted == null || !typeof(Component).IsAssignableFrom(wanted) || wanted.IsAbstract || wanted.IsGenericParameter)
+                                continue;
+                            if (il[i - 1] == 0x02 && called.DeclaringType == typeof(Component) && wanted != type && !list.Contains(wanted))
                                 list.Add(wanted);
+                            else if (i >= 6 && il[i - 6] == 0x02 && il[i - 5] == 0x7B
+                                && t.Module.ResolveField(BitConverter.ToInt32(il, i - 4), typeArguments, null) is FieldInfo field)
+                            {
+                                if (!fieldCompanions.TryGetValue(field, out List<Type> wantedByField))
+                                    fieldCompanions[field] = wantedByField = new List<Type>();
+                                if (!wantedByField.Contains(wanted))
+                                    wantedByField.Add(wanted);
+                            }
                         }
                         catch (ArgumentException)
                         {
@@ -539,8 +554,11 @@ namespace UnityEngine
                         f.SetValue(target, Make(f.FieldType, f.Name, null, 0));
         }
 
+        private static Component filling;
+
         private static void FillFields(Component c)
         {
+            filling = c;
             for (Type t = c.GetType(); t != typeof(Component); t = t.BaseType)
                 FillFields(c, t, c.gameObject, 0);
         }
@@ -561,6 +579,11 @@ namespace UnityEngine
                 object made = Make(f.FieldType, f.Name, owner, depth);
                 if (made != null)
                     f.SetValue(target, made);
+                GameObject madeObject = made as GameObject ?? (made as Component)?.gameObject;
+                if (madeObject != null && !IsEngineType(type) && (Companions(type) != null && fieldCompanions.TryGetValue(f, out List<Type> wanted)))
+                    foreach (Type companion in wanted)
+                        if (madeObject.GetComponent(companion) == null)
+                            madeObject.AddComponent(companion);
             }
         }
 
@@ -575,6 +598,10 @@ namespace UnityEngine
                 return NewChild(name, owner, asset);
             if (typeof(Component).IsAssignableFrom(type))
             {
+                // A script most often points at a component beside it on its own object.
+                Component beside = owner?.components.FirstOrDefault(x => !x.destroyed && type.IsInstanceOfType(x) && !(x is Transform));
+                if (beside != null && owner.components.Count(x => type.IsInstanceOfType(x)) == 1 && !ReferenceEquals(beside, filling))
+                    return beside;
                 if (!asset && !IsEngineType(type))
                 {
                     Component existing = sceneMade.FirstOrDefault(x => !x.destroyed && type.IsInstanceOfType(x));
