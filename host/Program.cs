@@ -119,6 +119,9 @@ public static class Scenes
             // Screens that show themselves by sliding, expanding or switching on a panel are saved active; the others start hidden.
             screen.SetActive(ActiveScreens.Contains(type.Name));
             Component component = screen.AddComponent(type);
+            // The profile panel blurs the menu behind it; the menu waits for that blur to end when the panel closes (log in, log out).
+            if (type == typeof(PlayerProfileView))
+                new GameObject("BlurredBackground", typeof(BlurredBackground)).transform.SetParent(screen.transform, false);
             foreach (FieldInfo background in type.GetFields(BindingFlags.Instance | BindingFlags.NonPublic).Where(IsPanel))
                 background.SetValue(component, HiddenChild(screen.transform, background.Name));
         }

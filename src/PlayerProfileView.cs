@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -8,6 +9,8 @@ using UnityEngine.UI;
 /// </summary>
 public class PlayerProfileView : UIScreen
 {
+    private const float FadeTime = 0.3f;
+
     [SerializeField]
     private Text _userNameText;
 
@@ -40,8 +43,28 @@ public class PlayerProfileView : UIScreen
 
     public override void Show()
     {
+        StopAllCoroutines();
         base.Show();
         UpdateUserInfo();
+    }
+
+    /// <summary>
+    /// The panel closes once its blurred background has faded, so the blur ends after this call: the menu adds
+    /// the action to run next (log in, log out) right after hiding the screens, and BlurManager runs it then.
+    /// </summary>
+    public override void Hide()
+    {
+        _isHidden = true;
+        if (gameObject.activeInHierarchy)
+        {
+            StartCoroutine(CloseAfterFade());
+        }
+    }
+
+    private IEnumerator CloseAfterFade()
+    {
+        yield return new WaitForSeconds(FadeTime);
+        gameObject.SetActive(false);
     }
 
     public void SetHistoryButtonListener(Action action)
