@@ -29,8 +29,6 @@ namespace EnginePlayer
 
         public static IReadOnlyList<string> Errors => Engine.Errors;
 
-        public static IReadOnlyList<string> OpenedUrls => Application.OpenedUrls;
-
         public static bool QuitRequested => Application.QuitRequested;
 
         public static void RegisterScene(string name, Action build)
@@ -103,9 +101,6 @@ namespace EnginePlayer
                 throw new ArgumentException(path + " has no " + typeof(T).Name);
             return component;
         }
-
-        public static T FindComponent<T>() => Engine.LiveObjects().Where(g => !g.isAsset).OrderByDescending(g => g.activeInHierarchy)
-            .SelectMany(g => g.GetComponents<T>()).FirstOrDefault();
 
         // ---- input ----
 
@@ -224,9 +219,6 @@ namespace EnginePlayer
             }
             return sb.ToString();
         }
-
-        public static IEnumerable<string> VisibleTexts(GameObject root) =>
-            root.GetComponentsInChildren<Text>().Where(t => t.enabled && !string.IsNullOrEmpty(t.text)).Select(t => t.text);
 
         private static void Describe(GameObject go, StringBuilder sb)
         {
