@@ -20,7 +20,8 @@ public static class Scenes
 {
     public static void Register()
     {
-        Player.IsScreen = c => c is UIScreen screen ? Visible(screen) : c is MenuPopupUI || c is UpgradeRequiredWindowUI || c is EvaluationPeriodWindowUI;
+        Player.IsScreen = c => c is UIScreen || c is MenuPopupUI || c is UpgradeRequiredWindowUI || c is EvaluationPeriodWindowUI;
+        Player.IsShown = c => !(c is UIScreen screen) || Visible(screen);
         Player.RegisterScene(LoadLvls.SplashLevelName, () =>
         {
             Root<SecurityWrapperInitializer>();

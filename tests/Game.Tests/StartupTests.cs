@@ -56,6 +56,16 @@ public class StartupTests
         Assert.Equal(1, output.Split("scene MainNew").Length - 1);
     }
 
+    // The device check stays in force: the licence is never confirmed, so no game starts from the menu.
+    [Fact]
+    public void StartingAGameNeedsAVerifiedDevice()
+    {
+        string output = new HostRun().Run("press LoadLvls.LoadPracticeLevel", "show");
+
+        Assert.Contains("Canvas/_dashboardUserFeedback = Please Verify Device Connectivity", output);
+        Assert.DoesNotContain("scene DrivingRangePC", output);
+    }
+
     private static void LastOnline(HostRun run, DateTime date)
     {
         Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", run.DataPath);

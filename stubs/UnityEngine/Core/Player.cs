@@ -19,8 +19,10 @@ namespace EnginePlayer
         public const float FrameTime = 1f / 60f;
         private static readonly Dictionary<string, (Action<string> run, string help)> extraCommands = new Dictionary<string, (Action<string>, string)>();
 
-        // Decides which components are screens for `show` (set by the host).
+        // Decide, for `show`, which components are screens and which screens are drawn (set by the host).
         public static Func<Component, bool> IsScreen = c => false;
+
+        public static Func<Component, bool> IsShown = c => true;
 
         // Game time that runs after each command, so that what the command started can happen.
         public static float SettleSeconds = 1f;
@@ -205,25 +207,39 @@ namespace EnginePlayer
         // ---- output ----
 
         // The active screens, each with its visible texts and the controls that can be used.
+        // The drawn screens, then what is drawn outside any screen (under the name of its root object).
         public static string Show()
         {
             var sb = new StringBuilder();
             sb.AppendLine("scene " + Engine.ActiveScene);
-            foreach (GameObject go in Engine.LiveObjects().Where(g => !g.isAsset && g.activeInHierarchy))
+            GameObject[] active = Engine.LiveObjects().Where(g => !g.isAsset && g.activeInHierarchy).ToArray();
+            foreach (GameObject go in active)
             {
-                Component screen = go.components.FirstOrDefault(c => c is Behaviour b && b.enabled && IsScreen(c));
-                if (screen == null)
-                    continue;
-                sb.AppendLine("[" + screen.GetType().Name + "] " + PathOf(go));
-                Describe(go, sb);
+                Component screen = ScreenOf(go);
+                if (screen != null && IsShown(screen))
+                {
+                    sb.AppendLine("[" + screen.GetType().Name + "] " + PathOf(go));
+                    Describe(go, sb);
+                }
+            }
+            foreach (GameObject root in active.Where(g => g.transform.parent == null && ScreenOf(g) == null))
+            {
+                var rest = new StringBuilder();
+                Describe(root, rest);
+                if (rest.Length > 0)
+                    sb.Append("[" + root.name + "]" + Environment.NewLine + rest);
             }
             return sb.ToString();
         }
+
+        private static Component ScreenOf(GameObject go) => go.components.FirstOrDefault(c => c is Behaviour b && b.enabled && IsScreen(c));
 
         private static void Describe(GameObject go, StringBuilder sb)
         {
             foreach (Component c in go.GetComponentsInChildren<Component>())
             {
+                if (InsideScreen(c.transform, go.transform))
+                    continue;
                 string path = PathOf(c.gameObject);
                 switch (c)
                 {
@@ -245,6 +261,15 @@ namespace EnginePlayer
                         break;
                 }
             }
+        }
+
+        // Whether a screen below top holds it: a screen's contents are listed with that screen.
+        private static bool InsideScreen(Transform t, Transform top)
+        {
+            for (; t != null && t != top; t = t.parent)
+                if (ScreenOf(t.gameObject) != null)
+                    return true;
+            return false;
         }
 
         // ---- the typed input loop ----
