@@ -23,8 +23,6 @@ namespace UnityEngine
         private static readonly Dictionary<Type, int> orders = new Dictionary<Type, int>();
         private static List<Component> deferred;
 
-        // The components that the scene's builder placed; a serialized field of a project class may point at one of them.
-        private static List<Component> sceneMade = new List<Component>();
 
         internal static readonly List<(string name, Action build)> Scenes = new List<(string, Action)>();
         internal static readonly List<AsyncOperation> Loading = new List<AsyncOperation>();
@@ -117,6 +115,11 @@ namespace UnityEngine
         // The components a script takes from the object in one of its fields (this._field.GetComponent<T>()).
         private static readonly Dictionary<FieldInfo, List<Type>> fieldCompanions = new Dictionary<FieldInfo, List<Type>>();
 
+        // The scripts that switch their own object on, and the fields whose object their owner switches on (_field.gameObject.SetActive).
+        private static readonly HashSet<Type> selfShown = new HashSet<Type>();
+        private static readonly HashSet<FieldInfo> shownFields = new HashSet<FieldInfo>();
+        private static readonly Dictionary<FieldInfo, int> childFields = new Dictionary<FieldInfo, int>();
+
         private static Type[] Companions(Type type)
         {
             if (companions.TryGetValue(type, out Type[] found))
@@ -135,6 +138,12 @@ namespace UnityEngine
                         try
                         {
                             MethodBase called = t.Module.ResolveMethod(BitConverter.ToInt32(il, i + 1), typeArguments, null);
+                            if (called.Name == "SetActive" && called.DeclaringType == typeof(GameObject) && il[i - 1] != 0x16)
+                                Shown(t, type, il, i, typeArguments);
+                            // this._field.GetChild(N): the object in the field holds N + 1 children (a club's picture, say).
+                            if (called.Name == "GetChild" && called.DeclaringType == typeof(Transform) && i >= 7 && il[i - 1] >= 0x16 && il[i - 1] <= 0x1E
+                                && il[i - 7] == 0x02 && il[i - 6] == 0x7B && t.Module.ResolveField(BitConverter.ToInt32(il, i - 5), typeArguments, null) is FieldInfo parent)
+                                childFields[parent] = Math.Max(childFields.TryGetValue(parent, out int count) ? count : 0, il[i - 1] - 0x16 + 1);
                             Type wanted = called.IsGenericMethod && called.Name == "GetComponent" && called.GetParameters().Length == 0
                                 && (called.DeclaringType == typeof(Component) || called.DeclaringType == typeof(GameObject)) ? called.GetGenericArguments()[0] : null;
                             if (wanted == null || !typeof(Component).IsAssignableFrom(wanted) || wanted.IsAbstract || wanted.IsGenericParameter)
@@ -156,6 +165,30 @@ namespace UnityEngine
                     }
                 }
             return companions[type] = list.ToArray();
+        }
+
+        // From a SetActive call at `at` (its argument not false), back to the gameObject it is called on: this.gameObject or this._field.gameObject.
+        private static void Shown(Type t, Type type, byte[] il, int at, Type[] typeArguments)
+        {
+            for (int k = at - 6; k >= 1 && k >= at - 40; k--)
+            {
+                if (il[k] != 0x28 && il[k] != 0x6F)
+                    continue;
+                try
+                {
+                    if (t.Module.ResolveMethod(BitConverter.ToInt32(il, k + 1), typeArguments, null).Name != "get_gameObject")
+                        continue;
+                }
+                catch (ArgumentException)
+                {
+                    continue;
+                }
+                if (il[k - 1] == 0x02)
+                    selfShown.Add(type);
+                else if (k >= 6 && il[k - 6] == 0x02 && il[k - 5] == 0x7B && t.Module.ResolveField(BitConverter.ToInt32(il, k - 4), typeArguments, null) is FieldInfo field)
+                    shownFields.Add(field);
+                return;
+            }
         }
 
         internal static void Added(Component c)
@@ -523,7 +556,6 @@ namespace UnityEngine
             try
             {
                 Scenes[index].build();
-                sceneMade = deferred.ToList();
                 for (int i = 0; i < deferred.Count && i < 20000; i++)
                     FillFields(deferred[i]);
             }
@@ -531,7 +563,6 @@ namespace UnityEngine
             {
                 List<Component> built = deferred;
                 deferred = null;
-                sceneMade = new List<Component>();
                 foreach (Component c in InOrder(built))
                     Wake(c);
             }
@@ -576,7 +607,7 @@ namespace UnityEngine
                         FillFields(value, value.GetType(), owner, depth + 1);
                     continue;
                 }
-                object made = Make(f.FieldType, f.Name, owner, depth);
+                object made = Make(f.FieldType, f.Name, owner, depth, Companions(type) != null ? f : null);
                 if (made != null)
                     f.SetValue(target, made);
                 GameObject madeObject = made as GameObject ?? (made as Component)?.gameObject;
@@ -591,7 +622,7 @@ namespace UnityEngine
             t.IsClass && !t.IsAbstract && !typeof(Object).IsAssignableFrom(t) && t.IsSerializable && !IsEngineType(t)
             && t.Namespace?.StartsWith("System") != true && t.GetConstructor(Type.EmptyTypes) != null;
 
-        private static object Make(Type type, string name, GameObject owner, int depth)
+        private static object Make(Type type, string name, GameObject owner, int depth, FieldInfo field = null)
         {
             bool asset = owner == null || owner.isAsset || IsPrefabName(name);
             if (type == typeof(GameObject))
@@ -604,7 +635,8 @@ namespace UnityEngine
                     return beside;
                 if (!asset && !IsEngineType(type))
                 {
-                    Component existing = sceneMade.FirstOrDefault(x => !x.destroyed && type.IsInstanceOfType(x));
+                    // The scene holds one object of a project class; every field of that class points at it.
+                    Component existing = deferred?.FirstOrDefault(x => !x.destroyed && !x.owner.isAsset && type.IsInstanceOfType(x) && !ReferenceEquals(x, filling));
                     if (existing != null)
                         return existing;
                 }
@@ -612,14 +644,19 @@ namespace UnityEngine
                     return null;
                 GameObject child = NewChild(name, owner, asset);
                 if (typeof(Transform).IsAssignableFrom(type))
+                {
+                    for (int i = 0; field != null && i < (childFields.TryGetValue(field, out int children) ? children : 0); i++)
+                        NewChild(i.ToString(), child, asset);
                     return child.transform;
+                }
                 // Unity's default controls carry an Image on their root, and a button a Text child for its label.
                 if (typeof(UnityEngine.UI.Selectable).IsAssignableFrom(type) && IsEngineType(type))
                     child.AddComponent<UnityEngine.UI.Image>();
                 if (typeof(UnityEngine.UI.Button).IsAssignableFrom(type) && IsEngineType(type))
                     NewChild("Text", child, asset).AddComponent<UnityEngine.UI.Text>();
-                // A part of the game's own (a sub-view, a panel) is saved switched off until its owner shows it.
-                if (!IsEngineType(type) && !asset)
+                // A sub-view that its owner or it itself switches on (gameObject.SetActive) is saved switched off; managers and
+                // always-on parts are saved on.
+                if (!IsEngineType(type) && !asset && (Companions(type) != null && selfShown.Contains(type) || shownFields.Contains(field)))
                     child.activeFlag = false;
                 return child.AddComponent(type);
             }
