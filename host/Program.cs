@@ -39,9 +39,13 @@ public static class Scenes
         });
         Player.RegisterScene(LoadLvls.GameLevelName, () =>
         {
-            ScreensUnder(Canvas());
+            // The game scene's club data panel slides too.
+            ScreensUnder(Canvas(), nameof(ClubDataView));
             Root<GameSceneUIController>();
             Root<GameSceneCompositionRoot>();
+            // The tee the ball is hit from (where CBallFlightManager tees it) and the UI camera that screenshots the results.
+            new GameObject("Tee") { tag = "Tee" }.transform.position = new Vector3(118.5399f, 0f, 0f);
+            new GameObject("CameraUI", typeof(Camera), typeof(WidgetScreenshotUGUI)) { tag = "CameraUI" };
         });
     }
 
@@ -109,7 +113,7 @@ public static class Scenes
     }
 
     // The screen stack: one hidden child per concrete screen class of the game.
-    private static void ScreensUnder(Transform canvas)
+    private static void ScreensUnder(Transform canvas, params string[] alsoActive)
     {
         var controller = new GameObject(nameof(ScreenController));
         controller.transform.SetParent(canvas, false);
@@ -118,11 +122,19 @@ public static class Scenes
             var screen = new GameObject(type.Name);
             screen.transform.SetParent(controller.transform, false);
             // Screens that show themselves by sliding, expanding or switching on a panel are saved active; the others start hidden.
-            screen.SetActive(ActiveScreens.Contains(type.Name));
+            screen.SetActive(ActiveScreens.Contains(type.Name) || alsoActive.Contains(type.Name));
             Component component = screen.AddComponent(type);
             // The profile panel blurs the menu behind it; the menu waits for that blur to end when the panel closes (log in, log out).
             if (type == typeof(PlayerProfileView))
                 new GameObject("BlurredBackground", typeof(BlurredBackground)).transform.SetParent(screen.transform, false);
+            // The pause menu's slide switches its blur on and, once slid out, off; leaving waits for that.
+            if (type == typeof(PauseMenu))
+            {
+                GameObject blur = HiddenChild(screen.transform, "BlurredBackground");
+                blur.AddComponent<BlurredBackground>();
+                typeof(ShowHideSlideAnimationController).GetField("_objectsToActivate", BindingFlags.Instance | BindingFlags.NonPublic)
+                    .SetValue(screen.GetComponent<ShowHideSlideAnimationController>(), new System.Collections.Generic.List<GameObject> { blur });
+            }
             foreach (FieldInfo background in type.GetFields(BindingFlags.Instance | BindingFlags.NonPublic).Where(IsPanel))
                 background.SetValue(component, HiddenChild(screen.transform, background.Name));
         }

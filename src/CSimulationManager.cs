@@ -1,4 +1,5 @@
 using System;
+using Security;
 using UnityEngine;
 
 /// <summary>
@@ -144,6 +145,42 @@ public class CSimulationManager : MonoBehaviour
         _simulationModel.CurrentFlight = flight;
         _currentBall.Launch(points, Mathf.Max(0, points.IndexOf(flight.carryPoint)));
         ballLaunched = true;
+    }
+
+    private void OnEnable()
+    {
+        SecurityWrapperService.ShotReported += OnDeviceShot;
+    }
+
+    private void OnDisable()
+    {
+        SecurityWrapperService.ShotReported -= OnDeviceShot;
+    }
+
+    /// <summary>
+    /// The launch monitor measured a hit: it becomes the shot on the tee.
+    /// </summary>
+    private void OnDeviceShot(DeviceShot shot)
+    {
+        TakeShot(new TFlightData
+        {
+            totalSpeedMPH = shot.ballSpeed,
+            launchAngle = shot.launchAngle,
+            horizontalAngle = shot.sideAngle,
+            side = shot.sideAngle,
+            backSpin = shot.backSpin,
+            sideSpin = shot.sideSpin,
+            carry = shot.carry,
+            offline = shot.offline,
+            maxHeight = shot.height,
+            travelTime = shot.flightTime,
+            clubSpeed = shot.clubSpeed,
+            attackAngle = shot.attackAngle,
+            dynamicLoft = shot.dynamicLoft,
+            faceAngle = shot.faceAngle,
+            swingPath = shot.swingPath,
+            clubSpeedConfidence = shot.clubSpeed > 0f ? 1f : 0f
+        });
     }
 
     private void Update()

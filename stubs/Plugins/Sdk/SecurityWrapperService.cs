@@ -2,6 +2,9 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
+using System.Linq;
+using System.Reflection;
+using EnginePlayer;
 using MelriTix;
 using MelriTix.DalviRelSW;
 using MelriTix.Interfaces;
@@ -28,9 +31,45 @@ namespace Security
         /// </summary>
         private string _licenseScene;
 
+        // The device's shots come from typed lines: the player's `shot` command stands for a ball hit in front of the device.
+        static SecurityWrapperService()
+        {
+            Player.AddCommand("shot", ReportShot, "shot NAME=VALUE ...  the launch monitor measures a hit (" + string.Join(", ", ShotValues.Select(f => f.Name)) + ")");
+        }
+
         public SecurityWrapperService()
         {
             Instance = this;
+        }
+
+        /// <summary>
+        /// Raised for each shot the device measures.
+        /// </summary>
+        public static event Action<DeviceShot> ShotReported;
+
+        private static FieldInfo[] ShotValues => typeof(DeviceShot).GetFields();
+
+        /// <summary>
+        /// Reads "name=value" pairs (names as in DeviceShot, any case; values left out are 0) and reports the shot.
+        /// </summary>
+        private static void ReportShot(string line)
+        {
+            var shot = new DeviceShot();
+            foreach (string pair in line.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries))
+            {
+                string[] parts = pair.Split('=');
+                FieldInfo field = ShotValues.FirstOrDefault(f => string.Equals(f.Name, parts[0], StringComparison.OrdinalIgnoreCase));
+                if (field == null || parts.Length != 2 || !float.TryParse(parts[1], NumberStyles.Float, CultureInfo.InvariantCulture, out float value))
+                {
+                    throw new ArgumentException("shot takes NAME=VALUE pairs, names: " + string.Join(", ", ShotValues.Select(f => f.Name)));
+                }
+                field.SetValue(shot, value);
+            }
+            if (ShotReported == null)
+            {
+                throw new InvalidOperationException("no game scene is waiting for a shot");
+            }
+            ShotReported(shot);
         }
 
         public static SecurityWrapperService Instance { get; private set; }
@@ -193,5 +232,27 @@ namespace Security
                 ValidationResult = STSWMMSValidationResultType.TELDETOR_VALIDATION_DEVICE_NOT_REGISTERED_BLOCK
             });
         }
+    }
+
+    /// <summary>
+    /// A measured shot: ball speed and club speed in mph, angles in degrees (side angle: right of the
+    /// target line is positive), spins in rpm, carry, offline and height in yards, flight time in seconds.
+    /// </summary>
+    public class DeviceShot
+    {
+        public float ballSpeed;
+        public float launchAngle;
+        public float sideAngle;
+        public float backSpin;
+        public float sideSpin;
+        public float carry;
+        public float offline;
+        public float height;
+        public float flightTime;
+        public float clubSpeed;
+        public float attackAngle;
+        public float dynamicLoft;
+        public float faceAngle;
+        public float swingPath;
     }
 }

@@ -118,7 +118,16 @@ namespace UnityEngine
         // The scripts that switch their own object on, and the fields whose object their owner switches on (_field.gameObject.SetActive).
         private static readonly HashSet<Type> selfShown = new HashSet<Type>();
         private static readonly HashSet<FieldInfo> shownFields = new HashSet<FieldInfo>();
-        private static readonly Dictionary<FieldInfo, int> childFields = new Dictionary<FieldInfo, int>();
+        private static readonly HashSet<FieldInfo> templateFields = new HashSet<FieldInfo>();
+        private static readonly Dictionary<FieldInfo, SortedDictionary<int, Type>> childFields = new Dictionary<FieldInfo, SortedDictionary<int, Type>>();
+
+        private static void ChildOf(FieldInfo field, int index, Type component)
+        {
+            if (!childFields.TryGetValue(field, out SortedDictionary<int, Type> children))
+                childFields[field] = children = new SortedDictionary<int, Type>();
+            if (!children.TryGetValue(index, out Type known) || known == null)
+                children[index] = component != null && typeof(Component).IsAssignableFrom(component) && !component.IsAbstract ? component : null;
+        }
 
         private static Type[] Companions(Type type)
         {
@@ -131,6 +140,9 @@ namespace UnityEngine
                 {
                     byte[] il = method.GetMethodBody()?.GetILAsByteArray();
                     Type[] typeArguments = t.IsGenericType ? t.GetGenericArguments() : null;
+                    var copiedFields = new List<FieldInfo>();
+                    var copiedChildren = new List<(int index, Type component)>();
+                    var copiedComponents = new List<Type>();
                     for (int i = 1; il != null && i + 4 < il.Length; i++)
                     {
                         if (il[i] != 0x28 && il[i] != 0x6F)
@@ -140,13 +152,42 @@ namespace UnityEngine
                             MethodBase called = t.Module.ResolveMethod(BitConverter.ToInt32(il, i + 1), typeArguments, null);
                             if (called.Name == "SetActive" && called.DeclaringType == typeof(GameObject) && il[i - 1] != 0x16)
                                 Shown(t, type, il, i, typeArguments);
-                            // this._field.GetChild(N): the object in the field holds N + 1 children (a club's picture, say).
-                            if (called.Name == "GetChild" && called.DeclaringType == typeof(Transform) && i >= 7 && il[i - 1] >= 0x16 && il[i - 1] <= 0x1E
-                                && il[i - 7] == 0x02 && il[i - 6] == 0x7B && t.Module.ResolveField(BitConverter.ToInt32(il, i - 5), typeArguments, null) is FieldInfo parent)
-                                childFields[parent] = Math.Max(childFields.TryGetValue(parent, out int count) ? count : 0, il[i - 1] - 0x16 + 1);
-                            Type wanted = called.IsGenericMethod && called.Name == "GetComponent" && called.GetParameters().Length == 0
+                            // this._field.GetChild(N), or GetChild(N) on a copy of the field (Instantiate(_field)), with the component taken
+                            // from that child: the object in the field holds N + 1 children (a club's picture, an axis label).
+                            if (called.Name == "GetChild" && called.DeclaringType == typeof(Transform) && i >= 2 && il[i - 1] >= 0x16 && il[i - 1] <= 0x1E)
+                            {
+                                Type childComponent = i + 9 < il.Length && (il[i + 5] == 0x28 || il[i + 5] == 0x6F)
+                                    && t.Module.ResolveMethod(BitConverter.ToInt32(il, i + 6), typeArguments, null) is MethodInfo next
+                                    && next.IsGenericMethod && next.Name == "GetComponent" ? next.GetGenericArguments()[0] : null;
+                                if (i >= 7 && il[i - 7] == 0x02 && il[i - 6] == 0x7B && t.Module.ResolveField(BitConverter.ToInt32(il, i - 5), typeArguments, null) is FieldInfo parent)
+                                    ChildOf(parent, il[i - 1] - 0x16, childComponent);
+                                else
+                                    copiedChildren.Add((il[i - 1] - 0x16, childComponent));
+                            }
+                            // this._field.parent: the object in the field sits in the scene (a template copied beside itself), saved off.
+                            if (called.Name == "get_parent" && called.DeclaringType == typeof(Transform) && i >= 6)
+                            {
+                                int load = il[i - 5] == 0x7B ? i - 6 : i >= 11 && (il[i - 5] == 0x28 || il[i - 5] == 0x6F) && il[i - 10] == 0x7B ? i - 11 : -1;
+                                if (load >= 0 && il[load] == 0x02 && t.Module.ResolveField(BitConverter.ToInt32(il, load + 2), typeArguments, null) is FieldInfo template)
+                                    templateFields.Add(template);
+                            }
+                            if (called.Name == "Instantiate" && called.DeclaringType == typeof(Object))
+                                for (int k = Math.Max(0, i - 20); k < i - 5; k++)
+                                    if (il[k] == 0x02 && il[k + 1] == 0x7B && t.Module.ResolveField(BitConverter.ToInt32(il, k + 2), typeArguments, null) is FieldInfo copied)
+                                    {
+                                        copiedFields.Add(copied);
+                                        break;
+                                    }
+                            bool inChildren = called.Name == "GetComponentInChildren";
+                            Type wanted = called.IsGenericMethod && (called.Name == "GetComponent" || inChildren) && called.GetParameters().Length == 0
                                 && (called.DeclaringType == typeof(Component) || called.DeclaringType == typeof(GameObject)) ? called.GetGenericArguments()[0] : null;
                             if (wanted == null || !typeof(Component).IsAssignableFrom(wanted) || wanted.IsAbstract || wanted.IsGenericParameter)
+                                continue;
+                            // local.GetComponent<T>() on what Instantiate copied from a field: the field's object carries T.
+                            if (il[i - 1] >= 0x06 && il[i - 1] <= 0x09 || i >= 2 && il[i - 2] == 0x11
+                                || i >= 5 && il[i - 5] == 0x28 && t.Module.ResolveMethod(BitConverter.ToInt32(il, i - 4), typeArguments, null).Name == "Instantiate")
+                                copiedComponents.Add(wanted);
+                            if (inChildren)
                                 continue;
                             if (il[i - 1] == 0x02 && called.DeclaringType == typeof(Component) && wanted != type && !list.Contains(wanted))
                                 list.Add(wanted);
@@ -163,11 +204,19 @@ namespace UnityEngine
                         {
                         }
                     }
+                    foreach (FieldInfo copied in copiedFields)
+                    {
+                        foreach (var (index, component) in copiedChildren)
+                            ChildOf(copied, index, component);
+                        if (!fieldCompanions.TryGetValue(copied, out List<Type> wantedByCopy))
+                            fieldCompanions[copied] = wantedByCopy = new List<Type>();
+                        wantedByCopy.AddRange(copiedComponents.Where(c => !c.IsAssignableFrom(copied.FieldType) && !wantedByCopy.Contains(c)).Distinct());
+                    }
                 }
             return companions[type] = list.ToArray();
         }
 
-        // From a SetActive call at `at` (its argument not false), back to the gameObject it is called on: this.gameObject or this._field.gameObject.
+        // From a SetActive call at `at` (its argument not false), back to the object it is called on: this.gameObject or this._field.gameObject.
         private static void Shown(Type t, Type type, byte[] il, int at, Type[] typeArguments)
         {
             for (int k = at - 6; k >= 1 && k >= at - 40; k--)
@@ -183,9 +232,11 @@ namespace UnityEngine
                 {
                     continue;
                 }
+                // A field's object switched on by true or by a negated value is saved off; by a plain value (a default tab's toggle), on.
+                bool onByTrue = il[at - 1] == 0x17 || at >= 3 && il[at - 3] == 0x16 && il[at - 2] == 0xFE && il[at - 1] == 0x01;
                 if (il[k - 1] == 0x02)
                     selfShown.Add(type);
-                else if (k >= 6 && il[k - 6] == 0x02 && il[k - 5] == 0x7B && t.Module.ResolveField(BitConverter.ToInt32(il, k - 4), typeArguments, null) is FieldInfo field)
+                else if (onByTrue && k >= 6 && il[k - 6] == 0x02 && il[k - 5] == 0x7B && t.Module.ResolveField(BitConverter.ToInt32(il, k - 4), typeArguments, null) is FieldInfo field)
                     shownFields.Add(field);
                 return;
             }
@@ -624,9 +675,15 @@ namespace UnityEngine
 
         private static object Make(Type type, string name, GameObject owner, int depth, FieldInfo field = null)
         {
-            bool asset = owner == null || owner.isAsset || IsPrefabName(name);
+            bool template = field != null && templateFields.Contains(field);
+            bool asset = owner == null || owner.isAsset || IsPrefabName(name) && !template;
             if (type == typeof(GameObject))
-                return NewChild(name, owner, asset);
+            {
+                GameObject made = NewChild(name, owner, asset);
+                if (template)
+                    made.activeFlag = false;
+                return made;
+            }
             if (typeof(Component).IsAssignableFrom(type))
             {
                 // A script most often points at a component beside it on its own object.
@@ -643,10 +700,17 @@ namespace UnityEngine
                 if (type.IsAbstract)
                     return null;
                 GameObject child = NewChild(name, owner, asset);
+                if (template)
+                    child.activeFlag = false;
                 if (typeof(Transform).IsAssignableFrom(type))
                 {
-                    for (int i = 0; field != null && i < (childFields.TryGetValue(field, out int children) ? children : 0); i++)
-                        NewChild(i.ToString(), child, asset);
+                    if (field != null && childFields.TryGetValue(field, out SortedDictionary<int, Type> children))
+                        for (int i = 0; i <= children.Keys.Max(); i++)
+                        {
+                            GameObject made = NewChild(i.ToString(), child, asset);
+                            if (children.TryGetValue(i, out Type component) && component != null)
+                                made.AddComponent(component);
+                        }
                     return child.transform;
                 }
                 // Unity's default controls carry an Image on their root, and a button a Text child for its label.

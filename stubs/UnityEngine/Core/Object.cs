@@ -188,7 +188,10 @@ namespace UnityEngine
         public T[] GetComponentsInChildren<T>(bool includeInactive)
         {
             var found = new List<T>();
-            Collect(this, includeInactive, found);
+            // The object itself is always searched; its children only while active, unless inactive ones are asked for.
+            found.AddRange(GetComponents<T>());
+            foreach (Transform child in transform.children.ToArray())
+                Collect(child.gameObject, includeInactive, found);
             return found.ToArray();
         }
 
