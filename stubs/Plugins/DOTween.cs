@@ -1,4 +1,8 @@
-// Stand-in of DOTween (store asset, not available here): each tween sets its end value at once and runs its OnComplete callback immediately.
+// Stand-in of DOTween (store asset, not available here): each tween moves its target linearly over its duration in game
+// time, then runs its OnComplete callback; DOKill stops a target's tweens, DOComplete finishes them at once.
+using System;
+using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
 namespace DG.Tweening
@@ -7,12 +11,16 @@ namespace DG.Tweening
 
     public class Tween
     {
-        internal bool isComplete;
+        internal Component target;
+        internal float duration;
+        internal float elapsed;
+        internal Action<float> apply;
         internal TweenCallback onComplete;
 
         internal void Complete()
         {
-            isComplete = true;
+            TweenRunner.Running.Remove(this);
+            apply(1f);
             TweenCallback callback = onComplete;
             onComplete = null;
             callback?.Invoke();
@@ -28,10 +36,6 @@ namespace DG.Tweening
         public static T OnComplete<T>(this T t, TweenCallback action) where T : Tween
         {
             t.onComplete = action;
-            if (t.isComplete)
-            {
-                t.Complete();
-            }
             return t;
         }
     }
@@ -40,31 +44,82 @@ namespace DG.Tweening
     {
         public static Tweener DOScale(this Transform target, Vector3 endValue, float duration)
         {
-            target.localScale = endValue;
-            return Finished();
+            Vector3 start = target.localScale;
+            return Start(target, duration, s => target.localScale = Vector3.Lerp(start, endValue, s));
         }
 
         public static Tweener DOLocalMove(this Transform target, Vector3 endValue, float duration)
         {
-            target.localPosition = endValue;
-            return Finished();
+            Vector3 start = target.localPosition;
+            return Start(target, duration, s => target.localPosition = Vector3.Lerp(start, endValue, s));
         }
 
         public static int DOKill(this Component target, bool complete = false)
         {
-            return 0;
+            Tween[] tweens = TweenRunner.Running.Where(t => t.target == target).ToArray();
+            foreach (Tween tween in tweens)
+            {
+                if (complete)
+                {
+                    tween.Complete();
+                }
+                else
+                {
+                    TweenRunner.Running.Remove(tween);
+                }
+            }
+            return tweens.Length;
         }
 
         public static int DOComplete(this Component target, bool withCallbacks = false)
         {
-            return 0;
+            return DOKill(target, true);
         }
 
-        private static Tweener Finished()
+        private static Tweener Start(Component target, float duration, Action<float> apply)
         {
-            Tweener tweener = new Tweener();
-            tweener.Complete();
+            var tweener = new Tweener { target = target, duration = duration, apply = apply };
+            TweenRunner.Running.Add(tweener);
+            TweenRunner.EnsureRunning();
             return tweener;
+        }
+    }
+
+    // Steps the running tweens once a frame.
+    internal class TweenRunner : MonoBehaviour
+    {
+        internal static readonly List<Tween> Running = new List<Tween>();
+        private static TweenRunner _instance;
+
+        internal static void EnsureRunning()
+        {
+            if (_instance == null)
+            {
+                var go = new GameObject("DOTween");
+                DontDestroyOnLoad(go);
+                _instance = go.AddComponent<TweenRunner>();
+            }
+        }
+
+        private void Update()
+        {
+            foreach (Tween tween in Running.ToArray())
+            {
+                if (tween.target == null)
+                {
+                    Running.Remove(tween);
+                    continue;
+                }
+                tween.elapsed += Time.deltaTime;
+                if (tween.elapsed >= tween.duration)
+                {
+                    tween.Complete();
+                }
+                else
+                {
+                    tween.apply(tween.elapsed / tween.duration);
+                }
+            }
         }
     }
 }
