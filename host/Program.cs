@@ -32,15 +32,14 @@ public static class Scenes
         Player.RegisterScene(LoadLvls.MainMenuLevelName, () =>
         {
             Transform canvas = Canvas();
-            ScreensUnder(canvas);
+            ScreensUnder(canvas, MenuActiveScreens);
             canvas.gameObject.AddComponent<LoadLvls>();
             Root<MainMenuUIController>();
             Root<MainMenuCompositionRoot>();
         });
         Player.RegisterScene(LoadLvls.GameLevelName, () =>
         {
-            // The game scene's club data panel slides too.
-            ScreensUnder(Canvas(), nameof(ClubDataView));
+            ScreensUnder(Canvas(), GameActiveScreens);
             Root<GameSceneUIController>();
             Root<GameSceneCompositionRoot>();
             // The tee the ball is hit from (where CBallFlightManager tees it) and the UI camera that screenshots the results.
@@ -56,7 +55,11 @@ public static class Scenes
         Player.Press(nameof(LoadLvls), nameof(LoadLvls.Load), LoadLvls.MainMenuLevelName);
     }
 
-    private static readonly string[] ActiveScreens =
+    // The screens each scene saves active: those that show themselves by sliding or expanding (the menu's account screens
+    // are not in the game scene).
+    private static readonly string[] GameActiveScreens = { "ClubDataView", "PauseMenu", "ShotHistoryView" };
+
+    private static readonly string[] MenuActiveScreens =
     {
         "ClubManagementView", "DeleteUserView", "EnterPasswordView", "LoginScreenView", "NewPolicyAndPasswordView", "PauseMenu",
         "ProfileSelectionView", "RegistrationView", "SessionHistoryView", "ShotHistoryView", "UserListView"
@@ -113,7 +116,7 @@ public static class Scenes
     }
 
     // The screen stack: one hidden child per concrete screen class of the game.
-    private static void ScreensUnder(Transform canvas, params string[] alsoActive)
+    private static void ScreensUnder(Transform canvas, string[] activeScreens)
     {
         var controller = new GameObject(nameof(ScreenController));
         controller.transform.SetParent(canvas, false);
@@ -122,7 +125,7 @@ public static class Scenes
             var screen = new GameObject(type.Name);
             screen.transform.SetParent(controller.transform, false);
             // Screens that show themselves by sliding, expanding or switching on a panel are saved active; the others start hidden.
-            screen.SetActive(ActiveScreens.Contains(type.Name) || alsoActive.Contains(type.Name));
+            screen.SetActive(activeScreens.Contains(type.Name));
             Component component = screen.AddComponent(type);
             // The profile panel blurs the menu behind it; the menu waits for that blur to end when the panel closes (log in, log out).
             if (type == typeof(PlayerProfileView))

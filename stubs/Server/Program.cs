@@ -10,7 +10,7 @@ namespace GameServer
 
         /// <summary>
         /// The port is the first argument, else the setting GAME_SERVER_PORT, else 5080. Typed lines:
-        /// "force-password USER", "terms USER", "quit".
+        /// "force-password USER", "terms USER", "metric USER", "quit".
         /// </summary>
         public static int Main(string[] args)
         {
@@ -40,11 +40,14 @@ namespace GameServer
                     case "terms":
                         Console.WriteLine(ServerStandIn.RequireTermsOfUse(user) ? "ok" : "no user " + user);
                         break;
+                    case "metric":
+                        Console.WriteLine(ServerStandIn.SetMetricUnits(user) ? "ok" : "no user " + user);
+                        break;
                     case "quit":
                         ServerStandIn.Stop();
                         return 0;
                     default:
-                        Console.WriteLine("commands: force-password USER, terms USER, quit");
+                        Console.WriteLine("commands: force-password USER, terms USER, metric USER, quit");
                         break;
                 }
             }

@@ -96,6 +96,25 @@ namespace GameServer
             }
         }
 
+        /// <summary>
+        /// The user's app settings switch to metric distances (the game reads them at the next
+        /// sign-in). False when there is no such user.
+        /// </summary>
+        public static bool SetMetricUnits(string user)
+        {
+            lock (_gate)
+            {
+                Account account = Find(user);
+                if (account != null)
+                {
+                    JsonObject settings = ParseOrNull(account.AppSettings) as JsonObject ?? new JsonObject();
+                    settings["IsMetricDistancesEnabled"] = true;
+                    account.AppSettings = settings.ToJsonString();
+                }
+                return account != null;
+            }
+        }
+
         private static void Listen(HttpListener listener)
         {
             while (listener.IsListening)
@@ -288,10 +307,10 @@ namespace GameServer
                 ["dexterity"] = account.Dexterity,
                 ["status"] = account.Status
             };
-            JsonNode settings = ParseOrNull(account.AppSettings);
-            if (settings != null)
+            // JSON text in a string, as the game sent it and reads it (WebServiceResponse.Data parses the reply anew at each read).
+            if (ParseOrNull(account.AppSettings) != null)
             {
-                info["dalvirel_app_settings"] = settings;
+                info["dalvirel_app_settings"] = account.AppSettings;
             }
             return info;
         }

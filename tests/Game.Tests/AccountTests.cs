@@ -32,7 +32,15 @@ public class AccountTests : IDisposable
 
     private void Register(string name, string password)
     {
-        string output = Online().Run(
+        string output = Online().Run(RegistrationLines(name, password).Concat(new[] { "show" }).ToArray());
+        Assert.DoesNotContain("[RegistrationView]", output.Split("scene MainNew").Last());
+    }
+
+    // The registration forms, filled as a new user would.
+    internal static string[] RegistrationLines(string name, string password)
+    {
+        return new[]
+        {
             "press LoginScreenView.CreateAccount",
             "type " + Registration + "_regScreen1/FirstName John",
             "type " + Registration + "_regScreen1/LastName Doe",
@@ -49,12 +57,11 @@ public class AccountTests : IDisposable
             "type " + Registration + "_regScreen3/RegistrationPassword " + password,
             "type " + Registration + "_regScreen3/RegistrationPasswordRetype " + password,
             "click " + Registration + "_regScreen3/TOS",
-            "press RegistrationView.CreateAccount",
-            "show");
-        Assert.DoesNotContain("[RegistrationView]", output.Split("scene MainNew").Last());
+            "press RegistrationView.CreateAccount"
+        };
     }
 
-    private static string[] SignIn(string name, string password, bool remember = false)
+    internal static string[] SignIn(string name, string password, bool remember = false)
     {
         var lines = new[] { "type " + Login + "_usernameInput " + name, "type " + Login + "_passwordInput " + password };
         return lines.Concat(remember ? new[] { "click " + Login + "_rememberMeToggle" } : new string[0])

@@ -15,6 +15,9 @@ public sealed class HostRun
 
     public Dictionary<string, string> Settings { get; } = new Dictionary<string, string>();
 
+    // The program started: the host, or the game-scene tests' runner (tests/GameRunner).
+    public string Program { get; set; } = "Host.dll";
+
     public HostRun()
     {
         Directory.CreateDirectory(DataPath);
@@ -33,7 +36,7 @@ public sealed class HostRun
 
     public string Run(params string[] lines)
     {
-        var start = new ProcessStartInfo("dotnet", Path.Combine(AppContext.BaseDirectory, "Host.dll"))
+        var start = new ProcessStartInfo("dotnet", Path.Combine(AppContext.BaseDirectory, Program))
         {
             RedirectStandardInput = true,
             RedirectStandardOutput = true,

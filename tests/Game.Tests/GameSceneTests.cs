@@ -1,0 +1,131 @@
+using System;
+using System.IO;
+using System.Linq;
+using Microsoft.Data.Sqlite;
+using Xunit;
+
+/// <summary>
+/// The driving-range scene, behind the device check: each run starts the program with the server stand-in, and the
+/// test runner's `game TYPE` line loads "DrivingRangePC" as LoadLvls would; shots and clicks are typed as a player would.
+/// </summary>
+[Collection("Player")]
+public class GameSceneTests : IDisposable
+{
+    private const string Displays = "GameSceneCompositionRoot/_numericDisplays/";
+    private const string LongShot = "shot ballSpeed=150 launchAngle=12 sideAngle=-2 backSpin=3000 carry=240 offline=-8 height=32 clubSpeed=105";
+    private const string ShortShot = "shot ballSpeed=100 launchAngle=20 backSpin=8000 carry=140 offline=3 height=28 clubSpeed=80";
+    // A shot flies, rolls and is watched before the next ball is teed.
+    private const string BallAtRest = "seconds 12";
+    private const string Practice = "game Practice";
+
+    private readonly int _port = HostRun.FreePort();
+
+    public GameSceneTests()
+    {
+        GameServer.ServerStandIn.Start(_port);
+    }
+
+    public void Dispose()
+    {
+        GameServer.ServerStandIn.Stop();
+    }
+
+    // One run of the program, with its own data folder unless one is given.
+    private HostRun Run(HostRun run = null)
+    {
+        run = run ?? new HostRun();
+        run.Program = "GameRunner.dll";
+        run.Settings["GAME_SERVER_URL"] = "http://127.0.0.1:" + _port;
+        return run;
+    }
+
+    private static string Type(HostRun run, params string[] lines)
+    {
+        string output = run.Run(lines);
+        Assert.False(output.Contains("exception:"), output);
+        return output;
+    }
+
+    // What the last `show` listed for the object at the end of PATH.
+    private static string Shown(string output, string path)
+    {
+        string line = output.Split('\n').Last(l => l.Contains(path + " = "));
+        return line.Substring(line.IndexOf(" = ", StringComparison.Ordinal) + 3).Trim();
+    }
+
+    private static string[] SignedUp(string name) => AccountTests.RegistrationLines(name, "Secret123!");
+
+    private static string[] SignedIn(string name) => AccountTests.SignIn(name, "Secret123!");
+
+    private static long Count(HostRun run, string sql)
+    {
+        using (var connection = new SqliteConnection("Data Source=" + Path.Combine(run.DataPath, "Database.db") + ";Pooling=False"))
+        {
+            connection.Open();
+            using (SqliteCommand command = connection.CreateCommand())
+            {
+                command.CommandText = sql;
+                return (long)command.ExecuteScalar();
+            }
+        }
+    }
+
+    [Fact]
+    public void TypedShotsShowTheirNumbersAndAreStoredWithTheSessionAndDeleteTakesTheLastOneAway()
+    {
+        HostRun run = Run();
+        Type(run, SignedUp("amy"));
+
+        string output = Type(run, SignedIn("amy").Concat(new[] { Practice, LongShot, BallAtRest, "show", ShortShot, BallAtRest, "show" }).ToArray());
+        string[] shows = output.Split("scene DrivingRangePC");
+
+        Assert.Equal(("1", "240", "150", "-8"), (Shown(shows[1], Displays + "_shotNumber"), Shown(shows[1], Displays + "_carry"), Shown(shows[1], Displays + "_ballSpeed"), Shown(shows[1], Displays + "_offline")));
+        Assert.Equal(("2", "140", "100", "3"), (Shown(shows[2], Displays + "_shotNumber"), Shown(shows[2], Displays + "_carry"), Shown(shows[2], Displays + "_ballSpeed"), Shown(shows[2], Displays + "_offline")));
+        const string amysShots = "select count(*) from Shot s join Activity a on a.id = s.activityId join Session se on se.id = a.sessionId join User u on u.id = se.userId where u.nickName = 'amy' and s.isDeleted = 0";
+        Assert.Equal(2, Count(run, amysShots));
+
+        string afterDelete = Type(run, SignedIn("amy").Concat(new[] { Practice, LongShot, BallAtRest, ShortShot, BallAtRest, "click GameSceneCompositionRoot/_replayDeleteView/_deleteButton", "show" }).ToArray());
+
+        Assert.Equal(("1", "240"), (Shown(afterDelete, Displays + "_shotNumber"), Shown(afterDelete, Displays + "_carry")));
+        Assert.Equal(3, Count(run, amysShots));
+    }
+
+    [Fact]
+    public void ReplayFliesTheLastShotAgainWithoutStoringItAndExitLeavesForTheMenu()
+    {
+        string output = Type(Run(), Practice, LongShot, BallAtRest, ShortShot, BallAtRest,
+            "click GameSceneCompositionRoot/_replayDeleteView/_replayButton", "frames 1", "show", BallAtRest, "show",
+            "click GameSceneUIController/_hudView/_pauseButton", "show", "click PauseMenu/_exitButton", "seconds 5", "show");
+        string[] shows = ("\n" + output).Split("\nscene ");
+
+        Assert.False(shows[1].Contains("_replayDeleteView/_replayButton"), output);
+        Assert.Equal(("2", "140"), (Shown(shows[2], Displays + "_shotNumber"), Shown(shows[2], Displays + "_carry")));
+        Assert.Contains("_replayDeleteView/_replayButton", shows[2]);
+        Assert.Contains("[PauseMenu]", shows[3]);
+        Assert.StartsWith("MainNew", shows[4]);
+    }
+
+    [Fact]
+    public void GameSettingsAreKeptForTheNextGame()
+    {
+        HostRun run = Run();
+        Type(run, Practice, "click GameSceneUIController/_hudView/_pauseButton", "click PauseMenu/_settingsButton",
+            "click GameSettings/_totalDistanceToggle", "pick GameSettings/_tracerDropdown FIVE");
+
+        string settings = Type(run, Practice, "click GameSceneUIController/_hudView/_pauseButton", "click PauseMenu/_settingsButton", "show");
+
+        Assert.Equal(("off", "FIVE"), (Shown(settings, "GameSettings/_totalDistanceToggle"), Shown(settings, "GameSettings/_tracerDropdown/m_CaptionText")));
+    }
+
+    [Fact]
+    public void AUserWhoseServerSettingsSayMetricSeesMetresAndKilometresPerHour()
+    {
+        HostRun run = Run();
+        Type(run, SignedUp("eva"));
+        GameServer.ServerStandIn.SetMetricUnits("eva");
+
+        string shown = Type(run, SignedIn("eva").Concat(new[] { Practice, LongShot, BallAtRest, "show" }).ToArray());
+
+        Assert.Equal(("219", "241"), (Shown(shown, Displays + "_carry"), Shown(shown, Displays + "_ballSpeed")));
+    }
+}

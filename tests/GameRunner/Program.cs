@@ -1,0 +1,20 @@
+// Test helper: starts the program as host/ does, with one more typed line, `game TYPE`, that chooses the game and loads
+// the driving-range scene as LoadLvls.LoadLevel does once the device check passes. The licence stand-in always refuses
+// that check, so game-scene tests and tries begin behind it, here.
+using System;
+using EnginePlayer;
+
+public static class GameRunner
+{
+    public static void Main()
+    {
+        Scenes.Register();
+        Player.AddCommand("game", game =>
+        {
+            CGameSelectManager.GameSelected = (GameTypeModel.GAME_RULES_TYPE)Enum.Parse(typeof(GameTypeModel.GAME_RULES_TYPE), game, true);
+            Player.LoadScene(LoadLvls.GameLevelName);
+        }, "game TYPE             (tests) load the game scene for a game type (Practice, LongDrive, BagMapping, ...)");
+        Scenes.Start();
+        Player.Run(Console.In, 5f);
+    }
+}
