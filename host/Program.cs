@@ -12,7 +12,8 @@ public static class Program
     {
         Scenes.Register();
         Scenes.Start();
-        Player.Run(Console.In, 5f);
+        Player.Until(Scenes.MenuIsUp, 10f);
+        Player.Run(Console.In, 0f);
     }
 }
 
@@ -33,6 +34,8 @@ public static class Scenes
         {
             Transform canvas = Canvas();
             ScreensUnder(canvas, MenuActiveScreens);
+            // The profile-name step after an e-mail sign-in sits on the canvas, above the login form that closes before it.
+            HiddenChild(canvas, nameof(CreateProfileNameView)).AddComponent<CreateProfileNameView>();
             canvas.gameObject.AddComponent<LoadLvls>();
             Root<MainMenuUIController>();
             Root<MainMenuCompositionRoot>();
@@ -47,6 +50,9 @@ public static class Scenes
             new GameObject("CameraUI", typeof(Camera), typeof(WidgetScreenshotUGUI)) { tag = "CameraUI" };
         });
     }
+
+    // The start ends when the menu scene has replaced the splash and its loading view.
+    public static bool MenuIsUp() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == LoadLvls.MainMenuLevelName;
 
     // The splash scene's end hands on to the menu through the loading view, as a button or animation event wired to LoadLvls.Load would.
     public static void Start()
@@ -142,5 +148,35 @@ public static class Scenes
                 background.SetValue(component, HiddenChild(screen.transform, background.Name));
         }
         controller.AddComponent<ScreenController>();
+        Tabs(controller.GetComponentInChildren<ClubManagementView>(true), ("_bagStatsTabToggle", nameof(ClubManagementView.OnBagStatsTabToggle)), ("_manageBagToggle", null));
+        var history = controller.GetComponentInChildren<SessionHistoryView>(true);
+        Tabs(history, ("_practiceToggle", nameof(SessionHistoryView.OnPracticeTabToggle)),
+            ("_challengesToggle", nameof(SessionHistoryView.OnChallengesTabToggle)), ("_gameImprovementToggle", nameof(SessionHistoryView.OnGameImprovementsTabToggle)));
+        // A page of the session history holds five rows.
+        typeof(SessionHistoryView).GetField("_historyItems", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(history,
+            Enumerable.Range(1, 5).Select(row => Child(history.transform, "_historyItem" + row).AddComponent<SessionHistoryItem>()).ToArray());
+    }
+
+    private static GameObject Child(Transform parent, string name)
+    {
+        var child = new GameObject(name);
+        child.transform.SetParent(parent, false);
+        return child;
+    }
+
+    // A screen's tab toggles: one toggle group (the first tab on), each toggle wired to the screen's handler for it.
+    private static void Tabs(Component screen, params (string toggle, string handler)[] tabs)
+    {
+        var group = screen.gameObject.AddComponent<UnityEngine.UI.ToggleGroup>();
+        foreach (var (field, handler) in tabs)
+        {
+            var toggle = new GameObject(field, typeof(UnityEngine.UI.Image), typeof(UnityEngine.UI.Toggle)).GetComponent<UnityEngine.UI.Toggle>();
+            toggle.transform.SetParent(screen.transform, false);
+            toggle.isOn = field == tabs[0].toggle;
+            toggle.group = group;
+            if (handler != null)
+                toggle.onValueChanged.AddListener((UnityEngine.Events.UnityAction<bool>)Delegate.CreateDelegate(typeof(UnityEngine.Events.UnityAction<bool>), screen, handler));
+            screen.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(screen, toggle);
+        }
     }
 }

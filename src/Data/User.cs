@@ -64,7 +64,17 @@ namespace Data
         /// </summary>
         public string Action { get; set; }
 
-        public UserSettings Settings { get; internal set; } = new UserSettings();
+        private UserSettings _settings;
+
+        public UserSettings Settings
+        {
+            get { return _settings ?? (Settings = new UserSettings()); }
+            internal set
+            {
+                _settings = value;
+                _settings.Owner = this;
+            }
+        }
 
         [DataColumn("settings")]
         private string SettingsJson
@@ -156,11 +166,27 @@ namespace Data
             public void SetUserColor(string dalviRelId, Color color)
             {
                 _userColors[dalviRelId] = color;
+                Save();
             }
 
             public void ClearUserColor(string dalviRelId)
             {
                 _userColors.Remove(dalviRelId);
+                Save();
+            }
+
+            /// <summary>
+            /// The user whose settings these are; a colour change is saved with that user, here and on the server.
+            /// </summary>
+            [JsonIgnore]
+            internal User Owner { get; set; }
+
+            private void Save()
+            {
+                if (Owner != null)
+                {
+                    LoginManager.UpdateUser(Owner);
+                }
             }
 
             /// <summary>

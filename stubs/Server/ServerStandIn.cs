@@ -32,6 +32,21 @@ namespace GameServer
         private static readonly Dictionary<string, Account> _sessions = new Dictionary<string, Account>();
         private static HttpListener _listener;
         private static int _nextBagOrClubId;
+        private static readonly List<(string Esn, byte[] Zip)> _receivedLogs = new List<(string, byte[])>();
+
+        /// <summary>
+        /// The log archives the game sent (SendLogs), with the device's serial number.
+        /// </summary>
+        public static IReadOnlyList<(string Esn, byte[] Zip)> ReceivedLogs
+        {
+            get
+            {
+                lock (_gate)
+                {
+                    return _receivedLogs.ToArray();
+                }
+            }
+        }
 
         /// <summary>
         /// Starts a server with no accounts on http://127.0.0.1:port/ (stopping one started before).
@@ -43,6 +58,7 @@ namespace GameServer
             {
                 _accounts.Clear();
                 _sessions.Clear();
+                _receivedLogs.Clear();
                 _nextBagOrClubId = 1;
             }
             var listener = new HttpListener();
@@ -181,6 +197,9 @@ namespace GameServer
                     // The game's own version is the latest.
                     return Success(new JsonObject { ["version"] = form["v"] });
                 case "SendLogs":
+                    byte[] zip = Convert.FromBase64String(form["logzip"] ?? string.Empty);
+                    _receivedLogs.Add((form["esn"], zip));
+                    Console.WriteLine("Received logs from " + form["esn"] + ": " + zip.Length + " bytes");
                     return Success(new JsonObject());
             }
             Account account = form["session"] != null && _sessions.TryGetValue(form["session"], out Account found) ? found : null;

@@ -15,6 +15,7 @@ public static class GameRunner
             Player.LoadScene(LoadLvls.GameLevelName);
         }, "game TYPE             (tests) load the game scene for a game type (Practice, LongDrive, BagMapping, ...)");
         Scenes.Start();
-        Player.Run(Console.In, 5f);
+        Player.Until(Scenes.MenuIsUp, 10f);
+        Player.Run(Console.In, 0f);
     }
 }

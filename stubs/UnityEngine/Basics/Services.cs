@@ -295,6 +295,14 @@ namespace UnityEngine
 
         public static Object Load(string path) => Load(path, typeof(Object));
 
+        // The asset a scene's field of this ScriptableObject class points at: the one in Resources named after the class, if any.
+        internal static Object FindAssetOf(Type type)
+        {
+            var root = Root();
+            var file = root == null ? null : Directory.EnumerateFiles(root, type.Name + ".json", SearchOption.AllDirectories).FirstOrDefault();
+            return file == null ? null : Load(Path.ChangeExtension(Path.GetRelativePath(root, file), null), type);
+        }
+
         public static T Load<T>(string path) where T : Object => Load(path, typeof(T)) as T;
 
         public static Object Load(string path, Type systemTypeInstance)

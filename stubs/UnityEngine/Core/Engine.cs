@@ -725,7 +725,7 @@ namespace UnityEngine
                 return child.AddComponent(type);
             }
             if (typeof(ScriptableObject).IsAssignableFrom(type))
-                return type.IsAbstract ? null : ScriptableObject.CreateInstance(type);
+                return type.IsAbstract ? null : Resources.FindAssetOf(type) ?? ScriptableObject.CreateInstance(type);
             if (typeof(Object).IsAssignableFrom(type))
                 return type.IsAbstract || type.GetConstructor(Type.EmptyTypes) == null ? null : Named((Object)Activator.CreateInstance(type), name);
             if (type == typeof(string))

@@ -68,6 +68,14 @@ namespace EnginePlayer
             }
         }
 
+        // Runs frames until ready() holds (at most maxSeconds of game time), then settles as after a command.
+        public static void Until(Func<bool> ready, float maxSeconds)
+        {
+            for (float waited = 0f; !ready() && waited < maxSeconds && !QuitRequested; waited += FrameTime)
+                Engine.Step(FrameTime);
+            Seconds(SettleSeconds);
+        }
+
         public static void Key(KeyCode key)
         {
             Input.Down.Add(key);
@@ -76,11 +84,15 @@ namespace EnginePlayer
 
         // ---- finding objects ----
 
+        // The names from the root down; the second and later of several siblings with one name are NAME#2, NAME#3, ...
         public static string PathOf(GameObject go)
         {
             var parts = new List<string>();
             for (Transform t = go.transform; t != null; t = t.parent)
-                parts.Insert(0, t.name);
+            {
+                int same = t.parent == null ? 0 : t.parent.children.TakeWhile(c => c != t).Count(c => c.name == t.name);
+                parts.Insert(0, same == 0 ? t.name : t.name + "#" + (same + 1));
+            }
             return string.Join("/", parts);
         }
 
