@@ -39,10 +39,13 @@ public static class Scenes
             canvas.gameObject.AddComponent<LoadLvls>();
             Root<MainMenuUIController>();
             Root<MainMenuCompositionRoot>();
+            // The camera that drag handlers turn pointer positions into world positions with.
+            new GameObject("Main Camera", typeof(Camera)) { tag = "MainCamera" };
         });
         Player.RegisterScene(LoadLvls.GameLevelName, () =>
         {
-            ScreensUnder(Canvas(), GameActiveScreens);
+            Transform screens = ScreensUnder(Canvas(), GameActiveScreens);
+            ClubPanel(screens.GetComponentInChildren<ClubSelectionPopup>(true), screens.GetComponentInChildren<ClubSelectionPanel>(true));
             Root<GameSceneUIController>();
             Root<GameSceneCompositionRoot>();
             // The tee the ball is hit from (where CBallFlightManager tees it) and the UI camera that screenshots the results.
@@ -122,7 +125,7 @@ public static class Scenes
     }
 
     // The screen stack: one hidden child per concrete screen class of the game.
-    private static void ScreensUnder(Transform canvas, string[] activeScreens)
+    private static Transform ScreensUnder(Transform canvas, string[] activeScreens)
     {
         var controller = new GameObject(nameof(ScreenController));
         controller.transform.SetParent(canvas, false);
@@ -149,12 +152,67 @@ public static class Scenes
         }
         controller.AddComponent<ScreenController>();
         Tabs(controller.GetComponentInChildren<ClubManagementView>(true), ("_bagStatsTabToggle", nameof(ClubManagementView.OnBagStatsTabToggle)), ("_manageBagToggle", null));
+        BagOf(controller.GetComponentInChildren<ClubManagementView>(true));
         var history = controller.GetComponentInChildren<SessionHistoryView>(true);
         Tabs(history, ("_practiceToggle", nameof(SessionHistoryView.OnPracticeTabToggle)),
             ("_challengesToggle", nameof(SessionHistoryView.OnChallengesTabToggle)), ("_gameImprovementToggle", nameof(SessionHistoryView.OnGameImprovementsTabToggle)));
         // A page of the session history holds five rows.
         typeof(SessionHistoryView).GetField("_historyItems", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(history,
             Enumerable.Range(1, 5).Select(row => Child(history.transform, "_historyItem" + row).AddComponent<SessionHistoryItem>()).ToArray());
+        return controller.transform;
+    }
+
+    // The bag's stats, a row per club; the bag editor: fourteen bag cells (each a drop target that can be dragged from), and the scroll view of the
+    // user's other clubs, whose items (copies of a hidden template) are dragged by the scroll view's drag handler.
+    private static void BagOf(ClubManagementView clubs)
+    {
+        const BindingFlags fields = BindingFlags.Instance | BindingFlags.NonPublic;
+        var stats = Child(clubs.transform, "_statsView").AddComponent<Origin.BagStatsView>();
+        typeof(ClubManagementView).GetField("_statsView", fields).SetValue(clubs, stats);
+        GameObject statsContent = Child(stats.transform, "_clubsContent");
+        typeof(Origin.BagStatsView).GetField("_clubsContent", fields).SetValue(stats, statsContent);
+        typeof(Origin.BagStatsView).GetField("_clubStatItems", fields).SetValue(stats,
+            Enumerable.Range(1, UserBag.MaxClubs).Select(row => Child(statsContent.transform, "_clubStatItem" + row).AddComponent<ClubStatItemView>()).ToArray());
+        var bag = Child(clubs.transform, "_manageBagView").AddComponent<ManageBagView>();
+        bag.gameObject.SetActive(false);
+        typeof(ClubManagementView).GetField("_manageBagView", fields).SetValue(clubs, bag);
+        var cells = Enumerable.Range(1, UserBag.MaxClubs).Select(cell =>
+        {
+            var handler = Child(bag.transform, "_clubBagItem" + cell).AddComponent<Origin.ClubItemDragHandler>();
+            typeof(Origin.ClubBagItemView).GetField("cellNumber", fields).SetValue(handler.GetComponent<Origin.ClubBagItemView>(), cell);
+            return handler;
+        }).ToArray();
+        typeof(ManageBagView).GetField("_clubBagItems", fields).SetValue(bag, cells.Select(c => c.GetComponent<Origin.ClubBagItemView>()).ToArray());
+        typeof(ManageBagView).GetField("_clubItemHandlers", fields).SetValue(bag, cells);
+        GameObject scroll = Child(bag.transform, "_scrollItemsContainer");
+        var scrollRect = scroll.AddComponent<UnityEngine.UI.ScrollRect>();
+        scroll.AddComponent<UnityEngine.UI.HorizontalLayoutGroup>();
+        scrollRect.content = (RectTransform)scroll.transform;
+        var container = scroll.AddComponent<ClubItemsContainer>();
+        GameObject template = Child(scroll.transform, "_clubScrollItemPrefab");
+        template.SetActive(false);
+        typeof(ClubItemsContainer).GetField("_scroll", fields).SetValue(container, scrollRect);
+        typeof(ClubItemsContainer).GetField("_clubScrollItemPrefab", fields).SetValue(container, template.AddComponent<ClubScrollItemView>());
+        typeof(ManageBagView).GetField("_scrollItemsContainer", fields).SetValue(bag, container);
+        typeof(ManageBagView).GetField("_scrollViewHandler", fields).SetValue(bag, scroll.AddComponent<ScrollViewClubDragHandler>());
+    }
+
+    // The club selection popup holds the club panel: a button per club of the catalogue and one per cell of the user's bag.
+    private static void ClubPanel(ClubSelectionPopup popup, ClubSelectionPanel panel)
+    {
+        panel.transform.SetParent(popup.transform, false);
+        panel.gameObject.SetActive(true);
+        ClubButton[] Buttons(string field, int count)
+        {
+            ClubButton[] buttons = Enumerable.Range(1, count).Select(i => Child(panel.transform, field + i).AddComponent<ClubButton>()).ToArray();
+            typeof(ClubSelectionPanel).GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(panel, buttons);
+            return buttons;
+        }
+        Buttons("_woodClubButtons", Club.WoodInfos.Count);
+        Buttons("_hybridClubButtons", Club.HybridInfos.Count);
+        Buttons("_ironClubButtons", Club.IronInfos.Count);
+        Buttons("_wedgeClubButtons", Club.WedgeInfos.Count);
+        Buttons("_userClubButtons", UserBag.MaxClubs);
     }
 
     private static GameObject Child(Transform parent, string name)

@@ -72,15 +72,12 @@ public static class DatabaseManager
     }
 
     /// <summary>
-    /// Rewrites the entry's stored row; an entry that was never stored stays unstored.
+    /// Writes the entry's row, also for an entry made with GetInstance and not stored yet (a bag
+    /// merged from the server on a new device is first stored by the sync's updates).
     /// </summary>
     public static void Update<T>(T entry) where T : DataEntry
     {
-        var table = DataEntry.GetTable(entry.GetType());
-        var columns = table.Columns.Where(c => c != table.Key).ToList();
-        Execute("UPDATE [" + table.Name + "] SET " + string.Join(", ", columns.Select((c, i) => "[" + c.Name + "] = @p" + (i + 1)))
-                + " WHERE [" + table.Key.Name + "] = @p0",
-            new[] { table.Key.Read(entry) }.Concat(columns.Select(c => c.Read(entry))).ToArray());
+        InsertOrUpdate(entry);
     }
 
     /// <summary>

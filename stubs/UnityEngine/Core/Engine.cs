@@ -638,6 +638,9 @@ namespace UnityEngine
 
         private static Component filling;
 
+        // The class of the script whose field each part of the game's own was made for.
+        private static readonly Dictionary<Component, Type> madeFor = new Dictionary<Component, Type>(ReferenceEqualityComparer.Instance);
+
         private static void FillFields(Component c)
         {
             filling = c;
@@ -692,8 +695,10 @@ namespace UnityEngine
                     return beside;
                 if (!asset && !IsEngineType(type))
                 {
-                    // The scene holds one object of a project class; every field of that class points at it.
-                    Component existing = deferred?.FirstOrDefault(x => !x.destroyed && !x.owner.isAsset && type.IsInstanceOfType(x) && !ReferenceEquals(x, filling));
+                    // The scene holds one object of a project class; every field of that class points at it, except that each of
+                    // several objects of one class (the rows or cells of a list) has its own parts.
+                    Component existing = deferred?.FirstOrDefault(x => !x.destroyed && !x.owner.isAsset && type.IsInstanceOfType(x) && !ReferenceEquals(x, filling)
+                        && !(madeFor.TryGetValue(x, out Type maker) && maker == filling?.GetType()));
                     if (existing != null)
                         return existing;
                 }
@@ -722,7 +727,10 @@ namespace UnityEngine
                 // always-on parts are saved on.
                 if (!IsEngineType(type) && !asset && (Companions(type) != null && selfShown.Contains(type) || shownFields.Contains(field)))
                     child.activeFlag = false;
-                return child.AddComponent(type);
+                Component part = child.AddComponent(type);
+                if (filling != null)
+                    madeFor[part] = filling.GetType();
+                return part;
             }
             if (typeof(ScriptableObject).IsAssignableFrom(type))
                 return type.IsAbstract ? null : Resources.FindAssetOf(type) ?? ScriptableObject.CreateInstance(type);

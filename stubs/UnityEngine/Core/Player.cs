@@ -131,6 +131,61 @@ namespace EnginePlayer
             Engine.EndCommand();
         }
 
+        // Presses the pointer on FROM, holds it, drags it onto TO and releases it there, as a mouse drag does: the pointer
+        // enters and leaves the objects on its way, and the drag handler above FROM gets begin, drag and end.
+        public static void Drag(string from, string to)
+        {
+            GameObject source = Find(from), target = Find(to);
+            foreach (var (path, go) in new[] { (from, source), (to, target) })
+                if (!go.activeInHierarchy)
+                    throw new InvalidOperationException(path + " is not active");
+            var data = new PointerEventData(EventSystem.current) { position = Vector2.zero, pointerEnter = source, pointerPress = source };
+            Execute<IPointerEnterHandler>(source, h => h.OnPointerEnter(data), true);
+            Execute<IPointerDownHandler>(source, h => h.OnPointerDown(data));
+            Seconds(0.5f);
+            GameObject dragged = Handler<IDragHandler>(source);
+            data.pointerDrag = dragged;
+            if (dragged != null)
+                Execute<IBeginDragHandler>(dragged, h => h.OnBeginDrag(data));
+            var left = Above(source).Except(Above(target)).ToList();
+            var entered = Above(target).Except(Above(source)).Reverse().ToList();
+            data.position = new Vector2(1f, 1f);
+            foreach (GameObject go in left)
+                Execute<IPointerExitHandler>(go, h => h.OnPointerExit(data), true);
+            data.pointerEnter = target;
+            foreach (GameObject go in entered)
+                Execute<IPointerEnterHandler>(go, h => h.OnPointerEnter(data), true);
+            if (dragged != null)
+                Execute<IDragHandler>(dragged, h => h.OnDrag(data));
+            Frames(1);
+            Execute<IPointerUpHandler>(source, h => h.OnPointerUp(data));
+            if (dragged != null)
+                Execute<IEndDragHandler>(dragged, h => h.OnEndDrag(data));
+            Engine.EndCommand();
+        }
+
+        private static IEnumerable<GameObject> Above(GameObject go)
+        {
+            for (Transform t = go.transform; t != null; t = t.parent)
+                yield return t.gameObject;
+        }
+
+        private static GameObject Handler<T>(GameObject target) =>
+            Above(target).FirstOrDefault(go => go.GetComponents<T>().Any(h => !(h is Behaviour b) || b.isActiveAndEnabled));
+
+        private static void Execute<T>(GameObject target, Action<T> call, bool onlyThis)
+        {
+            foreach (T handler in target.GetComponents<T>().Where(h => !(h is Behaviour b) || b.isActiveAndEnabled).ToArray())
+                try
+                {
+                    call(handler);
+                }
+                catch (Exception e)
+                {
+                    Engine.Report(e);
+                }
+        }
+
         private static void Execute<T>(GameObject target, Action<T> call)
         {
             for (Transform t = target.transform; t != null; t = t.parent)
@@ -339,6 +394,9 @@ namespace EnginePlayer
                     if (result != null)
                         Output.WriteLine(result);
                     return true;
+                case "drag":
+                    Drag(first, second);
+                    return true;
                 case "key":
                     Key((KeyCode)Enum.Parse(typeof(KeyCode), rest, true));
                     return true;
@@ -369,6 +427,7 @@ namespace EnginePlayer
             sb.AppendLine("type PATH TEXT        type TEXT into an input field and end the edit");
             sb.AppendLine("pick PATH OPTION      pick an option (its text or index) in a dropdown");
             sb.AppendLine("press TYPE.METHOD ARGS  call a public handler of a scene component, as a wired button does");
+            sb.AppendLine("drag FROM TO          press the pointer on FROM, drag it onto TO and release it there");
             sb.AppendLine("key NAME              press a key (Escape, Tab) for one frame");
             sb.AppendLine("frames N | seconds T  run frames");
             sb.AppendLine("show                  list the active screens with their texts and controls");
