@@ -45,8 +45,18 @@ public static class Scenes
         Player.RegisterScene(LoadLvls.GameLevelName, () =>
         {
             Transform screens = ScreensUnder(Canvas(), GameActiveScreens);
-            ClubPanel(screens.GetComponentInChildren<ClubSelectionPopup>(true), screens.GetComponentInChildren<ClubSelectionPanel>(true));
-            Root<GameSceneUIController>();
+            var ui = Root<GameSceneUIController>();
+            ClubPanels(screens.GetComponentInChildren<ClubSelectionPanel>(true), screens.GetComponentInChildren<ClubSelectionPopup>(true), ui);
+            // The improvement setups: a club choice per club a setup can hold, a swing choice per swing of the wedge matrix.
+            Items<ClubSelectionDropdown>(screens.GetComponentInChildren<BagMappingSetupView>(true), "_clubsPopups", 13);
+            Items<ClubSelectionDropdown>(screens.GetComponentInChildren<WedgeMatrixSetupView>(true), "_clubsPopups", 4);
+            Items<SwingSelectionDropdown>(screens.GetComponentInChildren<WedgeMatrixSetupView>(true), "_swingsPopups", 4);
+            WedgeMatrix(screens.GetComponentInChildren<WedgeMatrixResultsView>(true));
+            // The skills assessment's final overview: a table row per target.
+            var performance = screens.GetComponentInChildren<SkillAssessmentPerformanceView>(true);
+            var overview = Child(performance.transform, "_finalOverview").AddComponent<SAPerformanceOverview>();
+            typeof(SkillAssessmentPerformanceView).GetField("_finalOverview", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(performance, overview);
+            Items<SAFinalScreenTargetTableRow>(overview, "_shotInfos", 5);
             Root<GameSceneCompositionRoot>();
             // The tee the ball is hit from (where CBallFlightManager tees it) and the UI camera that screenshots the results.
             new GameObject("Tee") { tag = "Tee" }.transform.position = new Vector3(118.5399f, 0f, 0f);
@@ -197,22 +207,65 @@ public static class Scenes
         typeof(ManageBagView).GetField("_scrollViewHandler", fields).SetValue(bag, scroll.AddComponent<ScrollViewClubDragHandler>());
     }
 
-    // The club selection popup holds the club panel: a button per club of the catalogue and one per cell of the user's bag.
-    private static void ClubPanel(ClubSelectionPopup popup, ClubSelectionPanel panel)
+    // Two club panels, each a button per club of the catalogue and one per cell of the user's bag: the one the setups'
+    // club choices show on its own, and the one inside the club selection popup of the HUD's club button.
+    private static void ClubPanels(ClubSelectionPanel panel, ClubSelectionPopup popup, GameSceneUIController ui)
     {
-        panel.transform.SetParent(popup.transform, false);
-        panel.gameObject.SetActive(true);
-        ClubButton[] Buttons(string field, int count)
+        ClubButtons(panel);
+        var inPopup = Child(popup.transform, nameof(ClubSelectionPanel)).AddComponent<ClubSelectionPanel>();
+        ClubButtons(inPopup);
+        var manager = Child(ui.transform, "_clubPopUpManager").AddComponent<ClubPopUpManager>();
+        typeof(ClubPopUpManager).GetField("_clubSelectionPanel", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(manager, inPopup);
+        typeof(GameSceneUIController).GetField("_clubPopUpManager", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(ui, manager);
+    }
+
+    private static void ClubButtons(ClubSelectionPanel panel)
+    {
+        Items<ClubButton>(panel, "_woodClubButtons", Club.WoodInfos.Count);
+        Items<ClubButton>(panel, "_hybridClubButtons", Club.HybridInfos.Count);
+        Items<ClubButton>(panel, "_ironClubButtons", Club.IronInfos.Count);
+        Items<ClubButton>(panel, "_wedgeClubButtons", Club.WedgeInfos.Count);
+        Items<ClubButton>(panel, "_userClubButtons", UserBag.MaxClubs);
+    }
+
+    // The wedge matrix's overall results: a row per club (its name, a value and a bar per swing) and the distance axis.
+    private static void WedgeMatrix(WedgeMatrixResultsView results)
+    {
+        const BindingFlags fields = BindingFlags.Instance | BindingFlags.NonPublic;
+        var overall = Child(results.transform, "_overallResults").AddComponent<WedgeMatrixOverallResultsView>();
+        typeof(WedgeMatrixResultsView).GetField("_overallResults", fields).SetValue(results, overall);
+        SwingTypes[] swings = { SwingTypes.OneQuarter, SwingTypes.Half, SwingTypes.ThreeQuarters, SwingTypes.Full };
+        var clubs = new System.Collections.Generic.List<UnityEngine.UI.Text>();
+        var rows = new System.Collections.Generic.List<WMClubSwingData>();
+        var graphs = new System.Collections.Generic.List<WMClubGraph>();
+        for (int club = 1; club <= 4; club++)
         {
-            ClubButton[] buttons = Enumerable.Range(1, count).Select(i => Child(panel.transform, field + i).AddComponent<ClubButton>()).ToArray();
-            typeof(ClubSelectionPanel).GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(panel, buttons);
-            return buttons;
+            Transform row = Child(overall.transform, "_club" + club).transform;
+            clubs.Add(row.gameObject.AddComponent<UnityEngine.UI.Text>());
+            rows.Add(new WMClubSwingData
+            {
+                Swings = swings.Select(swing => new WMSwingData { Type = swing, Value = Child(Child(row, swing.ToString()).transform, "Value").AddComponent<UnityEngine.UI.Text>() }).ToList()
+            });
+            Transform graph = Child(overall.transform, "_clubGraph" + club).transform;
+            UnityEngine.UI.Slider Bar(string name) => Child(graph, name).AddComponent<UnityEngine.UI.Slider>();
+            graphs.Add(new WMClubGraph
+            {
+                OneQuarterSwingSlider = Bar("OneQuarter"), HalfSwingSlider = Bar("Half"), ThreeQuartersSwingSlider = Bar("ThreeQuarters"),
+                FullSwingSlider = Bar("Full"), ClubName = Child(graph, "ClubName").AddComponent<UnityEngine.UI.Text>()
+            });
         }
-        Buttons("_woodClubButtons", Club.WoodInfos.Count);
-        Buttons("_hybridClubButtons", Club.HybridInfos.Count);
-        Buttons("_ironClubButtons", Club.IronInfos.Count);
-        Buttons("_wedgeClubButtons", Club.WedgeInfos.Count);
-        Buttons("_userClubButtons", UserBag.MaxClubs);
+        typeof(WedgeMatrixOverallResultsView).GetField("_clubs", fields).SetValue(overall, clubs);
+        typeof(WedgeMatrixOverallResultsView).GetField("_clubSwings", fields).SetValue(overall, rows);
+        typeof(WedgeMatrixOverallResultsView).GetField("_clubGraphs", fields).SetValue(overall, graphs);
+        Items<UnityEngine.UI.Text>(overall, "_axises", 5);
+    }
+
+    // COUNT children of the owner, each with a T, in the owner's array field.
+    private static T[] Items<T>(Component owner, string field, int count) where T : Component
+    {
+        T[] items = Enumerable.Range(1, count).Select(i => Child(owner.transform, field + i).AddComponent<T>()).ToArray();
+        owner.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(owner, items);
+        return items;
     }
 
     private static GameObject Child(Transform parent, string name)

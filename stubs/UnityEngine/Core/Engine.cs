@@ -604,6 +604,7 @@ namespace UnityEngine
                 DestroyNow(go);
             ActiveScene = name;
             deferred = new List<Component>();
+            listItems = null;
             try
             {
                 Scenes[index].build();
@@ -637,6 +638,27 @@ namespace UnityEngine
         }
 
         private static Component filling;
+
+        // A part made for a screen (a class with a Show that switches it on) is that screen's own.
+        private static bool IsScreenPart(Type maker) => Companions(maker) != null && selfShown.Contains(maker);
+
+        // The components that are items of a list or array field in the scene (rows, cells): each is its own.
+        private static HashSet<Component> listItems;
+
+        private static HashSet<Component> ListItems()
+        {
+            if (listItems != null)
+                return listItems;
+            listItems = new HashSet<Component>(ReferenceEqualityComparer.Instance);
+            foreach (Component c in deferred.ToArray())
+                for (Type t = c.GetType(); t != null && !IsEngineType(t); t = t.BaseType)
+                    foreach (FieldInfo f in t.GetFields(InstanceMembers | BindingFlags.DeclaredOnly))
+                        if (f.GetValue(c) is IEnumerable items && !(items is string) && !(items is Component))
+                            foreach (object item in items)
+                                if (item is Component member)
+                                    listItems.Add(member);
+            return listItems;
+        }
 
         // The class of the script whose field each part of the game's own was made for.
         private static readonly Dictionary<Component, Type> madeFor = new Dictionary<Component, Type>(ReferenceEqualityComparer.Instance);
@@ -683,6 +705,7 @@ namespace UnityEngine
             if (type == typeof(GameObject))
             {
                 GameObject made = NewChild(name, owner, asset);
+                ChildrenRead(made, field, asset);
                 if (template)
                     made.activeFlag = false;
                 return made;
@@ -698,7 +721,7 @@ namespace UnityEngine
                     // The scene holds one object of a project class; every field of that class points at it, except that each of
                     // several objects of one class (the rows or cells of a list) has its own parts.
                     Component existing = deferred?.FirstOrDefault(x => !x.destroyed && !x.owner.isAsset && type.IsInstanceOfType(x) && !ReferenceEquals(x, filling)
-                        && !(madeFor.TryGetValue(x, out Type maker) && maker == filling?.GetType()));
+                        && !(madeFor.TryGetValue(x, out Type maker) && (maker == filling?.GetType() || IsScreenPart(maker))) && !ListItems().Contains(x));
                     if (existing != null)
                         return existing;
                 }
@@ -707,17 +730,9 @@ namespace UnityEngine
                 GameObject child = NewChild(name, owner, asset);
                 if (template)
                     child.activeFlag = false;
+                ChildrenRead(child, field, asset);
                 if (typeof(Transform).IsAssignableFrom(type))
-                {
-                    if (field != null && childFields.TryGetValue(field, out SortedDictionary<int, Type> children))
-                        for (int i = 0; i <= children.Keys.Max(); i++)
-                        {
-                            GameObject made = NewChild(i.ToString(), child, asset);
-                            if (children.TryGetValue(i, out Type component) && component != null)
-                                made.AddComponent(component);
-                        }
                     return child.transform;
-                }
                 // Unity's default controls carry an Image on their root, and a button a Text child for its label.
                 if (typeof(UnityEngine.UI.Selectable).IsAssignableFrom(type) && IsEngineType(type))
                     child.AddComponent<UnityEngine.UI.Image>();
@@ -751,6 +766,19 @@ namespace UnityEngine
                 return value;
             }
             return null;
+        }
+
+        // The children that the scripts read from the object in this field with GetChild(N), with the components they take.
+        private static void ChildrenRead(GameObject made, FieldInfo field, bool asset)
+        {
+            if (field == null || !childFields.TryGetValue(field, out SortedDictionary<int, Type> children))
+                return;
+            for (int i = 0; i <= children.Keys.Max(); i++)
+            {
+                GameObject child = NewChild(i.ToString(), made, asset);
+                if (children.TryGetValue(i, out Type component) && component != null)
+                    child.AddComponent(component);
+            }
         }
 
         private static Object Named(Object o, string name)
