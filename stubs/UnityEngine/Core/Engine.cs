@@ -639,7 +639,7 @@ namespace UnityEngine
 
         private static Component filling;
 
-        // A part made for a screen (a class with a Show that switches it on) is that screen's own.
+        // A part made for a screen (a class with a Show that switches it on) is that screen's own: another screen gets its own.
         private static bool IsScreenPart(Type maker) => Companions(maker) != null && selfShown.Contains(maker);
 
         // The components that are items of a list or array field in the scene (rows, cells): each is its own.
@@ -721,7 +721,8 @@ namespace UnityEngine
                     // The scene holds one object of a project class; every field of that class points at it, except that each of
                     // several objects of one class (the rows or cells of a list) has its own parts.
                     Component existing = deferred?.FirstOrDefault(x => !x.destroyed && !x.owner.isAsset && type.IsInstanceOfType(x) && !ReferenceEquals(x, filling)
-                        && !(madeFor.TryGetValue(x, out Type maker) && (maker == filling?.GetType() || IsScreenPart(maker))) && !ListItems().Contains(x));
+                        && !(madeFor.TryGetValue(x, out Type maker) && (maker == filling?.GetType() || IsScreenPart(maker) && filling != null && IsScreenPart(filling.GetType())))
+                        && !ListItems().Contains(x));
                     if (existing != null)
                         return existing;
                 }
