@@ -61,8 +61,34 @@ public static class Scenes
             // The tee the ball is hit from (where CBallFlightManager tees it) and the UI camera that screenshots the results.
             new GameObject("Tee") { tag = "Tee" }.transform.position = new Vector3(118.5399f, 0f, 0f);
             new GameObject("CameraUI", typeof(Camera), typeof(WidgetScreenshotUGUI)) { tag = "CameraUI" };
+        }, () =>
+        {
+            const BindingFlags fields = BindingFlags.Instance | BindingFlags.NonPublic;
+            // Distance sliders keep their saved range until their Start sets it again, and their two buttons' triggers:
+            // pointer down, then pointer up.
+            foreach (DistanceSlider slider in All<DistanceSlider>())
+            {
+                slider.minValue = 10f;
+                slider.maxValue = 300f;
+                foreach (string button in new[] { "_decreaseEventTrigger", "_increaseEventTrigger" })
+                {
+                    var trigger = (UnityEngine.EventSystems.EventTrigger)typeof(DistanceSlider).GetField(button, fields).GetValue(slider);
+                    trigger.triggers.Add(new UnityEngine.EventSystems.EventTrigger.Entry { eventID = UnityEngine.EventSystems.EventTriggerType.PointerDown });
+                    trigger.triggers.Add(new UnityEngine.EventSystems.EventTrigger.Entry { eventID = UnityEngine.EventSystems.EventTriggerType.PointerUp });
+                }
+            }
+            // The practice area's offline panel: a target picture per green.
+            foreach (OfflinePanelTargetView panel in All<OfflinePanelTargetView>())
+                typeof(OfflinePanelTargetView).GetField("_targetSprites", fields).SetValue(panel,
+                    Enum.GetValues(typeof(PracticeAreaFieldType)).Cast<object>().Select(green => (RectTransform)Child(panel.transform, green.ToString()).transform).ToArray());
         });
     }
+
+    // The root objects placed for the scenes; those of the scenes unloaded since are gone.
+    private static readonly System.Collections.Generic.List<GameObject> Roots = new System.Collections.Generic.List<GameObject>();
+
+    // Every component of the class in the loaded scene, switched on or off.
+    private static T[] All<T>() where T : Component => Roots.Where(root => root).SelectMany(root => root.GetComponentsInChildren<T>(true)).ToArray();
 
     // The start ends when the menu scene has replaced the splash and its loading view.
     public static bool MenuIsUp() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == LoadLvls.MainMenuLevelName;
@@ -126,11 +152,17 @@ public static class Scenes
         return child;
     }
 
-    private static T Root<T>() where T : Component => new GameObject(typeof(T).Name).AddComponent<T>();
+    private static T Root<T>() where T : Component
+    {
+        var root = new GameObject(typeof(T).Name);
+        Roots.Add(root);
+        return root.AddComponent<T>();
+    }
 
     private static Transform Canvas()
     {
         var canvas = new GameObject("Canvas", typeof(Canvas)) { tag = "MainCanvas" };
+        Roots.Add(canvas);
         return canvas.transform;
     }
 

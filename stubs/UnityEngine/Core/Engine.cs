@@ -24,7 +24,7 @@ namespace UnityEngine
         private static List<Component> deferred;
 
 
-        internal static readonly List<(string name, Action build)> Scenes = new List<(string, Action)>();
+        internal static readonly List<(string name, Action build, Action filled)> Scenes = new List<(string, Action, Action)>();
         internal static readonly List<AsyncOperation> Loading = new List<AsyncOperation>();
         internal static readonly List<string> Errors = new List<string>();
         internal static string PendingScene;
@@ -610,6 +610,8 @@ namespace UnityEngine
                 Scenes[index].build();
                 for (int i = 0; i < deferred.Count && i < 20000; i++)
                     FillFields(deferred[i]);
+                // The values the scene file saved in the objects filled above.
+                Scenes[index].filled?.Invoke();
             }
             finally
             {

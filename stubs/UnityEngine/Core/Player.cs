@@ -33,10 +33,12 @@ namespace EnginePlayer
 
         public static bool QuitRequested => Application.QuitRequested;
 
-        public static void RegisterScene(string name, Action build)
+        // build places the scene's root objects; filled, if given, sets what the scene file saved in the objects the engine
+        // filled in afterwards (before any of them wakes).
+        public static void RegisterScene(string name, Action build, Action filled = null)
         {
             Engine.Scenes.RemoveAll(s => s.name == name);
-            Engine.Scenes.Add((name, build));
+            Engine.Scenes.Add((name, build, filled));
         }
 
         public static void AddCommand(string name, Action<string> run, string help) => extraCommands[name] = (run, help);
