@@ -77,6 +77,14 @@ public static class Scenes
                     trigger.triggers.Add(new UnityEngine.EventSystems.EventTrigger.Entry { eventID = UnityEngine.EventSystems.EventTriggerType.PointerUp });
                 }
             }
+            // The fairway's dog-leg target is one object: the one the field view shapes is the one the hit check reads.
+            foreach (GolfFieldFairwaysView field in All<GolfFieldFairwaysView>())
+            {
+                var dogTarget = (GameObject)typeof(GolfFieldFairwaysView).GetField("_dogTarget", fields).GetValue(field);
+                DogTargetHelper helper = dogTarget.GetComponent<DogTargetHelper>() ?? dogTarget.AddComponent<DogTargetHelper>();
+                foreach (GreensDetectService detect in All<GreensDetectService>())
+                    typeof(GreensDetectService).GetField("_dogTargetHelper", fields).SetValue(detect, helper);
+            }
             // The practice area's offline panel: a target picture per green.
             foreach (OfflinePanelTargetView panel in All<OfflinePanelTargetView>())
                 typeof(OfflinePanelTargetView).GetField("_targetSprites", fields).SetValue(panel,

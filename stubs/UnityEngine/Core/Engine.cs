@@ -718,9 +718,9 @@ namespace UnityEngine
                 Component beside = owner?.components.FirstOrDefault(x => !x.destroyed && type.IsInstanceOfType(x) && !(x is Transform));
                 if (beside != null && owner.components.Count(x => type.IsInstanceOfType(x)) == 1 && !ReferenceEquals(beside, filling))
                     return beside;
-                if (!asset && !IsEngineType(type))
+                if (!asset && !IsEngineType(type) && !typeof(UnityEngine.EventSystems.UIBehaviour).IsAssignableFrom(type))
                 {
-                    // The scene holds one object of a project class; every field of that class points at it, except that each of
+                    // The scene holds one object of a project class (not a control or graphic of the game's own, which each field has); every field of that class points at it, except that each of
                     // several objects of one class (the rows or cells of a list) has its own parts.
                     Component existing = deferred?.FirstOrDefault(x => !x.destroyed && !x.owner.isAsset && type.IsInstanceOfType(x) && !ReferenceEquals(x, filling)
                         && !(madeFor.TryGetValue(x, out Type maker) && (maker == filling?.GetType() || IsScreenPart(maker) && filling != null && IsScreenPart(filling.GetType())))

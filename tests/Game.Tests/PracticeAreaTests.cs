@@ -1,0 +1,69 @@
+using System;
+using System.IO;
+using Microsoft.Data.Sqlite;
+using Xunit;
+
+/// <summary>
+/// The practice area of the driving range: its settings button stays behind the membership check, and behind it
+/// greens and fairways judge typed shots.
+/// </summary>
+[Collection("Player")]
+public class PracticeAreaTests : IDisposable
+{
+    private const string Settings = "PracticeAreaSettingsView/";
+    private readonly int _port = HostRun.FreePort();
+
+    public PracticeAreaTests()
+    {
+        GameServer.ServerStandIn.Start(_port);
+    }
+
+    public void Dispose()
+    {
+        GameServer.ServerStandIn.Stop();
+    }
+
+    private HostRun SignedUp()
+    {
+        var run = new HostRun();
+        run.Settings["GAME_SERVER_URL"] = "http://127.0.0.1:" + _port;
+        run.Run(AccountTests.RegistrationLines("amy", "Secret123!"));
+        run.Program = "GameRunner.dll";
+        return run;
+    }
+
+    [Fact]
+    public void TheSettingsButtonShowsTheUpgradeWindowWithoutMembership()
+    {
+        string output = SignedUp().Run("game Practice", "click GameSceneUIController/_practiceAreaHudView/SettingsButton", "show");
+
+        Assert.Contains("UIData/Ui/Header = Membership Required", output);
+        Assert.DoesNotContain("[PracticeAreaSettingsView]", output);
+    }
+
+    [Fact]
+    public void FairwaysJudgeEachShotAndGreensStoreTheSlidersTargetDistance()
+    {
+        HostRun run = SignedUp();
+
+        string fairways = run.Run("game Practice", "press PracticeAreaSettingsView.Show", "click " + Settings + "_fairwaysButton",
+            "click " + Settings + "_fairwaySettings/_applyButton",
+            "shot ballSpeed=130 launchAngle=14 backSpin=3500 carry=190 height=28", "seconds 12",
+            "shot ballSpeed=130 launchAngle=14 backSpin=3500 carry=190 offline=40 height=28", "seconds 12", "show");
+        string greens = run.Run("game Practice", "press PracticeAreaSettingsView.Show", "click " + Settings + "_greensButton",
+            "click " + Settings + "_pgSettings/_applyButton", "shot ballSpeed=100 launchAngle=20 backSpin=7000 carry=150 height=25", "seconds 12", "show");
+
+        Assert.Contains("_practiceAreaHudView/HeaderLabel = Fairways", fairways);
+        Assert.Contains("_practiceAreaHudView/HitsLabel = 1", fairways);
+        Assert.Contains("_practiceAreaHudView/MissesLabel = 1", fairways);
+        Assert.Contains("_practiceAreaHudView/HeaderLabel = Practice Greens", greens);
+        Assert.Contains("_practiceAreaHudView/DistanceLabel = 155 yds", greens);
+        using (var connection = new SqliteConnection("Data Source=" + Path.Combine(run.DataPath, "Database.db") + ";Pooling=False"))
+        {
+            connection.Open();
+            SqliteCommand command = connection.CreateCommand();
+            command.CommandText = "select group_concat(challengeScoreDetail || ':' || targetDistance) from (select * from Shot order by id)";
+            Assert.Equal("1:0.0,0:0.0,0:155.0", (string)command.ExecuteScalar());
+        }
+    }
+}
