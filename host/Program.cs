@@ -85,6 +85,17 @@ public static class Scenes
                 foreach (GreensDetectService detect in All<GreensDetectService>())
                     typeof(GreensDetectService).GetField("_dogTargetHelper", fields).SetValue(detect, helper);
             }
+            // The practice area's performance rows: one for a fixed distance, one for a random range.
+            // Each row has an icon per green and per fairway.
+            void Icons(Component row, string field) => row.GetType().GetField(field, fields).SetValue(row,
+                Enum.GetValues(typeof(PracticeAreaFieldType)).Cast<object>().Select(target => Child(row.transform, field + target)).ToArray());
+            foreach (PerformanceView performance in All<PerformanceView>())
+            {
+                var row = ((GameObject)typeof(PerformanceView).GetField("_itemViewPrefab", fields).GetValue(performance)).AddComponent<PracticeAreaPerformanceItemView>();
+                Icons(row, "PGTargetIcons");
+                Icons(row, "FairwaysTargetIcons");
+                Icons(((GameObject)typeof(PerformanceView).GetField("_itemViewRandomPrefab", fields).GetValue(performance)).AddComponent<PracticeGreensPerformanceItemRandom>(), "PGTargetIcons");
+            }
             // The practice area's offline panel: a target picture per green.
             foreach (OfflinePanelTargetView panel in All<OfflinePanelTargetView>())
                 typeof(OfflinePanelTargetView).GetField("_targetSprites", fields).SetValue(panel,

@@ -42,28 +42,34 @@ public class PracticeAreaTests : IDisposable
     }
 
     [Fact]
-    public void FairwaysJudgeEachShotAndGreensStoreTheSlidersTargetDistance()
+    public void FairwaysJudgeShotsIntoThePerformanceAndGreensStoreTheSlidersTargetDistance()
     {
         HostRun run = SignedUp();
 
         string fairways = run.Run("game Practice", "press PracticeAreaSettingsView.Show", "click " + Settings + "_fairwaysButton",
             "click " + Settings + "_fairwaySettings/_applyButton",
             "shot ballSpeed=130 launchAngle=14 backSpin=3500 carry=190 height=28", "seconds 12",
-            "shot ballSpeed=130 launchAngle=14 backSpin=3500 carry=190 offline=40 height=28", "seconds 12", "show");
+            "shot ballSpeed=130 launchAngle=14 backSpin=3500 carry=190 offline=40 height=28", "seconds 12", "show",
+            "click GameSceneCompositionRoot/_replayDeleteView/_deleteButton", "press PracticeAreaSettingsView.Show", "click " + Settings + "_fairwaysButton",
+            "click " + Settings + "_fairwaySettings/_performanceToggle", "show");
         string greens = run.Run("game Practice", "press PracticeAreaSettingsView.Show", "click " + Settings + "_greensButton",
             "click " + Settings + "_pgSettings/_applyButton", "shot ballSpeed=100 launchAngle=20 backSpin=7000 carry=150 height=25", "seconds 12", "show");
 
-        Assert.Contains("_practiceAreaHudView/HeaderLabel = Fairways", fairways);
-        Assert.Contains("_practiceAreaHudView/HitsLabel = 1", fairways);
-        Assert.Contains("_practiceAreaHudView/MissesLabel = 1", fairways);
+        string[] shows = ("\n" + fairways).Split("\nscene ");
+        Assert.Contains("_practiceAreaHudView/HeaderLabel = Fairways", shows[1]);
+        Assert.Contains("_practiceAreaHudView/HitsLabel = 1", shows[1]);
+        Assert.Contains("_practiceAreaHudView/MissesLabel = 1", shows[1]);
+        // Deleting the missed shot leaves one hit in the running performance.
+        Assert.Contains("_performanceContent/_itemViewPrefab(Clone)/ShotsLabel = 1", shows[2]);
+        Assert.Contains("_performanceContent/_itemViewPrefab(Clone)/AccuracyLabel = 100", shows[2]);
         Assert.Contains("_practiceAreaHudView/HeaderLabel = Practice Greens", greens);
         Assert.Contains("_practiceAreaHudView/DistanceLabel = 155 yds", greens);
         using (var connection = new SqliteConnection("Data Source=" + Path.Combine(run.DataPath, "Database.db") + ";Pooling=False"))
         {
             connection.Open();
             SqliteCommand command = connection.CreateCommand();
-            command.CommandText = "select group_concat(challengeScoreDetail || ':' || targetDistance) from (select * from Shot order by id)";
-            Assert.Equal("1:0.0,0:0.0,0:155.0", (string)command.ExecuteScalar());
+            command.CommandText = "select group_concat(challengeScoreDetail || ':' || targetDistance) from (select * from Shot where isDeleted = 0 order by id)";
+            Assert.Equal("1:0.0,0:155.0", (string)command.ExecuteScalar());
         }
     }
 }

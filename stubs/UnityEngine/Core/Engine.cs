@@ -608,10 +608,13 @@ namespace UnityEngine
             try
             {
                 Scenes[index].build();
-                for (int i = 0; i < deferred.Count && i < 20000; i++)
-                    FillFields(deferred[i]);
-                // The values the scene file saved in the objects filled above.
+                int filled = 0;
+                for (; filled < deferred.Count && filled < 20000; filled++)
+                    FillFields(deferred[filled]);
+                // The values the scene file saved in the objects filled above; what it adds is filled in turn.
                 Scenes[index].filled?.Invoke();
+                for (; filled < deferred.Count && filled < 20000; filled++)
+                    FillFields(deferred[filled]);
             }
             finally
             {
