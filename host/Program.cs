@@ -55,7 +55,7 @@ public static class Scenes
             // The skills assessment's final overview: a table row per target.
             var performance = screens.GetComponentInChildren<SkillAssessmentPerformanceView>(true);
             var overview = Child(performance.transform, "_finalOverview").AddComponent<SAPerformanceOverview>();
-            typeof(SkillAssessmentPerformanceView).GetField("_finalOverview", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(performance, overview);
+            Set(performance, "_finalOverview", overview);
             Items<SAFinalScreenTargetTableRow>(overview, "_shotInfos", 5);
             Root<GameSceneCompositionRoot>();
             // The tee the ball is hit from (where CBallFlightManager tees it) and the UI camera that screenshots the results.
@@ -63,7 +63,6 @@ public static class Scenes
             new GameObject("CameraUI", typeof(Camera), typeof(WidgetScreenshotUGUI)) { tag = "CameraUI" };
         }, () =>
         {
-            const BindingFlags fields = BindingFlags.Instance | BindingFlags.NonPublic;
             // Distance sliders keep their saved range until their Start sets it again, and their two buttons' triggers:
             // pointer down, then pointer up.
             foreach (DistanceSlider slider in All<DistanceSlider>())
@@ -72,7 +71,7 @@ public static class Scenes
                 slider.maxValue = 300f;
                 foreach (string button in new[] { "_decreaseEventTrigger", "_increaseEventTrigger" })
                 {
-                    var trigger = (UnityEngine.EventSystems.EventTrigger)typeof(DistanceSlider).GetField(button, fields).GetValue(slider);
+                    var trigger = Get<UnityEngine.EventSystems.EventTrigger>(slider, button);
                     trigger.triggers.Add(new UnityEngine.EventSystems.EventTrigger.Entry { eventID = UnityEngine.EventSystems.EventTriggerType.PointerDown });
                     trigger.triggers.Add(new UnityEngine.EventSystems.EventTrigger.Entry { eventID = UnityEngine.EventSystems.EventTriggerType.PointerUp });
                 }
@@ -80,25 +79,25 @@ public static class Scenes
             // The fairway's dog-leg target is one object: the one the field view shapes is the one the hit check reads.
             foreach (GolfFieldFairwaysView field in All<GolfFieldFairwaysView>())
             {
-                var dogTarget = (GameObject)typeof(GolfFieldFairwaysView).GetField("_dogTarget", fields).GetValue(field);
+                var dogTarget = Get<GameObject>(field, "_dogTarget");
                 DogTargetHelper helper = dogTarget.GetComponent<DogTargetHelper>() ?? dogTarget.AddComponent<DogTargetHelper>();
                 foreach (GreensDetectService detect in All<GreensDetectService>())
-                    typeof(GreensDetectService).GetField("_dogTargetHelper", fields).SetValue(detect, helper);
+                    Set(detect, "_dogTargetHelper", helper);
             }
             // The practice area's performance rows: one for a fixed distance, one for a random range.
             // Each row has an icon per green and per fairway.
-            void Icons(Component row, string field) => row.GetType().GetField(field, fields).SetValue(row,
+            void Icons(Component row, string field) => Set(row, field,
                 Enum.GetValues(typeof(PracticeAreaFieldType)).Cast<object>().Select(target => Child(row.transform, field + target)).ToArray());
             foreach (PerformanceView performance in All<PerformanceView>())
             {
-                var row = ((GameObject)typeof(PerformanceView).GetField("_itemViewPrefab", fields).GetValue(performance)).AddComponent<PracticeAreaPerformanceItemView>();
+                var row = Get<GameObject>(performance, "_itemViewPrefab").AddComponent<PracticeAreaPerformanceItemView>();
                 Icons(row, "PGTargetIcons");
                 Icons(row, "FairwaysTargetIcons");
-                Icons(((GameObject)typeof(PerformanceView).GetField("_itemViewRandomPrefab", fields).GetValue(performance)).AddComponent<PracticeGreensPerformanceItemRandom>(), "PGTargetIcons");
+                Icons(Get<GameObject>(performance, "_itemViewRandomPrefab").AddComponent<PracticeGreensPerformanceItemRandom>(), "PGTargetIcons");
             }
             // The practice area's offline panel: a target picture per green.
             foreach (OfflinePanelTargetView panel in All<OfflinePanelTargetView>())
-                typeof(OfflinePanelTargetView).GetField("_targetSprites", fields).SetValue(panel,
+                Set(panel, "_targetSprites",
                     Enum.GetValues(typeof(PracticeAreaFieldType)).Cast<object>().Select(green => (RectTransform)Child(panel.transform, green.ToString()).transform).ToArray());
         });
     }
@@ -157,7 +156,7 @@ public static class Scenes
         button.AddComponent<UnityEngine.UI.Button>();
         var label = new GameObject("Text", typeof(UnityEngine.UI.Text));
         label.transform.SetParent(button.transform, false);
-        typeof(MenuPopupUI).GetField("_buttonPrefab", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(uiData.MenuPopupData.Ui, button);
+        Set(uiData.MenuPopupData.Ui, "_buttonPrefab", button);
     }
 
     // The background or holder panel that a screen switches on to show itself (saved off).
@@ -205,8 +204,7 @@ public static class Scenes
             {
                 GameObject blur = HiddenChild(screen.transform, "BlurredBackground");
                 blur.AddComponent<BlurredBackground>();
-                typeof(ShowHideSlideAnimationController).GetField("_objectsToActivate", BindingFlags.Instance | BindingFlags.NonPublic)
-                    .SetValue(screen.GetComponent<ShowHideSlideAnimationController>(), new System.Collections.Generic.List<GameObject> { blur });
+                Set(screen.GetComponent<ShowHideSlideAnimationController>(), "_objectsToActivate", new System.Collections.Generic.List<GameObject> { blur });
             }
             foreach (FieldInfo background in type.GetFields(BindingFlags.Instance | BindingFlags.NonPublic).Where(IsPanel))
                 background.SetValue(component, HiddenChild(screen.transform, background.Name));
@@ -218,7 +216,7 @@ public static class Scenes
         Tabs(history, ("_practiceToggle", nameof(SessionHistoryView.OnPracticeTabToggle)),
             ("_challengesToggle", nameof(SessionHistoryView.OnChallengesTabToggle)), ("_gameImprovementToggle", nameof(SessionHistoryView.OnGameImprovementsTabToggle)));
         // A page of the session history holds five rows.
-        typeof(SessionHistoryView).GetField("_historyItems", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(history,
+        Set(history, "_historyItems",
             Enumerable.Range(1, 5).Select(row => Child(history.transform, "_historyItem" + row).AddComponent<SessionHistoryItem>()).ToArray());
         return controller.transform;
     }
@@ -227,24 +225,23 @@ public static class Scenes
     // user's other clubs, whose items (copies of a hidden template) are dragged by the scroll view's drag handler.
     private static void BagOf(ClubManagementView clubs)
     {
-        const BindingFlags fields = BindingFlags.Instance | BindingFlags.NonPublic;
         var stats = Child(clubs.transform, "_statsView").AddComponent<Origin.BagStatsView>();
-        typeof(ClubManagementView).GetField("_statsView", fields).SetValue(clubs, stats);
+        Set(clubs, "_statsView", stats);
         GameObject statsContent = Child(stats.transform, "_clubsContent");
-        typeof(Origin.BagStatsView).GetField("_clubsContent", fields).SetValue(stats, statsContent);
-        typeof(Origin.BagStatsView).GetField("_clubStatItems", fields).SetValue(stats,
+        Set(stats, "_clubsContent", statsContent);
+        Set(stats, "_clubStatItems",
             Enumerable.Range(1, UserBag.MaxClubs).Select(row => Child(statsContent.transform, "_clubStatItem" + row).AddComponent<ClubStatItemView>()).ToArray());
         var bag = Child(clubs.transform, "_manageBagView").AddComponent<ManageBagView>();
         bag.gameObject.SetActive(false);
-        typeof(ClubManagementView).GetField("_manageBagView", fields).SetValue(clubs, bag);
+        Set(clubs, "_manageBagView", bag);
         var cells = Enumerable.Range(1, UserBag.MaxClubs).Select(cell =>
         {
             var handler = Child(bag.transform, "_clubBagItem" + cell).AddComponent<Origin.ClubItemDragHandler>();
-            typeof(Origin.ClubBagItemView).GetField("cellNumber", fields).SetValue(handler.GetComponent<Origin.ClubBagItemView>(), cell);
+            Set(handler.GetComponent<Origin.ClubBagItemView>(), "cellNumber", cell);
             return handler;
         }).ToArray();
-        typeof(ManageBagView).GetField("_clubBagItems", fields).SetValue(bag, cells.Select(c => c.GetComponent<Origin.ClubBagItemView>()).ToArray());
-        typeof(ManageBagView).GetField("_clubItemHandlers", fields).SetValue(bag, cells);
+        Set(bag, "_clubBagItems", cells.Select(c => c.GetComponent<Origin.ClubBagItemView>()).ToArray());
+        Set(bag, "_clubItemHandlers", cells);
         GameObject scroll = Child(bag.transform, "_scrollItemsContainer");
         var scrollRect = scroll.AddComponent<UnityEngine.UI.ScrollRect>();
         scroll.AddComponent<UnityEngine.UI.HorizontalLayoutGroup>();
@@ -252,10 +249,10 @@ public static class Scenes
         var container = scroll.AddComponent<ClubItemsContainer>();
         GameObject template = Child(scroll.transform, "_clubScrollItemPrefab");
         template.SetActive(false);
-        typeof(ClubItemsContainer).GetField("_scroll", fields).SetValue(container, scrollRect);
-        typeof(ClubItemsContainer).GetField("_clubScrollItemPrefab", fields).SetValue(container, template.AddComponent<ClubScrollItemView>());
-        typeof(ManageBagView).GetField("_scrollItemsContainer", fields).SetValue(bag, container);
-        typeof(ManageBagView).GetField("_scrollViewHandler", fields).SetValue(bag, scroll.AddComponent<ScrollViewClubDragHandler>());
+        Set(container, "_scroll", scrollRect);
+        Set(container, "_clubScrollItemPrefab", template.AddComponent<ClubScrollItemView>());
+        Set(bag, "_scrollItemsContainer", container);
+        Set(bag, "_scrollViewHandler", scroll.AddComponent<ScrollViewClubDragHandler>());
     }
 
     // Two club panels, each a button per club of the catalogue and one per cell of the user's bag: the one the setups'
@@ -266,8 +263,8 @@ public static class Scenes
         var inPopup = Child(popup.transform, nameof(ClubSelectionPanel)).AddComponent<ClubSelectionPanel>();
         ClubButtons(inPopup);
         var manager = Child(ui.transform, "_clubPopUpManager").AddComponent<ClubPopUpManager>();
-        typeof(ClubPopUpManager).GetField("_clubSelectionPanel", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(manager, inPopup);
-        typeof(GameSceneUIController).GetField("_clubPopUpManager", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(ui, manager);
+        Set(manager, "_clubSelectionPanel", inPopup);
+        Set(ui, "_clubPopUpManager", manager);
     }
 
     private static void ClubButtons(ClubSelectionPanel panel)
@@ -282,9 +279,8 @@ public static class Scenes
     // The wedge matrix's overall results: a row per club (its name, a value and a bar per swing) and the distance axis.
     private static void WedgeMatrix(WedgeMatrixResultsView results)
     {
-        const BindingFlags fields = BindingFlags.Instance | BindingFlags.NonPublic;
         var overall = Child(results.transform, "_overallResults").AddComponent<WedgeMatrixOverallResultsView>();
-        typeof(WedgeMatrixResultsView).GetField("_overallResults", fields).SetValue(results, overall);
+        Set(results, "_overallResults", overall);
         SwingTypes[] swings = { SwingTypes.OneQuarter, SwingTypes.Half, SwingTypes.ThreeQuarters, SwingTypes.Full };
         var clubs = new System.Collections.Generic.List<UnityEngine.UI.Text>();
         var rows = new System.Collections.Generic.List<WMClubSwingData>();
@@ -305,17 +301,33 @@ public static class Scenes
                 FullSwingSlider = Bar("Full"), ClubName = Child(graph, "ClubName").AddComponent<UnityEngine.UI.Text>()
             });
         }
-        typeof(WedgeMatrixOverallResultsView).GetField("_clubs", fields).SetValue(overall, clubs);
-        typeof(WedgeMatrixOverallResultsView).GetField("_clubSwings", fields).SetValue(overall, rows);
-        typeof(WedgeMatrixOverallResultsView).GetField("_clubGraphs", fields).SetValue(overall, graphs);
+        Set(overall, "_clubs", clubs);
+        Set(overall, "_clubSwings", rows);
+        Set(overall, "_clubGraphs", graphs);
         Items<UnityEngine.UI.Text>(overall, "_axises", 5);
+    }
+
+    // A serialized field of a scene object, as the scene file holds it (fields of the object's class or its bases).
+    private static void Set(object target, string field, object value) => FieldOf(target, field).SetValue(target, value);
+
+    private static T Get<T>(object target, string field) => (T)FieldOf(target, field).GetValue(target);
+
+    private static FieldInfo FieldOf(object target, string field)
+    {
+        for (Type type = target.GetType(); type != null; type = type.BaseType)
+        {
+            FieldInfo found = type.GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly);
+            if (found != null)
+                return found;
+        }
+        throw new MissingFieldException(target.GetType().Name, field);
     }
 
     // COUNT children of the owner, each with a T, in the owner's array field.
     private static T[] Items<T>(Component owner, string field, int count) where T : Component
     {
         T[] items = Enumerable.Range(1, count).Select(i => Child(owner.transform, field + i).AddComponent<T>()).ToArray();
-        owner.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(owner, items);
+        Set(owner, field, items);
         return items;
     }
 
@@ -338,7 +350,7 @@ public static class Scenes
             toggle.group = group;
             if (handler != null)
                 toggle.onValueChanged.AddListener((UnityEngine.Events.UnityAction<bool>)Delegate.CreateDelegate(typeof(UnityEngine.Events.UnityAction<bool>), screen, handler));
-            screen.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(screen, toggle);
+            Set(screen, field, toggle);
         }
     }
 }
