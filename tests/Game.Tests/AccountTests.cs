@@ -1,4 +1,3 @@
-using System;
 using System.Linq;
 using Xunit;
 
@@ -7,28 +6,10 @@ using Xunit;
 /// against the web-server stand-in, from an account made through the game's own registration screens.
 /// </summary>
 [Collection("Player")]
-public class AccountTests : IDisposable
+public class AccountTests : OnlineTests
 {
     private const string Login = "Canvas/ScreenController/LoginScreenView/";
     private const string Registration = "Canvas/ScreenController/RegistrationView/";
-    private readonly int _port = HostRun.FreePort();
-
-    public AccountTests()
-    {
-        GameServer.ServerStandIn.Start(_port);
-    }
-
-    public void Dispose()
-    {
-        GameServer.ServerStandIn.Stop();
-    }
-
-    private HostRun Online()
-    {
-        var run = new HostRun();
-        run.Settings["GAME_SERVER_URL"] = "http://127.0.0.1:" + _port;
-        return run;
-    }
 
     private void Register(string name, string password)
     {

@@ -1,7 +1,4 @@
-using System;
-using System.IO;
 using System.Linq;
-using Microsoft.Data.Sqlite;
 using Xunit;
 
 /// <summary>
@@ -9,7 +6,7 @@ using Xunit;
 /// restart, the equipment sync through the server stand-in, and the bag's clubs in the game scene.
 /// </summary>
 [Collection("Player")]
-public class BagTests : IDisposable
+public class BagTests : OnlineTests
 {
     private const string Password = "Secret123!";
     private const string Add = "AddClubPopupView/";
@@ -18,24 +15,6 @@ public class BagTests : IDisposable
     private const string Scroll = Bag + "_scrollItemsContainer/";
     private static readonly string[] OpenBag =
         { "click MainMenuUIController/_profileButton", "click PlayerProfileView/_bagMappingButton", "click ClubManagementView/_manageBagToggle" };
-    private readonly int _port = HostRun.FreePort();
-
-    public BagTests()
-    {
-        GameServer.ServerStandIn.Start(_port);
-    }
-
-    public void Dispose()
-    {
-        GameServer.ServerStandIn.Stop();
-    }
-
-    private HostRun Online(HostRun run = null)
-    {
-        run = run ?? new HostRun();
-        run.Settings["GAME_SERVER_URL"] = "http://127.0.0.1:" + _port;
-        return run;
-    }
 
     private static string LastShow(string output) => output.Split("\nscene ").Last();
 
@@ -75,13 +54,7 @@ public class BagTests : IDisposable
             Assert.Contains(Scroll + "_clubScrollItemPrefab(Clone)/_clubBrand = Callaway", bag);
             Assert.Contains(Scroll + "_clubScrollItemPrefab(Clone)/_clubModel = Apex", bag);
         }
-        using (var connection = new SqliteConnection("Data Source=" + Path.Combine(run.DataPath, "Database.db") + ";Pooling=False"))
-        {
-            connection.Open();
-            SqliteCommand command = connection.CreateCommand();
-            command.CommandText = "select clubsJson from UserBag";
-            Assert.Contains("{\\\"cellNum\\\":3,\\\"ClubId\\\":1}", (string)command.ExecuteScalar());
-        }
+        Assert.Contains("{\\\"cellNum\\\":3,\\\"ClubId\\\":1}", (string)run.Query("select clubsJson from UserBag"));
     }
 
     [Fact]

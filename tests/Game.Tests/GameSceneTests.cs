@@ -1,7 +1,5 @@
 using System;
-using System.IO;
 using System.Linq;
-using Microsoft.Data.Sqlite;
 using Xunit;
 
 /// <summary>
@@ -9,7 +7,7 @@ using Xunit;
 /// test runner's `game TYPE` line loads "DrivingRangePC" as LoadLvls would; shots and clicks are typed as a player would.
 /// </summary>
 [Collection("Player")]
-public class GameSceneTests : IDisposable
+public class GameSceneTests : OnlineTests
 {
     private const string Displays = "GameSceneCompositionRoot/_numericDisplays/";
     private const string LongShot = "shot ballSpeed=150 launchAngle=12 sideAngle=-2 backSpin=3000 carry=240 offline=-8 height=32 clubSpeed=105";
@@ -18,24 +16,11 @@ public class GameSceneTests : IDisposable
     private const string BallAtRest = "seconds 12";
     private const string Practice = "game Practice";
 
-    private readonly int _port = HostRun.FreePort();
-
-    public GameSceneTests()
-    {
-        GameServer.ServerStandIn.Start(_port);
-    }
-
-    public void Dispose()
-    {
-        GameServer.ServerStandIn.Stop();
-    }
-
     // One run of the program, with its own data folder unless one is given.
     private HostRun Run(HostRun run = null)
     {
-        run = run ?? new HostRun();
+        run = Online(run);
         run.Program = "GameRunner.dll";
-        run.Settings["GAME_SERVER_URL"] = "http://127.0.0.1:" + _port;
         return run;
     }
 
@@ -57,19 +42,6 @@ public class GameSceneTests : IDisposable
 
     private static string[] SignedIn(string name) => AccountTests.SignIn(name, "Secret123!");
 
-    private static long Count(HostRun run, string sql)
-    {
-        using (var connection = new SqliteConnection("Data Source=" + Path.Combine(run.DataPath, "Database.db") + ";Pooling=False"))
-        {
-            connection.Open();
-            using (SqliteCommand command = connection.CreateCommand())
-            {
-                command.CommandText = sql;
-                return (long)command.ExecuteScalar();
-            }
-        }
-    }
-
     [Fact]
     public void TypedShotsShowTheirNumbersAndAreStoredWithTheSessionAndDeleteTakesTheLastOneAway()
     {
@@ -81,13 +53,13 @@ public class GameSceneTests : IDisposable
 
         Assert.Equal(("1", "240", "150", "-8"), (Shown(shows[1], Displays + "_shotNumber"), Shown(shows[1], Displays + "_carry"), Shown(shows[1], Displays + "_ballSpeed"), Shown(shows[1], Displays + "_offline")));
         Assert.Equal(("2", "140", "100", "3"), (Shown(shows[2], Displays + "_shotNumber"), Shown(shows[2], Displays + "_carry"), Shown(shows[2], Displays + "_ballSpeed"), Shown(shows[2], Displays + "_offline")));
-        const string amysShots = "select count(*) from Shot s join Activity a on a.id = s.activityId join Session se on se.id = a.sessionId join User u on u.id = se.userId where u.nickName = 'amy' and s.isDeleted = 0";
-        Assert.Equal(2, Count(run, amysShots));
+        const string amysShots = "select count(*) from Shot s join Activity a on a.id = s.activityId join Session se on se.id = a.sessionId join User u on u.id = se.userId where u.nickName = $p0 and s.isDeleted = 0";
+        Assert.Equal(2L, run.Query(amysShots, "amy"));
 
         string afterDelete = Type(run, SignedIn("amy").Concat(new[] { Practice, LongShot, BallAtRest, ShortShot, BallAtRest, "click GameSceneCompositionRoot/_replayDeleteView/_deleteButton", "show" }).ToArray());
 
         Assert.Equal(("1", "240"), (Shown(afterDelete, Displays + "_shotNumber"), Shown(afterDelete, Displays + "_carry")));
-        Assert.Equal(3, Count(run, amysShots));
+        Assert.Equal(3L, run.Query(amysShots, "amy"));
     }
 
     [Fact]

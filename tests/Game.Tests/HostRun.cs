@@ -34,6 +34,22 @@ public sealed class HostRun
         return port;
     }
 
+    // The first value the query gives on the run's database; $p0, $p1, ... stand for the values.
+    public object Query(string sql, params object[] values)
+    {
+        using (var connection = new Microsoft.Data.Sqlite.SqliteConnection("Data Source=" + Path.Combine(DataPath, "Database.db") + ";Pooling=False"))
+        {
+            connection.Open();
+            using (Microsoft.Data.Sqlite.SqliteCommand command = connection.CreateCommand())
+            {
+                command.CommandText = sql;
+                for (int i = 0; i < values.Length; i++)
+                    command.Parameters.AddWithValue("$p" + i, values[i]);
+                return command.ExecuteScalar();
+            }
+        }
+    }
+
     public string Run(params string[] lines)
     {
         var start = new ProcessStartInfo("dotnet", Path.Combine(AppContext.BaseDirectory, Program))
@@ -56,5 +72,31 @@ public sealed class HostRun
                 process.Kill();
             return output + errors.Result;
         }
+    }
+}
+
+/// <summary>
+/// Tests whose runs talk to the game's server stand-in, started in the test process on a free port for each test.
+/// </summary>
+public abstract class OnlineTests : IDisposable
+{
+    private readonly int _port = HostRun.FreePort();
+
+    protected OnlineTests()
+    {
+        GameServer.ServerStandIn.Start(_port);
+    }
+
+    public void Dispose()
+    {
+        GameServer.ServerStandIn.Stop();
+    }
+
+    // A run of the program (a new one, with its own data folder, unless one is given) that uses the server stand-in.
+    protected HostRun Online(HostRun run = null)
+    {
+        run = run ?? new HostRun();
+        run.Settings["GAME_SERVER_URL"] = "http://127.0.0.1:" + _port;
+        return run;
     }
 }

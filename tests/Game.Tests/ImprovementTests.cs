@@ -1,8 +1,4 @@
-using System;
-using System.IO;
 using System.Linq;
-using System.Text;
-using Microsoft.Data.Sqlite;
 using Xunit;
 
 /// <summary>
@@ -10,28 +6,15 @@ using Xunit;
 /// shots to their results; what they store is read from the data folder.
 /// </summary>
 [Collection("Player")]
-public class ImprovementTests : IDisposable
+public class ImprovementTests : OnlineTests
 {
     private const string Panel = "ClubSelectionPanel/";
     private const string Presets = "_presetsView/";
     // A shot flies, rolls and is watched before the next ball is teed.
     private const string BallAtRest = "seconds 12";
-    private readonly int _port = HostRun.FreePort();
-
-    public ImprovementTests()
-    {
-        GameServer.ServerStandIn.Start(_port);
-    }
-
-    public void Dispose()
-    {
-        GameServer.ServerStandIn.Stop();
-    }
-
     private HostRun Game(bool signedUp)
     {
-        var run = new HostRun();
-        run.Settings["GAME_SERVER_URL"] = "http://127.0.0.1:" + _port;
+        HostRun run = Online();
         if (signedUp)
             run.Run(AccountTests.RegistrationLines("amy", "Secret123!"));
         run.Program = "GameRunner.dll";
@@ -50,17 +33,6 @@ public class ImprovementTests : IDisposable
         .ToArray();
 
     private static string LastShow(string output) => output.Split("\nscene ").Last();
-
-    private static object Scalar(HostRun run, string sql)
-    {
-        using (var connection = new SqliteConnection("Data Source=" + Path.Combine(run.DataPath, "Database.db") + ";Pooling=False"))
-        {
-            connection.Open();
-            SqliteCommand command = connection.CreateCommand();
-            command.CommandText = sql;
-            return command.ExecuteScalar();
-        }
-    }
 
     [Fact]
     public void BagMappingRefusesASetupWithoutClubsThenMapsTwoClubsAndStoresTheSessionAndThePreset()
@@ -82,9 +54,9 @@ public class ImprovementTests : IDisposable
         Assert.Contains("[BagMappingNextPointPopupView]", shows[2]);
         Assert.Contains("_sideFinalOverview/_avgGapValue = 80.0 yds", shows[3]);
         Assert.Contains("_sideFinalOverview/_closestGapClubs = (7i - Driver)", shows[3]);
-        Assert.Equal(2L, Scalar(run, "select count(*) from Activity where parentActivityId = (select id from Activity where parentActivityId is null)"));
-        Assert.Equal(6L, Scalar(run, "select count(*) from Shot"));
-        string settings = (string)Scalar(run, "select settings from User");
+        Assert.Equal(2L, run.Query("select count(*) from Activity where parentActivityId = (select id from Activity where parentActivityId is null)"));
+        Assert.Equal(6L, run.Query("select count(*) from Shot"));
+        string settings = (string)run.Query("select settings from User");
         Assert.Contains("\"LastGameSettings\":{\"PresetName\":\"Two\",\"ShotsPerPoint\":3", settings);
     }
 
@@ -130,6 +102,6 @@ public class ImprovementTests : IDisposable
             Assert.Contains("/TargetDistance = " + target + ".0", results);
         Assert.DoesNotContain("/GreenAccuracy = 0%", results);
         Assert.Contains("_finalOverview/_accuracyLabel = 100", results);
-        Assert.Equal(15L, Scalar(run, "select count(*) from Shot where targetDistance > 0"));
+        Assert.Equal(15L, run.Query("select count(*) from Shot where targetDistance > 0"));
     }
 }

@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.IO.Compression;
 using System.Linq;
-using Microsoft.Data.Sqlite;
 using Xunit;
 
 /// <summary>
@@ -10,31 +9,13 @@ using Xunit;
 /// server stand-in; what they keep is checked after a restart with the same data folder.
 /// </summary>
 [Collection("Player")]
-public class MenuTests : IDisposable
+public class MenuTests : OnlineTests
 {
     private const string Password = "Secret123!";
     private const string Login = "Canvas/ScreenController/LoginScreenView/";
     private const string AddUser = "UserListView/_addUserDialog/";
     private const string EditUser = "UserListView/_editUserDialog/";
     private const string ProfileName = "Canvas/CreateProfileNameView/";
-    private readonly int _port = HostRun.FreePort();
-
-    public MenuTests()
-    {
-        GameServer.ServerStandIn.Start(_port);
-    }
-
-    public void Dispose()
-    {
-        GameServer.ServerStandIn.Stop();
-    }
-
-    private HostRun Online()
-    {
-        var run = new HostRun();
-        run.Settings["GAME_SERVER_URL"] = "http://127.0.0.1:" + _port;
-        return run;
-    }
 
     private void Register(params string[] names)
     {
@@ -47,20 +28,6 @@ public class MenuTests : IDisposable
     private static string LastShow(string output) => output.Split("scene MainNew").Last();
 
     private static string[] Then(string[] first, params string[] lines) => first.Concat(lines).ToArray();
-
-    private static string Settings(HostRun run, string nickName)
-    {
-        using (var connection = new SqliteConnection("Data Source=" + Path.Combine(run.DataPath, "Database.db") + ";Pooling=False"))
-        {
-            connection.Open();
-            using (SqliteCommand command = connection.CreateCommand())
-            {
-                command.CommandText = "select settings from User where nickName = $name";
-                command.Parameters.AddWithValue("$name", nickName);
-                return (string)command.ExecuteScalar();
-            }
-        }
-    }
 
     [Fact]
     public void AnEmailSignInAsksForAProfileNameAndRefusesAShortOne()
@@ -116,7 +83,7 @@ public class MenuTests : IDisposable
 
         run.Run(Then(users, "click UserListView/_userListItem(Clone)#2/_editButton", "click " + EditUser + "_selectColorButton",
             "click ColorPickerView/_colorItemView(Clone)#3/_button", "click ColorPickerView/_applyButton"));
-        string colours = Settings(run, "amy");
+        string colours = (string)run.Query("select settings from User where nickName = $p0", "amy");
         run.Run(Then(users, "click UserListView/_userListItem(Clone)#2/_editButton", "click " + EditUser + "_deleteUserButton", "click DeleteUserView/_yesButton"));
         string afterDelete = run.Run(Then(users, "show"));
         // Log out is offered for a friend switched to and remembered in this run.

@@ -1,6 +1,3 @@
-using System;
-using System.IO;
-using Microsoft.Data.Sqlite;
 using Xunit;
 
 /// <summary>
@@ -8,25 +5,12 @@ using Xunit;
 /// greens and fairways judge typed shots.
 /// </summary>
 [Collection("Player")]
-public class PracticeAreaTests : IDisposable
+public class PracticeAreaTests : OnlineTests
 {
     private const string Settings = "PracticeAreaSettingsView/";
-    private readonly int _port = HostRun.FreePort();
-
-    public PracticeAreaTests()
-    {
-        GameServer.ServerStandIn.Start(_port);
-    }
-
-    public void Dispose()
-    {
-        GameServer.ServerStandIn.Stop();
-    }
-
     private HostRun SignedUp()
     {
-        var run = new HostRun();
-        run.Settings["GAME_SERVER_URL"] = "http://127.0.0.1:" + _port;
+        HostRun run = Online();
         run.Run(AccountTests.RegistrationLines("amy", "Secret123!"));
         run.Program = "GameRunner.dll";
         return run;
@@ -64,12 +48,6 @@ public class PracticeAreaTests : IDisposable
         Assert.Contains("_performanceContent/_itemViewPrefab(Clone)/AccuracyLabel = 100", shows[2]);
         Assert.Contains("_practiceAreaHudView/HeaderLabel = Practice Greens", greens);
         Assert.Contains("_practiceAreaHudView/DistanceLabel = 155 yds", greens);
-        using (var connection = new SqliteConnection("Data Source=" + Path.Combine(run.DataPath, "Database.db") + ";Pooling=False"))
-        {
-            connection.Open();
-            SqliteCommand command = connection.CreateCommand();
-            command.CommandText = "select group_concat(challengeScoreDetail || ':' || targetDistance) from (select * from Shot where isDeleted = 0 order by id)";
-            Assert.Equal("1:0.0,0:155.0", (string)command.ExecuteScalar());
-        }
+        Assert.Equal("1:0.0,0:155.0", (string)run.Query("select group_concat(challengeScoreDetail || ':' || targetDistance) from (select * from Shot where isDeleted = 0 order by id)"));
     }
 }
