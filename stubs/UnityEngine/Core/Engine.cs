@@ -605,6 +605,7 @@ namespace UnityEngine
             ActiveScene = name;
             deferred = new List<Component>();
             listItems = null;
+            madeFor.Clear();
             try
             {
                 Scenes[index].build();
