@@ -57,6 +57,15 @@ public static class Scenes
             var overview = Child(performance.transform, "_finalOverview").AddComponent<SAPerformanceOverview>();
             Set(performance, "_finalOverview", overview);
             Items<SAFinalScreenTargetTableRow>(overview, "_shotInfos", 5);
+            Challenges(screens.GetComponentInChildren<ChallengeOptions>(true));
+            // The challenge leaderboard's panels: single player (the shots), multiplayer (the winner), the event's players.
+            var board = screens.GetComponentInChildren<ChallengeLeaderboard>(true);
+            Place(board, "_panelSP", "_mainHeaderSPTxt", "_shotItemMaster");
+            Place(board, "_panelMP", "_winnerPlayerTxt");
+            Place(board, "_recordsPanel", "_rankItemMaster");
+            Place(board, "_panelEvent", "_eventHeader", "_eventCountPlayersText", "_eventPlayerNameInput", "_eventPlayerEmailInput", "_eventPlayerHandness",
+                "_startNewEventPlayer", "_eventScrollItemView", "_blockingPanel", "_emailError", "_eventDistanceHeaderText", "_exportButton");
+            Get<GameObject>(board, "_emailError").SetActive(false);
             Root<GameSceneCompositionRoot>();
             // The tee the ball is hit from (where CBallFlightManager tees it) and the UI camera that screenshots the results.
             new GameObject("Tee") { tag = "Tee" }.transform.position = new Vector3(118.5399f, 0f, 0f);
@@ -76,6 +85,9 @@ public static class Scenes
                     trigger.triggers.Add(new UnityEngine.EventSystems.EventTrigger.Entry { eventID = UnityEngine.EventSystems.EventTriggerType.PointerUp });
                 }
             }
+            // The pin stands down the range from the tee, 150 yards out.
+            foreach (PinView pin in All<PinView>())
+                pin.transform.position = new Vector3(118.5399f, 0f, 137.16f);
             // The fairway's dog-leg target is one object: the one the field view shapes is the one the hit check reads.
             foreach (GolfFieldFairwaysView field in All<GolfFieldFairwaysView>())
             {
@@ -128,11 +140,9 @@ public static class Scenes
         "ProfileSelectionView", "RegistrationView", "SessionHistoryView", "ShotHistoryView", "UserListView"
     };
 
-    // What is drawn: a screen that is not hidden, whose sliding or expanding panels are shown and whose background panel is on.
+    // What is drawn: a screen (switched on) whose sliding or expanding panels are shown and whose background panel is on.
     private static bool Visible(UIScreen screen)
     {
-        if (screen.IsHidden)
-            return false;
         foreach (var field in screen.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
         {
             object value = field.GetValue(screen);
@@ -305,6 +315,58 @@ public static class Scenes
         Set(overall, "_clubSwings", rows);
         Set(overall, "_clubGraphs", graphs);
         Items<UnityEngine.UI.Text>(overall, "_axises", 5);
+    }
+
+    // The challenge options' pages under their anchors (with the page buttons): the player type page on, the others and the six settings panels (single player and
+    // multiplayer of each challenge) saved off; the players' dropdowns on the player count page and a name and a switch
+    // per player on the handedness page; three difficulty toggles in one group on each settings panel.
+    private static void Challenges(ChallengeOptions options)
+    {
+        GameObject anchors = Child(options.transform, "_anchors");
+        Set(options, "_anchors", anchors);
+        var buttons = Child(anchors.transform, "_commonBtnsState").AddComponent<CommonChallengeButtonsState>();
+        Set(options, "_commonBtnsState", buttons);
+        Transform Page(string field)
+        {
+            GameObject page = HiddenChild(anchors.transform, field);
+            Set(options, field, page);
+            return page.transform;
+        }
+        foreach (string field in new[] { "_playerSelectPanel", "_closestToPinHeader", "_longDriveHeader", "_targetPracticeHeader" })
+            Set(options, field, Child(anchors.transform, field));
+        Transform players = Page("_numPlayersPanel"), hands = Page("_handnessPanel"), eventName = Page("_eventNamePanel");
+        Set(options, "_inputFieldEventName", Child(eventName, "_inputFieldEventName").AddComponent<UnityEngine.UI.InputField>());
+        Set(options, "_toggleEventEmail", Child(eventName, "_toggleEventEmail").AddComponent<UnityEngine.UI.Toggle>());
+        var selection = Child(players, "_playerSelection").AddComponent<ChallengePlayersSelectionView>();
+        Set(options, "_playerSelection", selection);
+        Set(selection, "_buttonsState", buttons);
+        foreach (var dropdown in Items<UnityEngine.UI.Modified.ModifiedDropdown>(selection, "_playerDropdowns", 6))
+            dropdown.gameObject.AddComponent<CanvasGroup>();
+        var rows = Enumerable.Range(1, 6).Select(i => Child(hands, "_player" + i).transform).ToArray();
+        Set(options, "_handednessPlayerNames", rows.Select(row => Child(row, "_name").AddComponent<UnityEngine.UI.Text>()).ToArray());
+        Set(options, "_customHandednessSwitches", rows.Select(row => Child(row, "_handedness").AddComponent<CustomSwitch>()).ToArray());
+        foreach (string field in new[] { "_closestToPinSetting", "_longDriveSettings", "_targetPracticeSettings", "_closestToPinSettingMulti", "_longDriveSettingsMulti", "_targetPracticeSettingsMulti" })
+        {
+            var settings = HiddenChild(anchors.transform, field).AddComponent<ChallengeSettingsContainer>();
+            Set(options, field, settings);
+            var group = settings.gameObject.AddComponent<UnityEngine.UI.ToggleGroup>();
+            foreach (var toggle in Items<CustomDifficultyToggle>(settings, "_difficultyTogglesArray", 3))
+                toggle.group = group;
+        }
+    }
+
+    // Parts of the owner that the scene file placed in one of its panels, each made there with its field's component; a
+    // template that the owner copies beside itself (ITEM master or view) is saved off.
+    private static void Place(Component owner, string panel, params string[] fields)
+    {
+        GameObject under = Child(owner.transform, panel);
+        Set(owner, panel, FieldOf(owner, panel).FieldType == typeof(GameObject) ? under : under.transform);
+        foreach (string field in fields)
+        {
+            Type type = FieldOf(owner, field).FieldType;
+            GameObject part = field.Contains("Master") || field.Contains("ItemView") ? HiddenChild(under.transform, field) : Child(under.transform, field);
+            Set(owner, field, type == typeof(GameObject) ? part : type == typeof(RectTransform) ? part.transform : part.AddComponent(type));
+        }
     }
 
     // A serialized field of a scene object, as the scene file holds it (fields of the object's class or its bases).
