@@ -85,9 +85,17 @@ public static class Scenes
                     trigger.triggers.Add(new UnityEngine.EventSystems.EventTrigger.Entry { eventID = UnityEngine.EventSystems.EventTriggerType.PointerUp });
                 }
             }
-            // The pin stands down the range from the tee, 150 yards out.
+            // The mini leaderboard: a header row and three rows, each with a name or date column and a score column.
+            foreach (MiniScoreBoardManager mini in All<MiniScoreBoardManager>())
+                foreach (MiniScoreBoardRow row in Items<MiniScoreBoardRow>(mini, "_rows", 3).Append(Get<MiniScoreBoardRow>(mini, "headerRow")))
+                    Items<UnityEngine.UI.Text>(row, "_columns", 2);
+            // The pin stands down the range from the tee, 150 yards out; its target rings are a mesh (whose material glows
+            // where a target practice shot lands).
             foreach (PinView pin in All<PinView>())
+            {
                 pin.transform.position = new Vector3(118.5399f, 0f, 137.16f);
+                pin.targetRings.AddComponent<MeshRenderer>();
+            }
             // The fairway's dog-leg target is one object: the one the field view shapes is the one the hit check reads.
             foreach (GolfFieldFairwaysView field in All<GolfFieldFairwaysView>())
             {

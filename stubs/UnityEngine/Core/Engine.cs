@@ -683,20 +683,16 @@ namespace UnityEngine
                 if (IsEngineType(type) && !f.IsDefined(typeof(SerializeField), true))
                     continue;
                 object value = f.GetValue(target);
-                if (value is Object o ? o : value != null)
-                {
-                    if (depth < 3 && IsPlainSerializable(f.FieldType))
-                        FillFields(value, value.GetType(), owner, depth + 1);
-                    continue;
-                }
-                object made = Make(f.FieldType, f.Name, owner, depth, Companions(type) != null ? f : null);
-                if (made != null)
-                    f.SetValue(target, made);
-                GameObject madeObject = made as GameObject ?? (made as Component)?.gameObject;
-                if (madeObject != null && !IsEngineType(type) && (Companions(type) != null && fieldCompanions.TryGetValue(f, out List<Type> wanted)))
+                if (!(value is Object o ? o : value != null))
+                    f.SetValue(target, value = Make(f.FieldType, f.Name, owner, depth, Companions(type) != null ? f : null));
+                else if (depth < 3 && IsPlainSerializable(f.FieldType))
+                    FillFields(value, value.GetType(), owner, depth + 1);
+                // The components the scripts take from the part, also from a part the scene placed itself.
+                GameObject part = value as GameObject ?? (value as Component)?.gameObject;
+                if (part != null && !IsEngineType(type) && (Companions(type) != null && fieldCompanions.TryGetValue(f, out List<Type> wanted)))
                     foreach (Type companion in wanted)
-                        if (madeObject.GetComponent(companion) == null)
-                            madeObject.AddComponent(companion);
+                        if (part.GetComponent(companion) == null)
+                            part.AddComponent(companion);
             }
         }
 
@@ -811,7 +807,8 @@ namespace UnityEngine
             }
         }
 
-        // ---- prefabs in Resources: {"components": ["TypeName", ...], "children": {"name": {...}}}; serialized fields filled as in a scene ----
+        // ---- prefabs in Resources: {"components": ["TypeName", ...], "children": {"name": {...}}}; serialized fields filled as in a scene,
+        // a field named after a child with that child ----
 
         internal static GameObject BuildPrefab(string name, string json)
         {
@@ -822,6 +819,12 @@ namespace UnityEngine
                 using (var document = System.Text.Json.JsonDocument.Parse(json))
                 {
                     GameObject root = BuildPrefabObject(name, document.RootElement, null);
+                    // A field named after a child the prefab lists is that child (with the field's component).
+                    foreach (Component c in root.GetComponentsInChildren<Component>(true))
+                        for (Type t = c.GetType(); t != null && !IsEngineType(t); t = t.BaseType)
+                            foreach (FieldInfo f in t.GetFields(InstanceMembers | BindingFlags.DeclaredOnly).Where(Serialized))
+                                if (f.GetValue(c) == null && c.GetComponentsInChildren<Transform>(true).FirstOrDefault(x => x.name == f.Name) is Transform part)
+                                    f.SetValue(c, f.FieldType == typeof(GameObject) ? part.gameObject : part.GetComponent(f.FieldType) ?? part.gameObject.AddComponent(f.FieldType));
                     var filled = new HashSet<Component>();
                     for (bool more = true; more;)
                     {
