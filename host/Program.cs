@@ -21,8 +21,8 @@ public static class Scenes
 {
     public static void Register()
     {
-        Player.IsScreen = c => c is UIScreen || c is MenuPopupUI || c is UpgradeRequiredWindowUI || c is EvaluationPeriodWindowUI;
-        Player.IsShown = c => !(c is UIScreen screen) || Visible(screen);
+        Player.IsScreen = c => c is UIScreen || c is MenuPopupUI || c is UpgradeRequiredWindowUI || c is EvaluationPeriodWindowUI || c is UIStatsManager;
+        Player.IsShown = c => c is UIStatsManager ? c.GetComponent<ShowHideAnimationHelper>().IsShowed : !(c is UIScreen screen) || Visible(screen);
         Player.RegisterScene(LoadLvls.SplashLevelName, () =>
         {
             Root<SecurityWrapperInitializer>();
@@ -39,8 +39,11 @@ public static class Scenes
             canvas.gameObject.AddComponent<LoadLvls>();
             Root<MainMenuUIController>();
             Root<MainMenuCompositionRoot>();
-            // The camera that drag handlers turn pointer positions into world positions with.
+            Stats(Root<UIStatsManager>());
+            // The camera that drag handlers turn pointer positions into world positions with, and the UI camera that screenshots
+            // the results for their reports.
             new GameObject("Main Camera", typeof(Camera)) { tag = "MainCamera" };
+            new GameObject("CameraUI", typeof(Camera), typeof(WidgetScreenshotUGUI)) { tag = "CameraUI" };
         });
         Player.RegisterScene(LoadLvls.GameLevelName, () =>
         {
@@ -58,14 +61,6 @@ public static class Scenes
             Set(performance, "_finalOverview", overview);
             Items<SAFinalScreenTargetTableRow>(overview, "_shotInfos", 5);
             Challenges(screens.GetComponentInChildren<ChallengeOptions>(true));
-            // The challenge leaderboard's panels: single player (the shots), multiplayer (the winner), the event's players.
-            var board = screens.GetComponentInChildren<ChallengeLeaderboard>(true);
-            Place(board, "_panelSP", "_mainHeaderSPTxt", "_shotItemMaster");
-            Place(board, "_panelMP", "_winnerPlayerTxt");
-            Place(board, "_recordsPanel", "_rankItemMaster");
-            Place(board, "_panelEvent", "_eventHeader", "_eventCountPlayersText", "_eventPlayerNameInput", "_eventPlayerEmailInput", "_eventPlayerHandness",
-                "_startNewEventPlayer", "_eventScrollItemView", "_blockingPanel", "_emailError", "_eventDistanceHeaderText", "_exportButton");
-            Get<GameObject>(board, "_emailError").SetActive(false);
             Root<GameSceneCompositionRoot>();
             // The tee the ball is hit from (where CBallFlightManager tees it) and the UI camera that screenshots the results.
             new GameObject("Tee") { tag = "Tee" }.transform.position = new Vector3(118.5399f, 0f, 0f);
@@ -134,6 +129,8 @@ public static class Scenes
     // The splash scene's end hands on to the menu through the loading view, as a button or animation event wired to LoadLvls.Load would.
     public static void Start()
     {
+        // The Windows programs the game starts (explorer.exe) are stand-ins beside the program.
+        Environment.SetEnvironmentVariable("PATH", AppContext.BaseDirectory + System.IO.Path.PathSeparator + Environment.GetEnvironmentVariable("PATH"));
         Player.LoadScene(LoadLvls.SplashLevelName);
         Player.Press(nameof(LoadLvls), nameof(LoadLvls.Load), LoadLvls.MainMenuLevelName);
     }
@@ -234,9 +231,37 @@ public static class Scenes
         Tabs(history, ("_practiceToggle", nameof(SessionHistoryView.OnPracticeTabToggle)),
             ("_challengesToggle", nameof(SessionHistoryView.OnChallengesTabToggle)), ("_gameImprovementToggle", nameof(SessionHistoryView.OnGameImprovementsTabToggle)));
         // A page of the session history holds five rows.
-        Set(history, "_historyItems",
-            Enumerable.Range(1, 5).Select(row => Child(history.transform, "_historyItem" + row).AddComponent<SessionHistoryItem>()).ToArray());
+        Set(history, "_historyItems", Enumerable.Range(1, 5).Select(row => HistoryRow(history.transform, row)).ToArray());
+        Leaderboard(controller.GetComponentInChildren<ChallengeLeaderboard>(true));
+        ExportChoice(controller.GetComponentInChildren<ShotsHistoryExportView>(true));
+        // The bag mapping's results of one club: a table row per shot the setup allows (ten).
+        var bagMapping = controller.GetComponentInChildren<BagMappingResultsView>(true);
+        var club = Child(bagMapping.transform, "_individualView").AddComponent<BagMappingIndividualResultsView>();
+        Set(bagMapping, "_individualView", club);
+        Items<BagMappingResultsShotView>(club, "_shotInfos", 10);
         return controller.transform;
+    }
+
+    // A session history row, a button (its shots) with a button per game icon (its performance, leaderboard or results); the
+    // practice area's icons share one button, beside the mark of a practice without them.
+    private static SessionHistoryItem HistoryRow(Transform history, int row)
+    {
+        var item = Child(history, "_historyItem" + row).AddComponent<SessionHistoryItem>();
+        GameObject Button(GameObject button, string handler)
+        {
+            button.AddComponent<UnityEngine.UI.Image>();
+            button.AddComponent<UnityEngine.UI.Button>().onClick.AddListener((UnityEngine.Events.UnityAction)Delegate.CreateDelegate(typeof(UnityEngine.Events.UnityAction), item, handler));
+            return button;
+        }
+        Button(item.gameObject, nameof(SessionHistoryItem.OnActivityButtonClick));
+        GameObject practice = Button(Child(item.transform, "_pgButton"), nameof(SessionHistoryItem.OnPGButtonClicked));
+        foreach (string icon in new[] { "_pgIcon", "_fairwayIcon", "_paHybridIcon" })
+            Set(item, icon, Child(practice.transform, icon));
+        foreach (var (icon, handler) in new[] { ("_ctpIcon", nameof(SessionHistoryItem.OnCTPButtonClicked)), ("_ldIcon", nameof(SessionHistoryItem.OnLDButtonClicked)),
+            ("_tpIcon", nameof(SessionHistoryItem.OnTPButtonClicked)), ("_saIcon", nameof(SessionHistoryItem.OnSAButtonClicked)),
+            ("_bmIcon", nameof(SessionHistoryItem.OnBMButtonClicked)), ("_wmIcon", nameof(SessionHistoryItem.OnWMButtonClicked)) })
+            Set(item, icon, Child(Button(Child(item.transform, icon.Replace("Icon", "Button")), handler).transform, icon).AddComponent<UnityEngine.UI.Image>());
+        return item;
     }
 
     // The bag's stats, a row per club; the bag editor: fourteen bag cells (each a drop target that can be dragged from), and the scroll view of the
@@ -361,6 +386,41 @@ public static class Scenes
             foreach (var toggle in Items<CustomDifficultyToggle>(settings, "_difficultyTogglesArray", 3))
                 toggle.group = group;
         }
+    }
+
+    // The stats panel: a graph line, a date panel per week or month (the first in the scene, the others copies of it), the
+    // sessions and hours of practice, of the other games and of both, and the graph's axis labels.
+    private static void Stats(UIStatsManager stats)
+    {
+        stats.graph = Child(stats.transform, "graph").AddComponent<StatsGraph>();
+        stats.graph.gameObject.AddComponent<LineRenderer>();
+        stats.spawnParent = Child(stats.transform, "spawnParent").transform;
+        stats.DateInfoPanels.Add(Child(stats.spawnParent, "DateInfoPanel"));
+        Child(stats.DateInfoPanels[0].transform, "Date").AddComponent<UnityEngine.UI.Text>();
+        stats.practiceLabel = Items<UnityEngine.UI.Text>(stats, nameof(stats.practiceLabel), 2);
+        stats.challengeLabels = Items<UnityEngine.UI.Text>(stats, nameof(stats.challengeLabels), 2);
+        stats.overallLabels = Items<UnityEngine.UI.Text>(stats, nameof(stats.overallLabels), 2);
+        stats.YAxisLabels = Items<UnityEngine.UI.Text>(stats, nameof(stats.YAxisLabels), 6);
+    }
+
+    // The shot history export's PDF or CSV switch: a slider that a press flips (its trigger's one entry).
+    private static void ExportChoice(ShotsHistoryExportView export)
+    {
+        GameObject choice = Child(export.transform, "_exportTypeToggle");
+        Set(export, "_exportTypeToggle", choice.AddComponent<UnityEngine.UI.Slider>());
+        choice.AddComponent<UnityEngine.EventSystems.EventTrigger>().triggers.Add(
+            new UnityEngine.EventSystems.EventTrigger.Entry { eventID = UnityEngine.EventSystems.EventTriggerType.PointerClick });
+    }
+
+    // The challenge leaderboard's panels: single player (the shots), multiplayer (the winner), the event's players.
+    private static void Leaderboard(ChallengeLeaderboard board)
+    {
+        Place(board, "_panelSP", "_mainHeaderSPTxt", "_shotItemMaster");
+        Place(board, "_panelMP", "_winnerPlayerTxt");
+        Place(board, "_recordsPanel", "_rankItemMaster");
+        Place(board, "_panelEvent", "_eventHeader", "_eventCountPlayersText", "_eventPlayerNameInput", "_eventPlayerEmailInput", "_eventPlayerHandness",
+            "_startNewEventPlayer", "_eventScrollItemView", "_blockingPanel", "_emailError", "_eventDistanceHeaderText", "_exportButton");
+        Get<GameObject>(board, "_emailError").SetActive(false);
     }
 
     // Parts of the owner that the scene file placed in one of its panels, each made there with its field's component; a

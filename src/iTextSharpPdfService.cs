@@ -285,7 +285,9 @@ public class iTextSharpPdfService : IGameExport, IShotHistoryExport
             ReadFileFromStreamingAssets(templateName, PdfFolder, pathToTemplate =>
             {
                 var reader = new PdfReader(pathToTemplate);
-                var stamper = new PdfStamper(reader, new FileStream(destinationPath, FileMode.Create));
+                // The stamper's Close leaves the file stream open in this port of the library; the using closes it.
+                using var output = new FileStream(destinationPath, FileMode.Create);
+                var stamper = new PdfStamper(reader, output);
                 var fields = stamper.AcroFields;
 
                 foreach (var field in values)

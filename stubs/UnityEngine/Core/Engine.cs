@@ -567,6 +567,9 @@ namespace UnityEngine
             RunInvokes();
             ResumeCoroutines(false);
             RunAll("LateUpdate");
+            // The cameras render the frame; the scripts on a camera hear of it after.
+            foreach (Component c in InOrder(behaviours.Where(b => b.started && b.live && b.GetComponent<Camera>() != null && Message(b.GetType(), "OnPostRender") != null).ToArray()))
+                CallMessage(c, "OnPostRender");
             ResumeCoroutines(true);
             Input.Down.Clear();
             EndCommand();
