@@ -54,12 +54,6 @@ public static class Scenes
             Items<ClubSelectionDropdown>(screens.GetComponentInChildren<BagMappingSetupView>(true), "_clubsPopups", 13);
             Items<ClubSelectionDropdown>(screens.GetComponentInChildren<WedgeMatrixSetupView>(true), "_clubsPopups", 4);
             Items<SwingSelectionDropdown>(screens.GetComponentInChildren<WedgeMatrixSetupView>(true), "_swingsPopups", 4);
-            WedgeMatrix(screens.GetComponentInChildren<WedgeMatrixResultsView>(true));
-            // The skills assessment's final overview: a table row per target.
-            var performance = screens.GetComponentInChildren<SkillAssessmentPerformanceView>(true);
-            var overview = Child(performance.transform, "_finalOverview").AddComponent<SAPerformanceOverview>();
-            Set(performance, "_finalOverview", overview);
-            Items<SAFinalScreenTargetTableRow>(overview, "_shotInfos", 5);
             Challenges(screens.GetComponentInChildren<ChallengeOptions>(true));
             Root<GameSceneCompositionRoot>();
             // The tee the ball is hit from (where CBallFlightManager tees it) and the UI camera that screenshots the results.
@@ -232,13 +226,24 @@ public static class Scenes
             ("_challengesToggle", nameof(SessionHistoryView.OnChallengesTabToggle)), ("_gameImprovementToggle", nameof(SessionHistoryView.OnGameImprovementsTabToggle)));
         // A page of the session history holds five rows.
         Set(history, "_historyItems", Enumerable.Range(1, 5).Select(row => HistoryRow(history.transform, row)).ToArray());
+        Tabs(controller.GetComponentInChildren<ShotHistoryView>(true), ("_tableTabToggle", null), ("_graphTabToggle", null));
         Leaderboard(controller.GetComponentInChildren<ChallengeLeaderboard>(true));
         ExportChoice(controller.GetComponentInChildren<ShotsHistoryExportView>(true));
-        // The bag mapping's results of one club: a table row per shot the setup allows (ten).
+        // The improvement modes' results (in the game, and in the menu's history): the bag mapping's table of one club, a row
+        // per shot the setup allows (ten); the wedge matrix's rows; the skills assessment's final overview, a table row per
+        // target, and its table of one target, a row per shot (three).
         var bagMapping = controller.GetComponentInChildren<BagMappingResultsView>(true);
         var club = Child(bagMapping.transform, "_individualView").AddComponent<BagMappingIndividualResultsView>();
         Set(bagMapping, "_individualView", club);
         Items<BagMappingResultsShotView>(club, "_shotInfos", 10);
+        WedgeMatrix(controller.GetComponentInChildren<WedgeMatrixResultsView>(true));
+        var performance = controller.GetComponentInChildren<SkillAssessmentPerformanceView>(true);
+        var overview = Child(performance.transform, "_finalOverview").AddComponent<SAPerformanceOverview>();
+        Set(performance, "_finalOverview", overview);
+        Items<SAFinalScreenTargetTableRow>(overview, "_shotInfos", 5);
+        var target = Child(performance.transform, "_targetPerformanceView").AddComponent<SAPerformanceIndividualView>();
+        Set(performance, "_targetPerformanceView", target);
+        Items<SAPerformanceShotView>(target, "_shotInfos", 3);
         return controller.transform;
     }
 

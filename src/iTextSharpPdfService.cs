@@ -25,6 +25,7 @@ public class iTextSharpPdfService : IGameExport, IShotHistoryExport
     private int _offsetStartPage;
     private string _arialUniFontPath;
     private Document _document;
+    private FileStream _documentStream;
 
     public iTextSharpPdfService()
     {
@@ -325,10 +326,11 @@ public class iTextSharpPdfService : IGameExport, IShotHistoryExport
         {
             using (var reader = new PdfReader(lastPage))
             {
-                // The stamper must be disposed before the copy, because disposing it is what
-                // writes tmpPath. Errors are swallowed, so a failed draw leaves the page
+                // The stamper and its file stream (which this port of the library leaves open) must be
+                // disposed before the copy, because disposing them is what writes tmpPath. Errors are swallowed, so a failed draw leaves the page
                 // unchanged.
-                using (var stamper = new PdfStamper(reader, new FileStream(tmpPath, FileMode.Create)))
+                using (var output = new FileStream(tmpPath, FileMode.Create))
+                using (var stamper = new PdfStamper(reader, output))
                 {
                     var overContent = stamper.GetOverContent(1);
                     foreach (var rectangleInfo in rectangles)
@@ -366,8 +368,8 @@ public class iTextSharpPdfService : IGameExport, IShotHistoryExport
         // table and header font lookup depends on this registration.
         FontFactory.Register(_arialUniFontPath);
         _document = new Document(PageSize.A4.Rotate());
-        var writer = PdfWriter.GetInstance(_document,
-            new FileStream(pathToDocument, FileMode.Create));
+        _documentStream = new FileStream(pathToDocument, FileMode.Create);
+        var writer = PdfWriter.GetInstance(_document, _documentStream);
         writer.PageEvent = new PageTemplate(activityType, activityDate,
             username, headerImage, _offsetStartPage);
         // The 50pt top margin leaves room for the header text and image that PageTemplate draws in
@@ -384,6 +386,8 @@ public class iTextSharpPdfService : IGameExport, IShotHistoryExport
         }
 
         _document.Close();
+        // This port of the library leaves the document's file stream open.
+        _documentStream.Dispose();
     }
 
     public void CreateTable(List<KeyValuePair<string, int>> sectionHeaderValues,
