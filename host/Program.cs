@@ -224,9 +224,13 @@ public static class Scenes
         var history = controller.GetComponentInChildren<SessionHistoryView>(true);
         Tabs(history, ("_practiceToggle", nameof(SessionHistoryView.OnPracticeTabToggle)),
             ("_challengesToggle", nameof(SessionHistoryView.OnChallengesTabToggle)), ("_gameImprovementToggle", nameof(SessionHistoryView.OnGameImprovementsTabToggle)));
-        // A page of the session history holds five rows.
+        // A page of the session history holds five rows; its page buttons are wired to their handlers.
         Set(history, "_historyItems", Enumerable.Range(1, 5).Select(row => HistoryRow(history.transform, row)).ToArray());
-        Tabs(controller.GetComponentInChildren<ShotHistoryView>(true), ("_tableTabToggle", null), ("_graphTabToggle", null));
+        Set(history, "_prevPageButton", Wired(Child(history.transform, "_prevPageButton"), history, nameof(SessionHistoryView.OnPrevPageButtonClick)));
+        Set(history, "_nextPageButton", Wired(Child(history.transform, "_nextPageButton"), history, nameof(SessionHistoryView.OnNextPageButtonClick)));
+        var shotHistory = controller.GetComponentInChildren<ShotHistoryView>(true);
+        Tabs(shotHistory, ("_tableTabToggle", null), ("_graphTabToggle", null));
+        SelectedShots(shotHistory);
         Leaderboard(controller.GetComponentInChildren<ChallengeLeaderboard>(true));
         ExportChoice(controller.GetComponentInChildren<ShotsHistoryExportView>(true));
         // The improvement modes' results (in the game, and in the menu's history): the bag mapping's table of one club, a row
@@ -247,17 +251,21 @@ public static class Scenes
         return controller.transform;
     }
 
+    // A button that the scene file wired to a handler of a script.
+    private static UnityEngine.UI.Button Wired(GameObject button, Component script, string handler)
+    {
+        button.AddComponent<UnityEngine.UI.Image>();
+        var pressed = button.AddComponent<UnityEngine.UI.Button>();
+        pressed.onClick.AddListener((UnityEngine.Events.UnityAction)Delegate.CreateDelegate(typeof(UnityEngine.Events.UnityAction), script, handler));
+        return pressed;
+    }
+
     // A session history row, a button (its shots) with a button per game icon (its performance, leaderboard or results); the
     // practice area's icons share one button, beside the mark of a practice without them.
     private static SessionHistoryItem HistoryRow(Transform history, int row)
     {
         var item = Child(history, "_historyItem" + row).AddComponent<SessionHistoryItem>();
-        GameObject Button(GameObject button, string handler)
-        {
-            button.AddComponent<UnityEngine.UI.Image>();
-            button.AddComponent<UnityEngine.UI.Button>().onClick.AddListener((UnityEngine.Events.UnityAction)Delegate.CreateDelegate(typeof(UnityEngine.Events.UnityAction), item, handler));
-            return button;
-        }
+        GameObject Button(GameObject button, string handler) => Wired(button, item, handler).gameObject;
         Button(item.gameObject, nameof(SessionHistoryItem.OnActivityButtonClick));
         GameObject practice = Button(Child(item.transform, "_pgButton"), nameof(SessionHistoryItem.OnPGButtonClicked));
         foreach (string icon in new[] { "_pgIcon", "_fairwayIcon", "_paHybridIcon" })
@@ -406,6 +414,24 @@ public static class Scenes
         stats.challengeLabels = Items<UnityEngine.UI.Text>(stats, nameof(stats.challengeLabels), 2);
         stats.overallLabels = Items<UnityEngine.UI.Text>(stats, nameof(stats.overallLabels), 2);
         stats.YAxisLabels = Items<UnityEngine.UI.Text>(stats, nameof(stats.YAxisLabels), 6);
+    }
+
+    // The shot history graph's list of the selected shots, laid out in a column: per club a copy of a hidden group (a club
+    // header, then a copy of a hidden shot button per selected shot).
+    private static void SelectedShots(ShotHistoryView shotHistory)
+    {
+        var graph = Child(shotHistory.transform, "_graphView").AddComponent<ShotHistoryGraphView>();
+        Set(shotHistory, "_graphView", graph);
+        var selected = Child(graph.transform, "_selectedShotsView").AddComponent<SelectedShotsGraphView>();
+        selected.gameObject.AddComponent<UnityEngine.UI.VerticalLayoutGroup>();
+        Set(graph, "_selectedShotsView", selected);
+        var group = HiddenChild(selected.transform, "_selectedShotsView").AddComponent<SelectedShotsView>();
+        Set(selected, "_selectedShotsView", group.gameObject);
+        Set(group, "_clubView", Child(group.transform, "_clubView").AddComponent<ShotHistoryClubGraphView>());
+        GameObject shot = HiddenChild(group.transform, "_shotViewPrefab");
+        shot.AddComponent<UnityEngine.UI.Toggle>();
+        shot.AddComponent<ShotHistoryShotGraphButton>();
+        Set(group, "_shotViewPrefab", shot);
     }
 
     // The shot history export's PDF or CSV switch: a slider that a press flips (its trigger's one entry).

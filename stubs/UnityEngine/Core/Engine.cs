@@ -500,7 +500,7 @@ namespace UnityEngine
         }
 
         // A coroutine waits on outside work (a web request, a query on another thread) while it waits in a WaitUntil or WaitWhile.
-        internal static bool WaitingOnOutsideWork() =>
+        internal static bool WaitingOnOutsideWork() => mainThread.Busy ||
             coroutines.Any(c => !c.done && c.stack.Count > 0 && (c.stack.Peek() is WaitUntil || c.stack.Peek() is WaitWhile));
 
         internal static void StopCoroutine(Coroutine co)
@@ -539,8 +539,44 @@ namespace UnityEngine
 
         // ---- frames ----
 
+        // Unity's context on the game's thread: what goes on after an await runs in a frame, after the scripts' Update.
+        private sealed class MainThreadContext : System.Threading.SynchronizationContext
+        {
+            private readonly System.Collections.Concurrent.ConcurrentQueue<(System.Threading.SendOrPostCallback, object)> posted =
+                new System.Collections.Concurrent.ConcurrentQueue<(System.Threading.SendOrPostCallback, object)>();
+            private int running;
+
+            public override void Post(System.Threading.SendOrPostCallback work, object state) => posted.Enqueue((work, state));
+
+            // An async void method runs from its start to its end.
+            public override void OperationStarted() => System.Threading.Interlocked.Increment(ref running);
+
+            public override void OperationCompleted() => System.Threading.Interlocked.Decrement(ref running);
+
+            internal bool Busy => running > 0 || !posted.IsEmpty;
+
+            internal void Run()
+            {
+                for (int count = posted.Count; count > 0 && posted.TryDequeue(out var work); count--)
+                {
+                    try
+                    {
+                        work.Item1(work.Item2);
+                    }
+                    catch (Exception e)
+                    {
+                        Report(e);
+                    }
+                }
+            }
+        }
+
+        private static readonly MainThreadContext mainThread = new MainThreadContext();
+
         internal static void Step(float dt)
         {
+            if (System.Threading.SynchronizationContext.Current != mainThread)
+                System.Threading.SynchronizationContext.SetSynchronizationContext(mainThread);
             FrameCount++;
             DeltaTime = dt;
             Clock += dt;
@@ -564,6 +600,7 @@ namespace UnityEngine
                 CallMessage(c, "Start");
             }
             RunAll("Update");
+            mainThread.Run();
             RunInvokes();
             ResumeCoroutines(false);
             RunAll("LateUpdate");
@@ -731,6 +768,9 @@ namespace UnityEngine
                     if (existing != null)
                         return existing;
                 }
+                // A graphic in a scene is most often an image.
+                if (type == typeof(UnityEngine.UI.Graphic))
+                    type = typeof(UnityEngine.UI.Image);
                 if (type.IsAbstract)
                     return null;
                 GameObject child = NewChild(name, owner, asset);
