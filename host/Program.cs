@@ -29,6 +29,10 @@ public static class Scenes
             PopupsOf(Root<UIData>());
             Root<AppInitializeManager>();
             Canvas().gameObject.AddComponent<LoadLvls>();
+            // The in-game log viewer, kept across scenes as its prefab keeps itself.
+            GameObject reporter = Root<Reporter>().gameObject;
+            reporter.AddComponent<ReporterGUI>();
+            UnityEngine.Object.DontDestroyOnLoad(reporter);
         });
         Player.RegisterScene(LoadLvls.MainMenuLevelName, () =>
         {
@@ -44,6 +48,11 @@ public static class Scenes
             // the results for their reports.
             new GameObject("Main Camera", typeof(Camera)) { tag = "MainCamera" };
             new GameObject("CameraUI", typeof(Camera), typeof(WidgetScreenshotUGUI)) { tag = "CameraUI" };
+        }, () =>
+        {
+            // The profile panel's bag button tells a logged-out user to log in.
+            foreach (PlayerProfileView profile in All<PlayerProfileView>())
+                Set(Get<UnityEngine.UI.Button>(profile, "_bagMappingButton").gameObject.AddComponent<LoggedInCheckButton>(), "_clickEvent", new UnityEngine.Events.UnityEvent());
         });
         Player.RegisterScene(LoadLvls.GameLevelName, () =>
         {
@@ -59,6 +68,12 @@ public static class Scenes
             // The tee the ball is hit from (where CBallFlightManager tees it) and the UI camera that screenshots the results.
             new GameObject("Tee") { tag = "Tee" }.transform.position = new Vector3(118.5399f, 0f, 0f);
             new GameObject("CameraUI", typeof(Camera), typeof(WidgetScreenshotUGUI)) { tag = "CameraUI" };
+            // The launch monitor's connection: the device icon, the status line and the connection pill; the developers' graphics
+            // performance panel (elements and quality levels switched by its buttons).
+            Root<UIConnectionStatusDevice>();
+            Root<UIConnectionStatusDot>();
+            Root<UIConnectionStatusPill>();
+            Root<GraphicPerformanceTestController>();
         }, () =>
         {
             // Distance sliders keep their saved range until their Start sets it again, and their two buttons' triggers:
@@ -78,6 +93,23 @@ public static class Scenes
             foreach (MiniScoreBoardManager mini in All<MiniScoreBoardManager>())
                 foreach (MiniScoreBoardRow row in Items<MiniScoreBoardRow>(mini, "_rows", 3).Append(Get<MiniScoreBoardRow>(mini, "headerRow")))
                     Items<UnityEngine.UI.Text>(row, "_columns", 2);
+            // The game settings' golfer orientation (left or right handed) is a membership feature.
+            foreach (GameSettings settings in All<GameSettings>())
+                Set(Get<UnityEngine.UI.Toggle>(settings, "_leftyToggle").gameObject.AddComponent<PracticeMembershipCheckButton>(), "_feature",
+                    MelriTix.STSWMMSFeatureFlagType.Settings_GolferOrientation);
+            // The exit panel's three button texts share one font size; the status line's spinner stands left of the longer
+            // German text.
+            foreach (GameExitPanelView exit in All<GameExitPanelView>())
+                Set(exit.gameObject.AddComponent<LocalizationGroup>(), "_groupItems", new[] { "_newGameButton", "_repeatGameButton", "_exitButton" }
+                    .Select(button => Get<ButtonWithLocalizedText>(exit, button).GetLocalizedText).ToList());
+            foreach (UIConnectionStatusDot dot in All<UIConnectionStatusDot>())
+                Set(dot.spinSprite.AddComponent<LocalizedRectTansformPosition>(), "_languageSettings", new System.Collections.Generic.List<LocalizetRectTransformSettings>
+                {
+                    new LocalizetRectTransformSettings { IsCorrect = true, AnchorMin = new Vector2(0f, 0.5f), AnchorMax = new Vector2(0f, 0.5f), Localization = LocalizationManager.Localization.German }
+                });
+            // The connection's fill animations: from empty to full in half a second.
+            foreach (UIConnectionStatusBase status in All<UIConnectionStatusBase>().Where(status => !(status is UIConnectionStatusDot)))
+                Set(status, "_fillCurve", AnimationCurve.Linear(0f, 0f, 0.5f, 1f));
             // The pin stands down the range from the tee, 150 yards out; its target rings are a mesh (whose material glows
             // where a target practice shot lands).
             foreach (PinView pin in All<PinView>())
@@ -232,7 +264,8 @@ public static class Scenes
         Tabs(shotHistory, ("_tableTabToggle", null), ("_graphTabToggle", null));
         SelectedShots(shotHistory);
         Leaderboard(controller.GetComponentInChildren<ChallengeLeaderboard>(true));
-        ExportChoice(controller.GetComponentInChildren<ShotsHistoryExportView>(true));
+        Switch(controller.GetComponentInChildren<ShotsHistoryExportView>(true), "_exportTypeToggle");
+        Switch(controller.GetComponentInChildren<SkyProInstructionsView>(true), "_skyProSlider");
         // The improvement modes' results (in the game, and in the menu's history): the bag mapping's table of one club, a row
         // per shot the setup allows (ten); the wedge matrix's rows; the skills assessment's final overview, a table row per
         // target, and its table of one target, a row per shot (three).
@@ -434,11 +467,12 @@ public static class Scenes
         Set(group, "_shotViewPrefab", shot);
     }
 
-    // The shot history export's PDF or CSV switch: a slider that a press flips (its trigger's one entry).
-    private static void ExportChoice(ShotsHistoryExportView export)
+    // A slider that a press flips (its trigger's one entry): the shot history export's PDF or CSV switch, the club sensor's on
+    // and off.
+    private static void Switch(Component owner, string field)
     {
-        GameObject choice = Child(export.transform, "_exportTypeToggle");
-        Set(export, "_exportTypeToggle", choice.AddComponent<UnityEngine.UI.Slider>());
+        GameObject choice = Child(owner.transform, field);
+        Set(owner, field, choice.AddComponent<UnityEngine.UI.Slider>());
         choice.AddComponent<UnityEngine.EventSystems.EventTrigger>().triggers.Add(
             new UnityEngine.EventSystems.EventTrigger.Entry { eventID = UnityEngine.EventSystems.EventTriggerType.PointerClick });
     }

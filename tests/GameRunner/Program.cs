@@ -1,6 +1,7 @@
-// Test helper: starts the program as host/ does, with one more typed line, `game TYPE`, that chooses the game and loads
-// the driving-range scene as LoadLvls.LoadLevel does once the device check passes. The licence stand-in always refuses
-// that check, so game-scene tests and tries begin behind it, here.
+// Test helper: starts the program as host/ does, with two more typed lines: `game TYPE`, that chooses the game and loads
+// the driving-range scene as LoadLvls.LoadLevel does once the device check passes, and `licensed`, that puts the device
+// where a passed licence check leaves it (until the next check). The licence stand-in always refuses that check, so
+// tests and tries begin behind it, here.
 using System;
 using EnginePlayer;
 
@@ -14,6 +15,8 @@ public static class GameRunner
             CGameSelectManager.GameSelected = (GameTypeModel.GAME_RULES_TYPE)Enum.Parse(typeof(GameTypeModel.GAME_RULES_TYPE), game, true);
             Player.LoadScene(LoadLvls.GameLevelName);
         }, "game TYPE             (tests) load the game scene for a game type (Practice, LongDrive, BagMapping, ...)");
+        Player.AddCommand("licensed", _ => Security.SecurityWrapperService.Instance.BeginBehindLicenseCheck(),
+            "licensed              (tests) the device's licence is checked and it reports its battery");
         Scenes.Start();
         Player.Until(Scenes.MenuIsUp, 10f);
         Player.Run(Console.In, 0f);

@@ -13,8 +13,8 @@ using UnityEngine.SceneManagement;
 namespace Security
 {
     /// <summary>
-    /// Reports the device described by the settings LM_CONNECTED (0: no device), LM_ESN, LM_BATTERY
-    /// and LM_CONNECTION. There is no licence server behind it: every licence check refuses, so
+    /// Reports the device described by the settings LM_CONNECTED (0: no device), LM_ESN, LM_BATTERY,
+    /// LM_CHARGING (1: charging) and LM_CONNECTION. There is no licence server behind it: every licence check refuses, so
     /// IsLicenseChecked stays false and the licence grants no feature.
     /// </summary>
     public class SecurityWrapperService
@@ -83,17 +83,11 @@ namespace Security
             get { return _esnCache.Count > 0 ? _esnCache[_esnCache.Count - 1] : ""; }
         }
 
-        public bool IsLicenseChecked
-        {
-            get { return false; }
-        }
+        public bool IsLicenseChecked { get; private set; }
 
         public float BoxBatteryPercent { get; private set; }
 
-        public bool BatteryIsCharging
-        {
-            get { return false; }
-        }
+        public bool BatteryIsCharging { get; private set; }
 
         public TELDETORBoxConnectionType ConnectionType { get; private set; }
 
@@ -189,10 +183,21 @@ namespace Security
 
             ESN = Setting("LM_ESN", DefaultEsn);
             BoxBatteryPercent = float.TryParse(Setting("LM_BATTERY", "100"), NumberStyles.Float, CultureInfo.InvariantCulture, out float battery) ? battery : 100f;
+            BatteryIsCharging = Setting("LM_CHARGING", "0") == "1";
             ConnectionType = ReadConnectionType();
             IsConnected = true;
             AddEsnToCache(ESN);
             _logger?.Info("Device " + ESN + " connected, " + ConnectionType);
+        }
+
+        /// <summary>
+        /// The state behind a passed licence check, which no check here reaches: the licence is checked and the device
+        /// reports its battery. Only tests and tries begin there (tests/GameRunner's `licensed` line), until the next check.
+        /// </summary>
+        internal void BeginBehindLicenseCheck()
+        {
+            IsLicenseChecked = true;
+            _externalInterface.SetBatteryChecking(true);
         }
 
         /// <summary>
@@ -223,6 +228,7 @@ namespace Security
         /// </summary>
         private void CheckLicense()
         {
+            IsLicenseChecked = false;
             _logger?.Warning("License check refused for device " + ESN);
             _externalInterface.SetMMSData();
             _externalInterface.ShowEvaluationPeriodMessage(new MMSLicense

@@ -604,6 +604,8 @@ namespace UnityEngine
             RunInvokes();
             ResumeCoroutines(false);
             RunAll("LateUpdate");
+            // Immediate-mode GUI is drawn each frame.
+            RunAll("OnGUI");
             // The cameras render the frame; the scripts on a camera hear of it after.
             foreach (Component c in InOrder(behaviours.Where(b => b.started && b.live && b.GetComponent<Camera>() != null && Message(b.GetType(), "OnPostRender") != null).ToArray()))
                 CallMessage(c, "OnPostRender");
