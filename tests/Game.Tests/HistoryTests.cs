@@ -86,6 +86,7 @@ public class HistoryTests : OnlineTests
         run.Program = "GameRunner.dll";
         const string export = "ShotsHistoryExportView/";
 
+        string empty = Play(run, "game Practice", "click GameSceneUIController/_hudView/_pauseButton", "click PauseMenu/_historyButton", "seconds 2", "show");
         string output = Play(run, Practice.Concat(new[]
         {
             "click GameSceneUIController/_hudView/_pauseButton", "click PauseMenu/_historyButton", "seconds 2", "click " + Shots + "#2/_shotHistoryLeftRowItem/_headerView/_selectAllButton",
@@ -94,6 +95,7 @@ public class HistoryTests : OnlineTests
             "click " + export + "_exportButton", "seconds 3"
         }).ToArray());
 
+        Assert.Contains("ShotHistoryView/_exportButton (disabled)", empty);
         const string selected = "_graphView/_selectedShotsView/_selectedShotsView(Clone)/";
         Assert.Contains(selected + "_clubView/_clubName = 7i", output);
         Assert.Contains(selected + "_shotViewPrefab(Clone)#2/_shotDistance = 169 yds", output);
