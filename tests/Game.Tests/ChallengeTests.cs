@@ -38,13 +38,6 @@ public class ChallengeTests : OnlineTests
         return run;
     }
 
-    private static string Play(HostRun run, params string[] lines)
-    {
-        string output = run.Run(lines);
-        Assert.False(output.Contains("exception:"), output);
-        return output;
-    }
-
     // amy and bob take turns; SETTINGS are clicked on the settings page before the start.
     private static string[] Multiplayer(string game, params string[] settings) => new[]
         {

@@ -19,13 +19,6 @@ public class DeviceTests : OnlineTests
         return run;
     }
 
-    private static string Play(HostRun run, params string[] lines)
-    {
-        string output = run.Run(lines);
-        Assert.False(output.Contains("exception:"), output);
-        return output;
-    }
-
     private static string[] Shows(string output) => ("\n" + output).Split("\nscene ");
 
     [Fact]

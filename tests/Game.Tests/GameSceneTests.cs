@@ -24,13 +24,6 @@ public class GameSceneTests : OnlineTests
         return run;
     }
 
-    private static string Type(HostRun run, params string[] lines)
-    {
-        string output = run.Run(lines);
-        Assert.False(output.Contains("exception:"), output);
-        return output;
-    }
-
     // What the last `show` listed for the object at the end of PATH.
     private static string Shown(string output, string path)
     {
@@ -46,9 +39,9 @@ public class GameSceneTests : OnlineTests
     public void TypedShotsShowTheirNumbersAndAreStoredWithTheSessionAndDeleteTakesTheLastOneAway()
     {
         HostRun run = Run();
-        Type(run, SignedUp("amy"));
+        Play(run, SignedUp("amy"));
 
-        string output = Type(run, SignedIn("amy").Concat(new[] { Practice, LongShot, BallAtRest, "show", ShortShot, BallAtRest, "show" }).ToArray());
+        string output = Play(run, SignedIn("amy").Concat(new[] { Practice, LongShot, BallAtRest, "show", ShortShot, BallAtRest, "show" }).ToArray());
         string[] shows = output.Split("scene DrivingRangePC");
 
         Assert.Equal(("1", "240", "150", "-8"), (Shown(shows[1], Displays + "_shotNumber"), Shown(shows[1], Displays + "_carry"), Shown(shows[1], Displays + "_ballSpeed"), Shown(shows[1], Displays + "_offline")));
@@ -56,7 +49,7 @@ public class GameSceneTests : OnlineTests
         const string amysShots = "select count(*) from Shot s join Activity a on a.id = s.activityId join Session se on se.id = a.sessionId join User u on u.id = se.userId where u.nickName = $p0 and s.isDeleted = 0";
         Assert.Equal(2L, run.Query(amysShots, "amy"));
 
-        string afterDelete = Type(run, SignedIn("amy").Concat(new[] { Practice, LongShot, BallAtRest, ShortShot, BallAtRest, "click GameSceneCompositionRoot/_replayDeleteView/_deleteButton", "show" }).ToArray());
+        string afterDelete = Play(run, SignedIn("amy").Concat(new[] { Practice, LongShot, BallAtRest, ShortShot, BallAtRest, "click GameSceneCompositionRoot/_replayDeleteView/_deleteButton", "show" }).ToArray());
 
         Assert.Equal(("1", "240"), (Shown(afterDelete, Displays + "_shotNumber"), Shown(afterDelete, Displays + "_carry")));
         Assert.Equal(3L, run.Query(amysShots, "amy"));
@@ -65,7 +58,7 @@ public class GameSceneTests : OnlineTests
     [Fact]
     public void ReplayFliesTheLastShotAgainWithoutStoringItAndExitLeavesForTheMenu()
     {
-        string output = Type(Run(), Practice, LongShot, BallAtRest, ShortShot, BallAtRest,
+        string output = Play(Run(), Practice, LongShot, BallAtRest, ShortShot, BallAtRest,
             "click GameSceneCompositionRoot/_replayDeleteView/_replayButton", "frames 1", "show", BallAtRest, "show",
             "click GameSceneUIController/_hudView/_pauseButton", "show", "click PauseMenu/_exitButton", "seconds 5", "show");
         string[] shows = ("\n" + output).Split("\nscene ");
@@ -81,10 +74,10 @@ public class GameSceneTests : OnlineTests
     public void GameSettingsAreKeptForTheNextGame()
     {
         HostRun run = Run();
-        Type(run, Practice, "click GameSceneUIController/_hudView/_pauseButton", "click PauseMenu/_settingsButton",
+        Play(run, Practice, "click GameSceneUIController/_hudView/_pauseButton", "click PauseMenu/_settingsButton",
             "click GameSettings/_totalDistanceToggle", "pick GameSettings/_tracerDropdown FIVE");
 
-        string settings = Type(run, Practice, "click GameSceneUIController/_hudView/_pauseButton", "click PauseMenu/_settingsButton", "show");
+        string settings = Play(run, Practice, "click GameSceneUIController/_hudView/_pauseButton", "click PauseMenu/_settingsButton", "show");
 
         Assert.Equal(("off", "FIVE"), (Shown(settings, "GameSettings/_totalDistanceToggle"), Shown(settings, "GameSettings/_tracerDropdown/m_CaptionText")));
     }
@@ -93,10 +86,10 @@ public class GameSceneTests : OnlineTests
     public void AUserWhoseServerSettingsSayMetricSeesMetresAndKilometresPerHour()
     {
         HostRun run = Run();
-        Type(run, SignedUp("eva"));
+        Play(run, SignedUp("eva"));
         GameServer.ServerStandIn.SetMetricUnits("eva");
 
-        string shown = Type(run, SignedIn("eva").Concat(new[] { Practice, LongShot, BallAtRest, "show" }).ToArray());
+        string shown = Play(run, SignedIn("eva").Concat(new[] { Practice, LongShot, BallAtRest, "show" }).ToArray());
 
         Assert.Equal(("219", "241"), (Shown(shown, Displays + "_carry"), Shown(shown, Displays + "_ballSpeed")));
     }

@@ -26,13 +26,6 @@ public class HistoryTests : OnlineTests
         return run;
     }
 
-    private static string Play(HostRun run, params string[] lines)
-    {
-        string output = run.Run(lines);
-        Assert.False(output.Contains("exception:"), output);
-        return output;
-    }
-
     private static string[] Shot(int carry, int offline, int ballSpeed = 140) =>
         new[] { "shot ballSpeed=" + ballSpeed + " launchAngle=15 backSpin=4000 carry=" + carry + " offline=" + offline + " height=30", "seconds 12" };
 

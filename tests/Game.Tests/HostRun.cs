@@ -92,6 +92,14 @@ public abstract class OnlineTests : IDisposable
         GameServer.ServerStandIn.Stop();
     }
 
+    // The run's output, which must hold no exception.
+    protected static string Play(HostRun run, params string[] lines)
+    {
+        string output = run.Run(lines);
+        Xunit.Assert.False(output.Contains("exception:"), output);
+        return output;
+    }
+
     // A run of the program (a new one, with its own data folder, unless one is given) that uses the server stand-in.
     protected HostRun Online(HostRun run = null)
     {

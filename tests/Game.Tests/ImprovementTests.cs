@@ -21,13 +21,6 @@ public class ImprovementTests : OnlineTests
         return run;
     }
 
-    private static string Play(HostRun run, params string[] lines)
-    {
-        string output = run.Run(lines);
-        Assert.False(output.Contains("exception:"), output);
-        return output;
-    }
-
     private static string[] Shots(int count, int carry, int offline) => Enumerable.Range(0, count)
         .SelectMany(i => new[] { "shot ballSpeed=" + (carry / 2 + 30) + " launchAngle=20 backSpin=6000 carry=" + (carry + i - 1) + " offline=" + (offline + i - 1) + " height=25", BallAtRest })
         .ToArray();
