@@ -66,7 +66,7 @@ public static class Scenes
             Challenges(screens.GetComponentInChildren<ChallengeOptions>(true));
             Root<GameSceneCompositionRoot>();
             // The tee the ball is hit from (where CBallFlightManager tees it) and the UI camera that screenshots the results.
-            new GameObject("Tee") { tag = "Tee" }.transform.position = new Vector3(118.5399f, 0f, 0f);
+            new GameObject("Tee") { tag = "Tee" }.transform.position = Tee;
             new GameObject("CameraUI", typeof(Camera), typeof(WidgetScreenshotUGUI)) { tag = "CameraUI" };
             // The launch monitor's connection: the device icon, the status line and the connection pill; the developers' graphics
             // performance panel (elements and quality levels switched by its buttons).
@@ -114,7 +114,7 @@ public static class Scenes
             // where a target practice shot lands).
             foreach (PinView pin in All<PinView>())
             {
-                pin.transform.position = new Vector3(118.5399f, 0f, 137.16f);
+                pin.transform.position = Tee + new Vector3(0f, 0f, 150f * 0.9144f);
                 pin.targetRings.AddComponent<MeshRenderer>();
             }
             // The fairway's dog-leg target is one object: the one the field view shapes is the one the hit check reads.
@@ -142,6 +142,9 @@ public static class Scenes
                     Enum.GetValues(typeof(PracticeAreaFieldType)).Cast<object>().Select(green => (RectTransform)Child(panel.transform, green.ToString()).transform).ToArray());
         });
     }
+
+    // Where the game scene's tee stands.
+    private static readonly Vector3 Tee = new Vector3(118.5399f, 0f, 0f);
 
     // The root objects placed for the scenes; those of the scenes unloaded since are gone.
     private static readonly System.Collections.Generic.List<GameObject> Roots = new System.Collections.Generic.List<GameObject>();

@@ -607,7 +607,7 @@ namespace UnityEngine
             // Immediate-mode GUI is drawn each frame.
             RunAll("OnGUI");
             // The cameras render the frame; the scripts on a camera hear of it after.
-            foreach (Component c in InOrder(behaviours.Where(b => b.started && b.live && b.GetComponent<Camera>() != null && Message(b.GetType(), "OnPostRender") != null).ToArray()))
+            foreach (Component c in InOrder(behaviours.Where(b => b.started && b.live && Message(b.GetType(), "OnPostRender") != null && b.GetComponent<Camera>() != null).ToArray()))
                 CallMessage(c, "OnPostRender");
             ResumeCoroutines(true);
             Input.Down.Clear();
