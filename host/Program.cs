@@ -23,6 +23,9 @@ public static class Scenes
     {
         Player.IsScreen = c => c is UIScreen || c is MenuPopupUI || c is UpgradeRequiredWindowUI || c is EvaluationPeriodWindowUI || c is UIStatsManager;
         Player.IsShown = c => c is UIStatsManager ? c.GetComponent<ShowHideAnimationHelper>().IsShowed : !(c is UIScreen screen) || Visible(screen);
+        Player.Wired.UnionWith(WiredHandlers);
+        Player.Wired.UnionWith(typeof(GraphicPerformanceTestController).GetMethods().Select(m => m.Name)
+            .Where(m => m.StartsWith("ShowElements") || m.StartsWith("SetQuality")).Select(m => nameof(GraphicPerformanceTestController) + "." + m));
         Player.RegisterScene(LoadLvls.SplashLevelName, () =>
         {
             Root<SecurityWrapperInitializer>();
@@ -161,8 +164,21 @@ public static class Scenes
         // The Windows programs the game starts (explorer.exe) are stand-ins beside the program.
         Environment.SetEnvironmentVariable("PATH", AppContext.BaseDirectory + System.IO.Path.PathSeparator + Environment.GetEnvironmentVariable("PATH"));
         Player.LoadScene(LoadLvls.SplashLevelName);
-        Player.Press(nameof(LoadLvls), nameof(LoadLvls.Load), LoadLvls.MainMenuLevelName);
+        UnityEngine.Object.FindObjectOfType<LoadLvls>().Load(LoadLvls.MainMenuLevelName);
     }
+
+    // The public handlers that the scenes' buttons (and dropdowns) are wired to and no code subscribes: what `press` reaches.
+    private static readonly string[] WiredHandlers =
+    {
+        "LoadLvls.LoadPracticeLevel", "LoadLvls.LoadLongDrivChallenge", "LoadLvls.LoadTargetPracticeChallenge", "LoadLvls.LoadClosestToPinChallenge",
+        "LoadLvls.LoadSkillsAssessment", "LoadLvls.LoadBagMapping", "LoadLvls.LoadWedgeMatrix",
+        "LoginScreenView.Submit", "LoginScreenView.CreateAccount", "LoginScreenView.ForgotPassword", "OnRegestrationReadLicense.OpenTerms",
+        "RegistrationView.Registration1_Check", "RegistrationView.Registration2_Check", "RegistrationView.CreateAccount",
+        "RegistrationView.UICALL_ReturnToRegistration1", "RegistrationScreen1.UseDifferentEmail",
+        "RegistrationScreen2.CountryValueChange", "RegistrationScreen2.StateValueChange",
+        "SendLogsPopupView.Show", "UIStatsManager.ShowWindow", "DirectModeScreenHelpTip.ShowTip", "ButtonSetColorOnClick.SetColor1", "ButtonSetColorOnClick.SetColor2",
+        "ChallengeOptions.DoSPGameOptions", "ChallengeOptions.DoMPGameOptions", "ChallengeOptions.DoEventGameOptions", "ChallengeOptions.SettingsToToggles"
+    };
 
     // The screens each scene saves active: those that show themselves by sliding or expanding (the menu's account screens
     // are not in the game scene).

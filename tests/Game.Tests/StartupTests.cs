@@ -56,13 +56,15 @@ public class StartupTests
         Assert.Equal(1, output.Split("scene MainNew").Length - 1);
     }
 
-    // The device check stays in force: the licence is never confirmed, so no game starts from the menu.
+    // The device check stays in force: the licence is never confirmed, so no game starts from the menu, and a typed line
+    // reaches only the handlers that buttons are wired to.
     [Fact]
     public void StartingAGameNeedsAVerifiedDevice()
     {
-        string output = new HostRun().Run("press LoadLvls.LoadPracticeLevel", "show");
+        string output = new HostRun().Run("press LoadLvls.LoadPracticeLevel", "show", "press LoadLvls.Load DrivingRangePC", "show");
 
         Assert.Contains("Canvas/_dashboardUserFeedback = Please Verify Device Connectivity", output);
+        Assert.Contains("error: LoadLvls.Load is not wired to a button", output);
         Assert.DoesNotContain("scene DrivingRangePC", output);
     }
 

@@ -1,7 +1,8 @@
 // Test helper: starts the program as host/ does, with two more typed lines: `game TYPE`, that chooses the game and loads
 // the driving-range scene as LoadLvls.LoadLevel does once the device check passes, and `licensed`, that puts the device
 // where a passed licence check leaves it (until the next check). The licence stand-in always refuses that check, so
-// tests and tries begin behind it, here.
+// tests and tries begin behind it, here. `press PracticeAreaSettingsView.Show` opens the practice-area settings as the
+// HUD's settings button does once the membership check passes (MembershipManager answers no), so they begin behind it too.
 using System;
 using EnginePlayer;
 
@@ -10,6 +11,7 @@ public static class GameRunner
     public static void Main()
     {
         Scenes.Register();
+        Player.Wired.Add(nameof(PracticeAreaSettingsView) + "." + nameof(PracticeAreaSettingsView.Show));
         Player.AddCommand("game", game =>
         {
             CGameSelectManager.GameSelected = (GameTypeModel.GAME_RULES_TYPE)Enum.Parse(typeof(GameTypeModel.GAME_RULES_TYPE), game, true);

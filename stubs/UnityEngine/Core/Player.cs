@@ -24,6 +24,9 @@ namespace EnginePlayer
 
         public static Func<Component, bool> IsShown = c => true;
 
+        // The handlers (TYPE.METHOD) that the scenes' buttons are wired to: the only ones Press calls (set by the host).
+        public static readonly HashSet<string> Wired = new HashSet<string>();
+
         // Game time that runs after each command, so that what the command started can happen.
         public static float SettleSeconds = 1f;
 
@@ -241,6 +244,8 @@ namespace EnginePlayer
         // Calls a public method of a scene component, as a button that a scene file wired to it would.
         public static object Press(string typeName, string methodName, params string[] args)
         {
+            if (!Wired.Contains(typeName + "." + methodName))
+                throw new ArgumentException(typeName + "." + methodName + " is not wired to a button");
             Component target = Engine.LiveObjects().Where(g => !g.isAsset).OrderByDescending(g => g.activeInHierarchy)
                 .SelectMany(g => g.components).FirstOrDefault(c => !c.destroyed && c.GetType().Name == typeName)
                 ?? throw new ArgumentException("no " + typeName + " in the scene");
