@@ -120,6 +120,29 @@ public static class Scenes
                 pin.transform.position = Tee + new Vector3(0f, 0f, 150f * 0.9144f);
                 pin.targetRings.AddComponent<MeshRenderer>();
             }
+            // The greens' hit check looks down on them from a metre up (they lie just above the ground); they stand down the
+            // range from the driving pin, which stands on the ball's line at the tee.
+            foreach (GreensDetectService detect in All<GreensDetectService>())
+                Set(detect, "_detectHeight", 1f);
+            foreach (GreenTargetView greens in All<GreenTargetView>())
+                Get<GameObject>(greens, "_drivingPin").transform.position = Tee;
+            // The greens' and fairways' settings: the difficulty tabs in one toggle group, each difficulty's 1, 2 and 3 in one of
+            // their own (on the difficulty's toggles group); the fairways' distance slider in a content object of its own.
+            void Group(GameObject owner, System.Collections.Generic.IEnumerable<UnityEngine.UI.Toggle> toggles)
+            {
+                var group = owner.AddComponent<UnityEngine.UI.ToggleGroup>();
+                foreach (var toggle in toggles)
+                    toggle.group = group;
+            }
+            foreach (MonoBehaviour view in All<PracticeGreensSettingsView>().Concat<MonoBehaviour>(All<FairwaysSettingsView>()))
+            {
+                string tab = view is FairwaysSettingsView ? "TabToggle" : "TargetSizeToggle";
+                Group(view.gameObject, new[] { "_easy", "_medium", "_hard" }.Select(tier => Get<UnityEngine.UI.Toggle>(view, tier + tab)));
+                foreach (var (tier, item) in new[] { ("_easy", "_easy"), ("_medium", "_med"), ("_hard", "_hard") })
+                    Group(Get<GameObject>(view, tier + "TogglesGroup"), Enumerable.Range(1, 3).Select(i => Get<UnityEngine.UI.Toggle>(view, item + i + "Toggle")));
+            }
+            foreach (FairwaysSettingsView fairways in All<FairwaysSettingsView>())
+                Get<DistanceSlider>(fairways, "distanceSlider").transform.SetParent(Child(fairways.transform, "_distanceSliderContent").transform, false);
             // The fairway's dog-leg target is one object: the one the field view shapes is the one the hit check reads.
             foreach (GolfFieldFairwaysView field in All<GolfFieldFairwaysView>())
             {

@@ -67,7 +67,7 @@ public class DistanceSlider : Slider
 		// A value already assigned from settings takes priority over the 155-yard default.
 		if (!AssignedDistanceFromSettings)
 		{
-			_distSlider.value = LoginManager.CurrentUserData.Settings.IsMetricDistancesEnabled
+			_distSlider.value = LoginManager.IsUserLoggedIn && LoginManager.CurrentUserData.Settings.IsMetricDistancesEnabled
 				? UnitsConverter.Instance.ConvertToMeters(StartDistanceValue)
 				: StartDistanceValue;
 			// Called directly so the label and listeners update even when the assignment caused no

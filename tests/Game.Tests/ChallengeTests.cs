@@ -123,6 +123,14 @@ public class ChallengeTests : OnlineTests
     }
 
     [Fact]
+    public void ALoggedOutPlayerStartsASinglePlayerChallengeAtTheSlidersStartDistance()
+    {
+        string output = Play(new HostRun { Program = "GameRunner.dll" }, "game LongDrive", "press ChallengeOptions.DoSPGameOptions", "show");
+
+        Assert.Contains("_longDriveSettings/_distanceSlider/_distanceTxt = 155", output);
+    }
+
+    [Fact]
     public void ASinglePlayersSessionsAreRankedAmongTheTopScores()
     {
         HostRun run = SignedUp();

@@ -36,8 +36,10 @@ public class PracticeAreaTests : OnlineTests
             "shot ballSpeed=130 launchAngle=14 backSpin=3500 carry=190 offline=40 height=28", "seconds 12", "show",
             "click GameSceneCompositionRoot/_replayDeleteView/_deleteButton", "press PracticeAreaSettingsView.Show", "click " + Settings + "_fairwaysButton",
             "click " + Settings + "_fairwaySettings/_performanceToggle", "show");
+        // The first greens shot rests on the 155-yard green, the second 70 yards to its side.
         string greens = run.Run("game Practice", "press PracticeAreaSettingsView.Show", "click " + Settings + "_greensButton",
-            "click " + Settings + "_pgSettings/_applyButton", "shot ballSpeed=100 launchAngle=20 backSpin=7000 carry=150 height=25", "seconds 12", "show");
+            "click " + Settings + "_pgSettings/_applyButton", "shot ballSpeed=100 launchAngle=20 backSpin=7000 carry=152 height=25", "seconds 12",
+            "shot ballSpeed=100 launchAngle=20 backSpin=7000 carry=152 offline=70 height=25", "seconds 12", "show");
 
         string[] shows = ("\n" + fairways).Split("\nscene ");
         Assert.Contains("_practiceAreaHudView/HeaderLabel = Fairways", shows[1]);
@@ -48,6 +50,21 @@ public class PracticeAreaTests : OnlineTests
         Assert.Contains("_performanceContent/_itemViewPrefab(Clone)/AccuracyLabel = 100", shows[2]);
         Assert.Contains("_practiceAreaHudView/HeaderLabel = Practice Greens", greens);
         Assert.Contains("_practiceAreaHudView/DistanceLabel = 155 yds", greens);
-        Assert.Equal("1:0.0,0:155.0", (string)run.Query("select group_concat(challengeScoreDetail || ':' || targetDistance) from (select * from Shot where isDeleted = 0 order by id)"));
+        Assert.Contains("_practiceAreaHudView/HitsLabel = 1", greens);
+        Assert.Contains("_practiceAreaHudView/MissesLabel = 1", greens);
+        Assert.Equal("1:0.0,1:155.0,0:155.0", (string)run.Query("select group_concat(challengeScoreDetail || ':' || targetDistance) from (select * from Shot where isDeleted = 0 order by id)"));
+    }
+
+    [Fact]
+    public void TheChosenGreenAndFairwayAreThePlayedFields()
+    {
+        string output = Play(SignedUp(), "game Practice", "press PracticeAreaSettingsView.Show", "click " + Settings + "_greensButton",
+            "click " + Settings + "_pgSettings/_hardTargetSizeToggle", "click " + Settings + "_pgSettings/_hard2Toggle", "click " + Settings + "_pgSettings/_applyButton", "show",
+            "press PracticeAreaSettingsView.Show", "click " + Settings + "_fairwaysButton", "click " + Settings + "_fairwaySettings/_mediumTabToggle",
+            "click " + Settings + "_fairwaySettings/_med2Toggle", "click " + Settings + "_fairwaySettings/_applyButton", "show");
+
+        string[] shows = ("\n" + output).Split("\nscene ");
+        Assert.Contains("_practiceAreaHudView/FieldNameLabel = 8 - Hard", shows[1]);
+        Assert.Contains("_practiceAreaHudView/FieldNameLabel = 5 - Medium", shows[2]);
     }
 }

@@ -199,6 +199,50 @@ namespace UnityEngine
         public void SetTextureScale(string name, Vector2 value) => m_TextureScales[name] = value;
     }
 
+    // Reads an 8-bit RGB or RGBA PNG (not interlaced), as the project's image files are; other images stay blank.
+    internal static class PngReader
+    {
+        internal static Texture2D Read(byte[] png, string name)
+        {
+            int width = (int)ReadBigEndian(png, 16), height = (int)ReadBigEndian(png, 20), channels = png[25] == 6 ? 4 : 3;
+            if (png[24] != 8 || (png[25] != 6 && png[25] != 2) || png[28] != 0)
+                return new Texture2D { name = name };
+            var data = new MemoryStream();
+            for (int at = 8; at < png.Length; at += 12 + (int)ReadBigEndian(png, at))
+                if (Encoding.ASCII.GetString(png, at + 4, 4) == "IDAT")
+                    data.Write(png, at + 8, (int)ReadBigEndian(png, at));
+            data.Position = 0;
+            var raw = new MemoryStream();
+            using (var z = new ZLibStream(data, CompressionMode.Decompress))
+                z.CopyTo(raw);
+            byte[] bytes = raw.ToArray();
+            int stride = width * channels;
+            var rows = new byte[height][];
+            var colors = new Color[width * height];
+            for (int y = 0; y < height; y++)
+            {
+                byte filter = bytes[y * (stride + 1)];
+                rows[y] = new byte[stride];
+                for (int i = 0; i < stride; i++)
+                {
+                    int left = i >= channels ? rows[y][i - channels] : 0, up = y > 0 ? rows[y - 1][i] : 0, corner = i >= channels && y > 0 ? rows[y - 1][i - channels] : 0;
+                    int p = left + up - corner, pa = Math.Abs(p - left), pb = Math.Abs(p - up), pc = Math.Abs(p - corner);
+                    int predicted = filter == 1 ? left : filter == 2 ? up : filter == 3 ? (left + up) / 2
+                        : filter == 4 ? (pa <= pb && pa <= pc ? left : pb <= pc ? up : corner) : 0;
+                    rows[y][i] = (byte)(bytes[y * (stride + 1) + 1 + i] + predicted);
+                }
+                // The first PNG row is the top; a texture's row 0 is its bottom.
+                for (int x = 0; x < width; x++)
+                    colors[(height - 1 - y) * width + x] = new Color32(rows[y][x * channels], rows[y][x * channels + 1], rows[y][x * channels + 2], channels == 4 ? rows[y][x * channels + 3] : (byte)255);
+            }
+            var texture = new Texture2D(width, height) { name = name };
+            texture.SetPixels(colors);
+            return texture;
+        }
+
+        private static uint ReadBigEndian(byte[] b, int at) => (uint)(b[at] << 24 | b[at + 1] << 16 | b[at + 2] << 8 | b[at + 3]);
+    }
+
     internal static class PngWriter
     {
         private static readonly uint[] CrcTable = BuildCrcTable();

@@ -50,6 +50,15 @@ namespace UnityEngine
     {
     }
 
+    public class Collider : Component
+    {
+    }
+
+    // Physics.Raycast meets it as a flat unit quad in its object's local x-y plane (Unity's Quad mesh), with u/v 0 to 1 across it.
+    public class MeshCollider : Collider
+    {
+    }
+
     public class SpriteRenderer : Renderer
     {
         public Color color { get; set; } = Color.white;

@@ -728,16 +728,33 @@ namespace UnityEngine
     {
         public const int DefaultRaycastLayers = -5;
 
+        // A ray meets the colliders of active objects on the mask's layers within maxDistance, the nearest first.
         public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
         {
             hitInfo = default(RaycastHit);
-            return false;
+            bool hit = false;
+            foreach (MeshCollider collider in Object.FindObjectsOfType<MeshCollider>())
+            {
+                if ((layerMask & (1 << collider.gameObject.layer)) == 0)
+                    continue;
+                // The collider's quad lies in its local x-y plane: where the ray crosses z = 0, in local units.
+                Transform t = collider.transform;
+                Vector3 from = t.InverseTransformPoint(ray.origin), step = t.InverseTransformPoint(ray.origin + ray.direction) - from;
+                float distance = step.z == 0f ? -1f : -from.z / step.z;
+                Vector3 local = from + step * distance;
+                if (distance < 0f || distance > maxDistance || (hit && distance >= hitInfo.distance) || Mathf.Abs(local.x) > 0.5f || Mathf.Abs(local.y) > 0.5f)
+                    continue;
+                hitInfo = new RaycastHit { point = ray.GetPoint(distance), distance = distance, transform = t, textureCoord = new Vector2(local.x + 0.5f, local.y + 0.5f) };
+                hit = true;
+            }
+            return hit;
         }
     }
 
     public struct LayerMask
     {
-        private static readonly string[] BuiltInLayers = { "Default", "TransparentFX", "Ignore Raycast", null, "Water", "UI" };
+        // The built-in layers, then the project's user layers (its settings, which are not here, name them).
+        private static readonly string[] Layers = { "Default", "TransparentFX", "Ignore Raycast", null, "Water", "UI", null, null, "Driving Range Environment" };
 
         private int m_Mask;
 
@@ -746,6 +763,8 @@ namespace UnityEngine
         public static implicit operator int(LayerMask mask) => mask.m_Mask;
 
         public static implicit operator LayerMask(int intVal) => new LayerMask { m_Mask = intVal };
+
+        public static int NameToLayer(string layerName) => Array.IndexOf(Layers, layerName);
 
         public static int GetMask(params string[] layerNames)
         {
@@ -756,7 +775,7 @@ namespace UnityEngine
             int mask = 0;
             foreach (var layerName in layerNames)
             {
-                int layer = Array.IndexOf(BuiltInLayers, layerName);
+                int layer = NameToLayer(layerName);
                 if (layer >= 0)
                 {
                     mask |= 1 << layer;

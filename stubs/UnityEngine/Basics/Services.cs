@@ -349,7 +349,7 @@ namespace UnityEngine
                 {
                     if (systemTypeInstance.IsAssignableFrom(typeof(Texture2D)))
                     {
-                        return Cached(file, typeof(Texture2D), () => new Texture2D { name = baseName });
+                        return Cached(file, typeof(Texture2D), () => ext == ".png" ? PngReader.Read(File.ReadAllBytes(file), baseName) : new Texture2D { name = baseName });
                     }
                     if (systemTypeInstance.IsAssignableFrom(typeof(Sprite)))
                     {

@@ -852,7 +852,8 @@ namespace UnityEngine
             }
         }
 
-        // ---- prefabs in Resources: {"components": ["TypeName", ...], "children": {"name": {...}}}; serialized fields filled as in a scene,
+        // ---- prefabs in Resources: {"components": ["TypeName", ...], "layer": "name", "textures": {"_MainTex": "resource"},
+        // "children": {"name": {...}}} (textures: of the object's renderer's material); serialized fields filled as in a scene,
         // a field named after a child with that child ----
 
         internal static GameObject BuildPrefab(string name, string json)
@@ -897,6 +898,11 @@ namespace UnityEngine
             if (spec.TryGetProperty("components", out var components))
                 foreach (var typeName in components.EnumerateArray())
                     go.AddComponent(AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(typeName.GetString())).First(t => t != null));
+            if (spec.TryGetProperty("layer", out var layer))
+                go.layer = LayerMask.NameToLayer(layer.GetString());
+            if (spec.TryGetProperty("textures", out var textures))
+                foreach (var texture in textures.EnumerateObject())
+                    go.GetComponent<Renderer>().material.SetTexture(texture.Name, Resources.Load<Texture2D>(texture.Value.GetString()));
             if (spec.TryGetProperty("children", out var children))
                 foreach (var child in children.EnumerateObject())
                     BuildPrefabObject(child.Name, child.Value, go.transform);
