@@ -56,6 +56,20 @@ public static class Scenes
             // The profile panel's bag button tells a logged-out user to log in.
             foreach (PlayerProfileView profile in All<PlayerProfileView>())
                 Set(Get<UnityEngine.UI.Button>(profile, "_bagMappingButton").gameObject.AddComponent<LoggedInCheckButton>(), "_clickEvent", new UnityEngine.Events.UnityEvent());
+            // The new terms' Next and the new credentials' Submit wait for the agree toggle and valid input.
+            foreach (NewPolicyAndPasswordView terms in All<NewPolicyAndPasswordView>())
+            {
+                Get<UnityEngine.UI.Button>(terms, "_privacyNextButton").interactable = false;
+                Get<UnityEngine.UI.Button>(terms, "_submitCredentialsButton").interactable = false;
+            }
+            // The registration's taken e-mail popup: its text, and one button that empties the e-mail field and closes it.
+            foreach (RegistrationView registration in All<RegistrationView>())
+            {
+                GameObject popup = registration.EmailIsNotUniquePopup;
+                Child(popup.transform, "Message").AddComponent<UnityEngine.UI.Text>().text = "This e-mail address is already in use.";
+                Wired(Child(popup.transform, "UseDifferentEmailButton"), registration._regScreen1, nameof(RegistrationScreen1.UseDifferentEmail))
+                    .onClick.AddListener(() => popup.SetActive(false));
+            }
         });
         Player.RegisterScene(LoadLvls.GameLevelName, () =>
         {

@@ -309,8 +309,8 @@ public static class LoginManager
                 {
                     PlayerPrefs.SetString(LastActiveUserKey, process.User.NickName);
                     OnCurrentUserChanged?.Invoke();
-                    OnUserLogInComplete?.Invoke();
                     FriendManager.StartFriendSynchronization(null);
+                    OnUserLogInComplete?.Invoke();
                 }
                 else
                 {

@@ -52,19 +52,46 @@ public class AccountTests : OnlineTests
     private static string LastShow(string output) => output.Split("scene MainNew").Last();
 
     [Fact]
-    public void SignInRefusesAnEmptyFieldAndAWrongPasswordThenSignsIn()
+    public void SignInRefusesAnEmptyFieldAndAWrongPasswordThenSignsInAndListsTheStoredFriends()
     {
         Register("amy", "Secret123!");
+        Register("bob", "Secret123!");
+        HostRun run = Online();
+        const string addUser = "UserListView/_addUserDialog/";
+        run.Run(SignIn("amy", "Secret123!").Concat(new[] { "click MainMenuUIController/_profileButton", "click PlayerProfileView/_manageUserButton",
+            "click UserListView/_addNewUserButton", "type " + addUser + "_nameInputField bob", "type " + addUser + "_passwordInputField Secret123!",
+            "click " + addUser + "_loginButton" }).ToArray());
 
-        string output = Online().Run(new[] { "press LoginScreenView.Submit", "show" }
+        string output = run.Run(new[] { "press LoginScreenView.Submit", "show" }
             .Concat(SignIn("amy", "wrong")).Concat(SignIn("amy", "Secret123!")).ToArray());
 
         string[] shows = output.Split("scene MainNew");
         Assert.Contains("_userFeedback = Please enter your username and password.", shows[1]);
         Assert.Contains("_userFeedback = Invalid username or password.", shows[2]);
         Assert.Contains("[ProfileSelectionView]", shows[3]);
-        Assert.Contains("_profileNameField = amy", shows[3]);
+        Assert.Contains("_profileItemView(Clone)/_profileNameField = amy", shows[3]);
+        Assert.Contains("_profileItemView(Clone)#2/_profileNameField = bob", shows[3]);
         Assert.DoesNotContain("[LoginScreenView]", shows[3]);
+    }
+
+    [Fact]
+    public void RegisteringATakenEmailAsksForAnotherAndTheAnswerEmptiesTheField()
+    {
+        Register("amy", "Secret123!");
+        string popup = Registration + "EmailIsNotUniquePopup/";
+
+        string output = Online().Run(RegistrationLines("amy", "Secret123!").Take(7).Concat(new[]
+        {
+            "show", "click " + popup + "UseDifferentEmailButton", "press RegistrationView.Registration1_Check", "show",
+            "type " + Registration + "_regScreen1/Email other@example.com", "press RegistrationView.Registration1_Check", "show"
+        }).ToArray());
+
+        string[] shows = output.Split("scene MainNew");
+        Assert.Contains(popup + "Message = This e-mail address is already in use.", shows[1]);
+        // The field is empty: the check stops there and asks the server nothing, so the popup stays closed.
+        Assert.DoesNotContain(popup, shows[2]);
+        Assert.Contains(Registration + "_regScreen1/Email", shows[2]);
+        Assert.Contains(Registration + "_regScreen2/Address1", shows[3]);
     }
 
     [Fact]
@@ -118,6 +145,8 @@ public class AccountTests : OnlineTests
 
         string output = Online().Run(SignIn("dan", "Secret123!").Concat(new[]
         {
+            "click " + view + "_privacyNextButton",
+            "show",
             "click " + view + "_agreeToggle",
             "click " + view + "_privacyNextButton",
             "type " + view + "_profileNameInputField dan",
@@ -129,6 +158,9 @@ public class AccountTests : OnlineTests
         string again = Online().Run(SignIn("dan", "Better456!"));
 
         Assert.Contains("[NewPolicyAndPasswordView]", output.Split("scene MainNew")[1]);
+        // Next waits for the agree toggle.
+        Assert.Contains(view + "_privacyNextButton (disabled)", output.Split("scene MainNew")[2]);
+        Assert.Contains(view + "_agreeToggle = off", output.Split("scene MainNew")[2]);
         Assert.Contains("_profileNameField = dan", LastShow(output));
         Assert.Contains("_profileNameField = dan", LastShow(again));
     }
