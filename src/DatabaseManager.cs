@@ -130,11 +130,6 @@ public static class DatabaseManager
                               + "ORDER BY id LIMIT 1", userId, clubTypeId, brand, model).FirstOrDefault();
     }
 
-    public static UserClub GetUserClubById(int userId, int id)
-    {
-        return Load<UserClub>("SELECT id FROM UserClub WHERE userId = @p0 AND id = @p1", userId, id).FirstOrDefault();
-    }
-
     public static UserClub GetUserClubByServerId(int userId, int serverId)
     {
         return Load<UserClub>("SELECT id FROM UserClub WHERE userId = @p0 AND serverId = @p1 ORDER BY id LIMIT 1", userId, serverId).FirstOrDefault();
@@ -311,6 +306,8 @@ public static class DatabaseManager
     public static SAGameData GetHistorySkillAssessments(int activityId, DateTime activityStart)
     {
         var converter = new ShotFlightDataConverter();
+        var ballService = new BallService(null, null);
+        var tee = CBallFlightManager.TeePosition;
         var targets = new List<SkillAssessmentTargetSetup>();
         foreach (var subActivity in GetKeptSubActivities(activityId))
         {
@@ -320,10 +317,12 @@ public static class DatabaseManager
                 continue;
             }
 
+            // As the game measures a shot: from the pin, which stood at the target's distance straight down the range from the tee.
+            var pin = ballService.GetRelativeBallPos(new Vector3(tee.x, 0f, tee.z + subActivity.DistanceToTarget * 0.9144f));
             var target = new SkillAssessmentTargetSetup { Distance = subActivity.DistanceToTarget, ClubInfo = shots[0].ClubInfo };
             foreach (var shot in shots)
             {
-                var offset = new Vector2(shot.TotalPosX, shot.TotalPosY - subActivity.DistanceToTarget);
+                var offset = new Vector2(shot.TotalPosX, shot.TotalPosY) - pin;
                 var shotData = new SkillAssessmentShotData(offset.magnitude, offset.x, offset.y, converter.Convert(shot));
                 shotData.CalculateDynamicHandicap(subActivity.DistanceToTarget);
                 target.AddShot(shotData);

@@ -126,7 +126,7 @@ internal static class EquipmentSyncManager
             {
                 // Server ids are copied back so later merges match clubs by id. Online clubs with
                 // no local counterpart are skipped.
-                var localUserClub = DatabaseManager.GetUserClubById(_user.Id, club.id);
+                var localUserClub = DatabaseManager.GetUserClubByServerId(_user.Id, club.id);
                 if (localUserClub == null)
                 {
                     var clubInBag =

@@ -60,13 +60,20 @@ public class BagTests : OnlineTests
     [Fact]
     public void TheBagGoesToTheServerAndTheSameUserGetsItBackOnAnotherDevice()
     {
-        UserWithABag(out _);
+        HostRun run = UserWithABag(out _);
+        // A third club, then two more saves: each club keeps its own server id and one copy.
+        string[] save = new[] { "key Escape", "key Escape", "seconds 2" };
+        run.Run(OpenBag.Concat(AddClub("5H", "Ping", "G425")).Concat(save).Concat(OpenBag).Concat(save).Concat(OpenBag).Concat(save).ToArray());
 
         // The bag is fetched while the sign-in finishes; the bag screen is opened once it is in.
         string other = Online().Run(AccountTests.SignIn("amy", Password).Concat(new[] { "seconds 2" }).Concat(OpenBag).Concat(new[] { "show" }).ToArray());
 
+        Assert.Equal(3L, run.Query("select count(distinct serverId) from UserClub where serverId > 0"));
+        Assert.Equal(3L, run.Query("select count(*) from UserClub"));
         Assert.Contains(Bag + "_clubBagItem3/_headerView/_clubModel = G430", LastShow(other));
         Assert.Contains(Scroll + "_clubScrollItemPrefab(Clone)/_clubModel = Apex", LastShow(other));
+        Assert.Contains(Scroll + "_clubScrollItemPrefab(Clone)#2/_clubModel = G425", LastShow(other));
+        Assert.DoesNotContain(Scroll + "_clubScrollItemPrefab(Clone)#3", LastShow(other));
     }
 
     [Fact]

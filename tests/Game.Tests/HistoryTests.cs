@@ -83,15 +83,22 @@ public class HistoryTests : OnlineTests
         string output = Play(run, Practice.Concat(new[]
         {
             "click GameSceneUIController/_hudView/_pauseButton", "click PauseMenu/_historyButton", "seconds 2", "click " + Shots + "#2/_shotHistoryLeftRowItem/_headerView/_selectAllButton",
-            "click ShotHistoryView/_graphTabToggle", "show", "click ShotHistoryView/_exportButton", "type " + export + "_notesInput Windy day",
+            "click " + Shots + "/_shotHistoryLeftRowItem/_headerView/_selectAllButton", "click ShotHistoryView/_graphTabToggle", "show",
+            "click ShotHistoryView/_exportButton", "type " + export + "_notesInput Windy day",
             "click " + export + "_exportButton", "seconds 3", "click ShotHistoryView/_exportButton", "click " + export + "_exportTypeToggle",
-            "click " + export + "_exportButton", "seconds 3"
+            "click " + export + "_exportButton", "seconds 3", "click ShotHistoryView/_tableTabToggle",
+            "click " + Shots + "#2/_shotHistoryLeftRowItem/_headerView/_selectAllButton", "click ShotHistoryView/_graphTabToggle", "show"
         }).ToArray());
 
         Assert.Contains("ShotHistoryView/_exportButton (disabled)", empty);
-        const string selected = "_graphView/_selectedShotsView/_selectedShotsView(Clone)/";
-        Assert.Contains(selected + "_clubView/_clubName = 7i", output);
-        Assert.Contains(selected + "_shotViewPrefab(Clone)#2/_shotDistance = 169 yds", output);
+        const string selected = "_graphView/_selectedShotsView/_selectedShotsView(Clone)";
+        string[] shows = ("\n" + output).Split("\nscene ");
+        Assert.Contains(selected + "/_clubView/_clubName = 7i", shows[1]);
+        Assert.Contains(selected + "/_shotViewPrefab(Clone)#2/_shotDistance = 169 yds", shows[1]);
+        Assert.Contains(selected + "#2/_clubView/_clubName = Driver", shows[1]);
+        // The 7 iron deselected, its header goes.
+        Assert.DoesNotContain(selected + "/_clubView/_clubName", LastShow(output));
+        Assert.Contains(selected + "#2/_clubView/_clubName = Driver", LastShow(output));
         Assert.Contains("explorer.exe: shows " + Path.Combine(run.DataPath, "Export", "Export_ShotsHistory_"), output);
         string pdf = Exported(run, "*.pdf");
         Assert.Contains("Player: AMY", pdf);
@@ -125,21 +132,32 @@ public class HistoryTests : OnlineTests
         {
             "click " + History + "_gameImprovementToggle", "seconds 2", "show", "click " + History + "_historyItem3/_bmButton", "seconds 2",
             "click BagMappingResultsView/_exportButton", "seconds 15", "key Escape", "click " + History + "_historyItem2/_wmButton", "seconds 2",
-            "click WedgeMatrixResultsView/_exportButton", "seconds 15", "key Escape", "click " + History + "_historyItem1/_saButton", "seconds 2",
+            "click WedgeMatrixResultsView/_exportButton", "seconds 15", "key Escape", "click " + History + "_historyItem1/_saButton", "seconds 2", "show",
             "click SkillAssessmentPerformanceView/_pdfExportButton", "seconds 20"
         }).ToArray());
 
         Assert.Contains(History + "_historyItem1/_shots = 15", output);
+        // The skills assessment shows the numbers the game showed: its last target's distance to the pin, a hit.
+        const string overview = "SkillAssessmentPerformanceView/_finalOverview/_shotInfos5/";
+        Assert.Contains(overview + "DistanceToPin = 25.8", LastShow(output));
+        Assert.Contains(overview + "LongShort = +8.6", LastShow(output));
+        Assert.Contains(overview + "GreenAccuracy = 100%", LastShow(output));
         Assert.Contains("explorer.exe: shows " + Path.Combine(run.DataPath, "Export", "Export_SA_"), output);
         string bagReport = Exported(run, "Export_BM_*.pdf");
         Assert.Contains("80.0", bagReport);
         Assert.Contains("160 yds", bagReport);
+        // The 7 iron's table: its third shot and its average.
+        Assert.Contains("161 10 171", bagReport);
+        Assert.Contains("Avg 160 9", bagReport);
         string wedgeReport = Exported(run, "Export_WM_*.pdf");
         Assert.Contains("Club 2 of 2: SW", wedgeReport);
         Assert.Contains("110 -3", wedgeReport);
         string skillsReport = Exported(run, "Export_SA_*.pdf");
         Assert.Contains("125", skillsReport);
         Assert.Contains("150", skillsReport);
+        // The fifth target's distance to the pin, and the targets' average.
+        Assert.Contains("25.8", skillsReport);
+        Assert.Contains("14.4", skillsReport);
     }
 
     [Fact]

@@ -971,11 +971,13 @@ namespace UnityEngine
             return go;
         }
 
+        // A copy takes what Unity serializes of the game's components (public or [SerializeField] fields, no dictionaries, nothing
+        // [NonSerialized]), and the whole state of the engine's own; the rest keep their initializers.
         private static void CopyFields(object from, object to, Dictionary<object, object> map)
         {
             for (Type t = from.GetType(); t != null && t != typeof(Component) && t != typeof(Behaviour) && t != typeof(MonoBehaviour)
                 && t != typeof(Transform) && t != typeof(RectTransform) && t != typeof(object); t = t.BaseType)
-                foreach (FieldInfo f in t.GetFields(InstanceMembers | BindingFlags.DeclaredOnly))
+                foreach (FieldInfo f in t.GetFields(InstanceMembers | BindingFlags.DeclaredOnly).Where(f => IsEngineType(t) || Serialized(f) && !typeof(IDictionary).IsAssignableFrom(f.FieldType)))
                     f.SetValue(to, Remap(f.GetValue(from), map, 0));
         }
 
