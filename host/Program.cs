@@ -142,12 +142,6 @@ public static class Scenes
                 Get<GameObject>(greens, "_drivingPin").transform.position = Tee;
             // The greens' and fairways' settings: the difficulty tabs in one toggle group, each difficulty's 1, 2 and 3 in one of
             // their own (on the difficulty's toggles group); the fairways' distance slider in a content object of its own.
-            void Group(GameObject owner, System.Collections.Generic.IEnumerable<UnityEngine.UI.Toggle> toggles)
-            {
-                var group = owner.AddComponent<UnityEngine.UI.ToggleGroup>();
-                foreach (var toggle in toggles)
-                    toggle.group = group;
-            }
             foreach (MonoBehaviour view in All<PracticeGreensSettingsView>().Concat<MonoBehaviour>(All<FairwaysSettingsView>()))
             {
                 string tab = view is FairwaysSettingsView ? "TabToggle" : "TargetSizeToggle";
@@ -484,9 +478,7 @@ public static class Scenes
         {
             var settings = HiddenChild(anchors.transform, field).AddComponent<ChallengeSettingsContainer>();
             Set(options, field, settings);
-            var group = settings.gameObject.AddComponent<UnityEngine.UI.ToggleGroup>();
-            foreach (var toggle in Items<CustomDifficultyToggle>(settings, "_difficultyTogglesArray", 3))
-                toggle.group = group;
+            Group(settings.gameObject, Items<CustomDifficultyToggle>(settings, "_difficultyTogglesArray", 3));
         }
     }
 
@@ -587,6 +579,14 @@ public static class Scenes
         var child = new GameObject(name);
         child.transform.SetParent(parent, false);
         return child;
+    }
+
+    // The toggles in one toggle group on the owner.
+    private static void Group(GameObject owner, System.Collections.Generic.IEnumerable<UnityEngine.UI.Toggle> toggles)
+    {
+        var group = owner.AddComponent<UnityEngine.UI.ToggleGroup>();
+        foreach (var toggle in toggles)
+            toggle.group = group;
     }
 
     // A screen's tab toggles: one toggle group (the first tab on), each toggle wired to the screen's handler for it.

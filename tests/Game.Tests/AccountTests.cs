@@ -42,6 +42,14 @@ public class AccountTests : OnlineTests
         };
     }
 
+    // From the menu, the signed-in user adds a friend through the profile's user list.
+    internal static string[] AddFriend(string name, string password)
+    {
+        const string addUser = "UserListView/_addUserDialog/";
+        return new[] { "click MainMenuUIController/_profileButton", "click PlayerProfileView/_manageUserButton", "click UserListView/_addNewUserButton",
+            "type " + addUser + "_nameInputField " + name, "type " + addUser + "_passwordInputField " + password, "click " + addUser + "_loginButton" };
+    }
+
     internal static string[] SignIn(string name, string password, bool remember = false)
     {
         var lines = new[] { "type " + Login + "_usernameInput " + name, "type " + Login + "_passwordInput " + password };
@@ -57,10 +65,7 @@ public class AccountTests : OnlineTests
         Register("amy", "Secret123!");
         Register("bob", "Secret123!");
         HostRun run = Online();
-        const string addUser = "UserListView/_addUserDialog/";
-        run.Run(SignIn("amy", "Secret123!").Concat(new[] { "click MainMenuUIController/_profileButton", "click PlayerProfileView/_manageUserButton",
-            "click UserListView/_addNewUserButton", "type " + addUser + "_nameInputField bob", "type " + addUser + "_passwordInputField Secret123!",
-            "click " + addUser + "_loginButton" }).ToArray());
+        run.Run(SignIn("amy", "Secret123!").Concat(AddFriend("bob", "Secret123!")).ToArray());
 
         string output = run.Run(new[] { "press LoginScreenView.Submit", "show" }
             .Concat(SignIn("amy", "wrong")).Concat(SignIn("amy", "Secret123!")).ToArray());

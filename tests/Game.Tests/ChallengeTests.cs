@@ -15,7 +15,6 @@ public class ChallengeTests : OnlineTests
     private const string EventName = "ChallengeOptions/_anchors/_eventNamePanel/";
     private const string Event = "ChallengeLeaderboard/_panelEvent/";
     private const string Ranks = "ChallengeLeaderboard/_recordsPanel/_rankItemMaster(Clone)";
-    private const string AddUser = "UserListView/_addUserDialog/";
 
     // amy, signed in.
     private HostRun SignedUp()
@@ -32,8 +31,7 @@ public class ChallengeTests : OnlineTests
         Online().Run(AccountTests.RegistrationLines("bob", Password));
         HostRun run = SignedUp();
         run.Program = "Host.dll";
-        run.Run("click MainMenuUIController/_profileButton", "click PlayerProfileView/_manageUserButton", "click UserListView/_addNewUserButton",
-            "type " + AddUser + "_nameInputField bob", "type " + AddUser + "_passwordInputField " + Password, "click " + AddUser + "_loginButton");
+        run.Run(AccountTests.AddFriend("bob", Password));
         run.Program = "GameRunner.dll";
         return run;
     }

@@ -78,8 +78,7 @@ public class MenuTests : OnlineTests
         Register("amy", "bob", "cat");
         HostRun run = Online();
         string[] users = { "click MainMenuUIController/_profileButton", "click PlayerProfileView/_manageUserButton" };
-        run.Run(Then(Then(SignedIn("amy"), users), "click UserListView/_addNewUserButton", "type " + AddUser + "_nameInputField bob",
-            "type " + AddUser + "_passwordInputField " + Password, "click " + AddUser + "_loginButton"));
+        run.Run(Then(SignedIn("amy"), AccountTests.AddFriend("bob", Password)));
 
         run.Run(Then(users, "click UserListView/_userListItem(Clone)#2/_editButton", "click " + EditUser + "_selectColorButton",
             "click ColorPickerView/_colorItemView(Clone)#3/_button", "click ColorPickerView/_applyButton"));
@@ -87,8 +86,7 @@ public class MenuTests : OnlineTests
         run.Run(Then(users, "click UserListView/_userListItem(Clone)#2/_editButton", "click " + EditUser + "_deleteUserButton", "click DeleteUserView/_yesButton"));
         string afterDelete = run.Run(Then(users, "show"));
         // Log out is offered for a friend switched to and remembered in this run.
-        string loggedOut = run.Run(Then(users, "click UserListView/_addNewUserButton", "type " + AddUser + "_nameInputField cat",
-            "type " + AddUser + "_passwordInputField " + Password, "click " + AddUser + "_loginButton", "key Escape",
+        string loggedOut = run.Run(Then(AccountTests.AddFriend("cat", Password), "key Escape",
             "click MainMenuUIController/_profileButton", "click PlayerProfileView/_profileSelectionButton", "click ProfileSelectionView/_profileItemView(Clone)#2/_profileButton",
             "type EnterPasswordView/_passwordInputField " + Password, "click EnterPasswordView/_rememberPasswordToggle", "click EnterPasswordView/_loginButton", "seconds 2",
             "click MainMenuUIController/_profileButton", "click PlayerProfileView/_manageUserButton", "click UserListView/_userListItem(Clone)#2/_editButton", "show",
