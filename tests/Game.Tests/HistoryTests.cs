@@ -1,6 +1,7 @@
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 using Xunit;
 
 /// <summary>
@@ -38,13 +39,13 @@ public class HistoryTests : OnlineTests
 
     private static string LastShow(string output) => output.Split("\nscene ").Last();
 
-    // The exported files of a kind, as text (a PDF through pdftotext).
+    // The exported files of a kind, as text (a PDF through pdftotext, as laid out, with one space between the words of a line).
     private static string Exported(HostRun run, string pattern) => string.Join("\n", Directory.GetFiles(Path.Combine(run.DataPath, "Export"), pattern).Select(file =>
     {
         if (!file.EndsWith(".pdf"))
             return File.ReadAllText(file);
-        using (Process pdftotext = Process.Start(new ProcessStartInfo("pdftotext", "\"" + file + "\" -") { RedirectStandardOutput = true, RedirectStandardError = true }))
-            return pdftotext.StandardOutput.ReadToEnd();
+        using (Process pdftotext = Process.Start(new ProcessStartInfo("pdftotext", "-layout \"" + file + "\" -") { RedirectStandardOutput = true, RedirectStandardError = true }))
+            return Regex.Replace(pdftotext.StandardOutput.ReadToEnd(), " +", " ");
     }));
 
     [Fact]
@@ -146,18 +147,19 @@ public class HistoryTests : OnlineTests
         string bagReport = Exported(run, "Export_BM_*.pdf");
         Assert.Contains("80.0", bagReport);
         Assert.Contains("160 yds", bagReport);
-        // The 7 iron's table: its third shot and its average.
-        Assert.Contains("161 10 171", bagReport);
-        Assert.Contains("Avg 160 9", bagReport);
+        // The 7 iron's table: its headers, third shot and average, each on a line of its own.
+        Assert.Contains("\n Shot Carry Roll Total Offline Shape\n", bagReport);
+        Assert.Contains("\n 3 161 10 171 4.0 Center\n", bagReport);
+        Assert.Contains("\n Avg 160 9 169 3.0 Center\n", bagReport);
         string wedgeReport = Exported(run, "Export_WM_*.pdf");
         Assert.Contains("Club 2 of 2: SW", wedgeReport);
-        Assert.Contains("110 -3", wedgeReport);
+        Assert.Contains("\nSW 110 0 0 0\n", wedgeReport);
+        Assert.Contains("\nOffline Tendency -3 0 0 0\n", wedgeReport);
         string skillsReport = Exported(run, "Export_SA_*.pdf");
-        Assert.Contains("125", skillsReport);
-        Assert.Contains("150", skillsReport);
-        // The fifth target's distance to the pin, and the targets' average.
-        Assert.Contains("25.8", skillsReport);
-        Assert.Contains("14.4", skillsReport);
+        // The fifth target's row, the targets' average, and the fifth target's third shot.
+        Assert.Contains("\n 5 150.0 25.8 100% 3.1 +0.1 +0.0 +8.6\n", skillsReport);
+        Assert.Contains("\n Avg 100.0 14.4 100% 3.1 +3.6 +0.0 +4.7\n", skillsReport);
+        Assert.Contains("\n 3 29.1 +1.1 +9.6 1 0 1.6\n", skillsReport);
     }
 
     [Fact]
@@ -179,8 +181,7 @@ public class HistoryTests : OnlineTests
 
         string report = Exported(run, "Export_EventLeaderboard_*.pdf");
         Assert.Contains("Club Day Closest to the Pin Challenge", report);
-        Assert.Contains("SAM", report);
-        Assert.Contains("15'2\"", report);
+        Assert.Contains("\n 2 SAM 15'2\"\n", report);
         Assert.Contains(players + "_eventHeader = Club Day - Closest to the Pin Challenge", LastShow(output));
         Assert.Contains(players + "_eventScrollItemView(Clone)#2/_playerNameTxt = Sam", LastShow(output));
     }
