@@ -62,13 +62,20 @@ public static class Scenes
                 Get<UnityEngine.UI.Button>(terms, "_privacyNextButton").interactable = false;
                 Get<UnityEngine.UI.Button>(terms, "_submitCredentialsButton").interactable = false;
             }
-            // The registration's taken e-mail popup: its text, and one button that empties the e-mail field and closes it.
+            // The registration's taken e-mail popup (saved hidden): its text, and one button that empties the e-mail field and
+            // closes it. The no-connection screen holds its text and the Cancel button.
             foreach (RegistrationView registration in All<RegistrationView>())
             {
                 GameObject popup = registration.EmailIsNotUniquePopup;
+                popup.SetActive(false);
                 Child(popup.transform, "Message").AddComponent<UnityEngine.UI.Text>().text = "This e-mail address is already in use.";
                 Wired(Child(popup.transform, "UseDifferentEmailButton"), registration._regScreen1, nameof(RegistrationScreen1.UseDifferentEmail))
                     .onClick.AddListener(() => popup.SetActive(false));
+                Get<UnityEngine.UI.Button>(registration, "_noConnectionScreenCancelButton").transform.SetParent(registration.NoConnectionScreen.transform, false);
+                GameObject message = HiddenChild(registration.NoConnectionScreen.transform, "Message");
+                message.AddComponent<UnityEngine.UI.Text>();
+                Set(message.AddComponent<LocalizedText>(), "_localizationKey", "CreateAccount_NoInternet");
+                message.SetActive(true);
             }
         });
         Player.RegisterScene(LoadLvls.GameLevelName, () =>

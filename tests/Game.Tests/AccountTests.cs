@@ -85,18 +85,36 @@ public class AccountTests : OnlineTests
         Register("amy", "Secret123!");
         string popup = Registration + "EmailIsNotUniquePopup/";
 
-        string output = Online().Run(RegistrationLines("amy", "Secret123!").Take(7).Concat(new[]
+        string output = Online().Run(RegistrationLines("amy", "Secret123!").Take(6).Concat(new[]
         {
-            "show", "click " + popup + "UseDifferentEmailButton", "press RegistrationView.Registration1_Check", "show",
+            "show", "press RegistrationView.Registration1_Check", "show", "click " + popup + "UseDifferentEmailButton", "press RegistrationView.Registration1_Check", "show",
             "type " + Registration + "_regScreen1/Email other@example.com", "press RegistrationView.Registration1_Check", "show"
         }).ToArray());
 
         string[] shows = output.Split("scene MainNew");
-        Assert.Contains(popup + "Message = This e-mail address is already in use.", shows[1]);
+        // The first form, before Continue: no popup, and no Cancel of the no-connection screen.
+        Assert.Contains(Registration + "_regScreen1/Email", shows[1]);
+        Assert.DoesNotContain(popup, shows[1]);
+        Assert.DoesNotContain("_noConnectionScreenCancelButton", shows[1]);
+        Assert.Contains(popup + "Message = This e-mail address is already in use.", shows[2]);
         // The field is empty: the check stops there and asks the server nothing, so the popup stays closed.
-        Assert.DoesNotContain(popup, shows[2]);
-        Assert.Contains(Registration + "_regScreen1/Email", shows[2]);
-        Assert.Contains(Registration + "_regScreen2/Address1", shows[3]);
+        Assert.DoesNotContain(popup, shows[3]);
+        Assert.Contains(Registration + "_regScreen1/Email", shows[3]);
+        Assert.Contains(Registration + "_regScreen2/Address1", shows[4]);
+    }
+
+    [Fact]
+    public void OfflineTheRegistrationSaysThereIsNoConnectionAndItsCancelReturnsToTheLoginScreen()
+    {
+        string output = new HostRun().Run("press LoginScreenView.CreateAccount", "show", "click " + Registration + "NoConnectionScreen/_noConnectionScreenCancelButton", "show");
+
+        string[] shows = output.Split("scene MainNew");
+        Assert.Contains(Registration + "NoConnectionScreen/Message = No internet connection.", shows[1]);
+        Assert.Contains("button " + Registration + "NoConnectionScreen/_noConnectionScreenCancelButton", shows[1]);
+        Assert.DoesNotContain(Registration + "EmailIsNotUniquePopup", shows[1]);
+        Assert.DoesNotContain(Registration + "_regScreen1", shows[1]);
+        Assert.Contains("[LoginScreenView]", shows[2]);
+        Assert.DoesNotContain("[RegistrationView]", shows[2]);
     }
 
     [Fact]
