@@ -225,10 +225,9 @@ public class BagMappingGameData
             _avgSideAngle += point.AvgSideAngle;
         }
 
-        // With one point this divides by zero. In float arithmetic that gives NaN or infinity
-        // instead of an exception.
-        _avgCarryGAP /= _points.Count - 1;
-        _avgTotalGAP /= _points.Count - 1;
+        // With one point there is no gap, so the gap averages are zero.
+        _avgCarryGAP = _points.Count > 1 ? _avgCarryGAP / (_points.Count - 1) : 0;
+        _avgTotalGAP = _points.Count > 1 ? _avgTotalGAP / (_points.Count - 1) : 0;
         _avgTotalDispersion /= _points.Count;
         _avgCarryDispersion /= _points.Count;
         _avgOffline /= _points.Count;
@@ -535,6 +534,7 @@ public class BagMappingGameType
         // Replays only bring the buttons back; no shot is recorded or saved.
         if (_gameModel.IsReplay)
         {
+            _carryPosWasSaved = false;
             _pointInfoView.ShowButtons(true);
             return;
         }
