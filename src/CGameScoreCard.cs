@@ -373,7 +373,7 @@ public class CGameScoreCard
         if (place == 0) return "value of 0 OutOfBounds";
         if (_sortedPlayerScores != null)
         {
-            if (place > _sortedPlayerScores.Count) return "OutOfBounds";
+            if (place > _rankedPlayers.Count) return "OutOfBounds";
             // place is 1-based over the ranked player order built by CreateFinalResultsByScore.
             return _rankedPlayers[place-1].Name;
         }
