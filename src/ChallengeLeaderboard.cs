@@ -175,11 +175,11 @@ public class ChallengeLeaderboard : UIScreen
         switch (_scoreCard.pointsType)
         {
             case CGameScoreCard.POINTS_TYPE.YARDS:
-                return LocalizationManager.GetLocalizedString("ChallengesMisc_Distance");
+                return "ChallengesMisc_Distance";
             case CGameScoreCard.POINTS_TYPE.INCHES:
-                return LocalizationManager.GetLocalizedString("ChallengesMisc_PinDistance");
+                return "ChallengesMisc_PinDistance";
             case CGameScoreCard.POINTS_TYPE.POINTS:
-                return LocalizationManager.GetLocalizedString("ChallengesMisc_Points");
+                return "ChallengesMisc_Points";
         }
 
         return string.Empty;

@@ -63,7 +63,7 @@ public class LeaderboardMenuView : UIScreen
     {
         // Only the header key changes with the setting; the numeric data fields are not touched
         // here.
-        _distanceHeader.SetLocalizedText(LocalizationManager.GetLocalizedString(isTotal ? "ChallengesMisc_TotalDistance" : "ChallengesMisc_CarryDistance"));
+        _distanceHeader.SetLocalizedText(isTotal ? "ChallengesMisc_TotalDistance" : "ChallengesMisc_CarryDistance");
     }
 
     /// <summary>
