@@ -251,10 +251,6 @@ public class ChallengeOptions : UIScreen
 			new ChallengePlayer { PlayerName = username, IsLefty = playerLefty, PlayerUser = LoginManager.CurrentUserData},
 		};
 		
-		// This reads the first handedness switch back over the stored preference, so the switch
-		// state wins over the value just set.
-		UpdatePlayerHandedness();
-		
 		NextPage();
 	}
 
