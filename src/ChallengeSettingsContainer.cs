@@ -51,8 +51,8 @@ public class ChallengeSettingsContainer : MonoBehaviour
 
   void OnEnable ()
   {
-    // Reset on every enable. It is not stored per challenge, so it only changes when the switch
-    // fires its listener.
+    // Reset on every enable. It is not stored per challenge, so it changes when the switch fires
+    // its listener or is re-read from the switch after assignment below.
     _roundsNumber = DefRoundsNumber;
     if (_distanceSlider != null)
     {
@@ -68,12 +68,14 @@ public class ChallengeSettingsContainer : MonoBehaviour
       // the handler and set _roundsNumber. The same ordering applies to the other switches below.
       _roundsNumberSwitch.onValueChanged.AddListener(OnRoundsNumberChangedEventHandler);
       AssignShotsPerRoundsNumberFromSettings();
+      _roundsNumber = _roundsNumberSwitch.value < 0.5f ? DefRoundsNumber : MaxRoundsNumber;
     }
       
     if (_playerHandednessSwitch != null)
     {
       _playerHandednessSwitch.onValueChanged.AddListener(OnPlayerHandednessChangedEventHandler);
       AssignPlayerHandednessSettings();
+      _isLefty = _playerHandednessSwitch.value < 0.5f;
     }
 
     if (_shotOrderSwitch != null)
