@@ -37,11 +37,20 @@ public class ChallengeUserColorSequence
         // Throws KeyNotFoundException if the user was never given a colour.
         Color releasedColor = _userColorsMap[username];
         _userColorsMap.Remove(username);
-        // Uses exact equality here, so a colour that matched only through NearEquals is not given
-        // back to the free list.
-        int colorSettingsIndex = _colorSettings.ProfileColors.IndexOf(releasedColor);
+        // Matches with NearEquals and the same tolerance as SetUserWithColor, so the palette entry
+        // taken for a near colour is given back to the free list.
+        int colorSettingsIndex = -1;
+        for (int i = 0; i < _colorSettings.ProfileColors.Count; i++)
+        {
+            if (_colorSettings.ProfileColors[i].NearEquals(releasedColor, 4))
+            {
+                colorSettingsIndex = i;
+                break;
+            }
+        }
         if (colorSettingsIndex >= 0)
         {
+            releasedColor = _colorSettings.ProfileColors[colorSettingsIndex];
             // Clamped because fewer colours may be free than the index; with 2 free and an index
             // of 5 the colour goes back at position 2.
             _availableColors.Insert(Mathf.Min(colorSettingsIndex, _availableColors.Count), releasedColor);
