@@ -154,7 +154,7 @@ public class ClubDataGraphView : MonoBehaviour
         {
 			var value = yStep * i;
 			var axis = Instantiate(_xAxisLeftPrefab, _xAxisLeftPrefab.parent);
-			axis.anchoredPosition = new Vector2(_xAxisLeftPrefab.anchoredPosition.x, value * zoomCoef * unitsConvertCoeff);
+			axis.anchoredPosition = new Vector2(_xAxisLeftPrefab.anchoredPosition.x, value * zoomCoef);
 			axis.GetChild(0).GetComponent<Text>().text = value.ToString();
 			axis.gameObject.SetActive(true);
 			
