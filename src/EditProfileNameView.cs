@@ -123,7 +123,7 @@ public class EditProfileNameView : UIScreen
     {
         _errorText.text = string.Empty;
         _waitPanel.SetActive(false);
-        gameObject.SetActive(false);
+        Hide();
     }
 
     private void LoginManager_OnErrorUpdateNickName(string value)
