@@ -115,11 +115,12 @@ public class FairwaysController
         AppLog.Log("Fairway, applied settings, field: " + settings.FieldType.ToString() 
             + " distance: " + settings.Distance.ToString());
         
-        // Reapplying the same settings instance is a no-op and returns false, so the saved
-        // centerline state is not overwritten with the already-disabled value.
-        if (_settings == settings)
+        // Reapplying the same settings instance while the mode is on is a no-op and returns false,
+        // so the saved centerline state is not overwritten with the already-disabled value.
+        if (_isFairwayTurnedOn && _settings == settings)
             return false;
 
+        bool wasTurnedOn = _isFairwayTurnedOn;
         _isFairwayTurnedOn = true;
         _settings = settings;
         _hitMissView.HideAll();
@@ -146,7 +147,8 @@ public class FairwaysController
         _offlinePanelTargetView.Show(true);
 
         // saving centerline state and disabling it for the dog's leg
-        _savedCenterlineSetting = _gameUiHolder.GameSettings.IsCenterlineEnabled;
+        if (!wasTurnedOn)
+            _savedCenterlineSetting = _gameUiHolder.GameSettings.IsCenterlineEnabled;
         // Must follow the save above; reading the setting after disabling it would always restore
         // false on shutdown.
         _gameUiHolder.GameSettings.EnableCenterline(false);
