@@ -49,10 +49,10 @@ public class GameExitPanelView : UIScreen
     }
 
     /// <summary>
-    /// Only deactivates the panel; unlike Hide, the action listeners stay attached.
+    /// Closes the panel through Hide, so the action listeners are detached as well.
     /// </summary>
     private void OnCloseButtonClicked()
     {
-        gameObject.SetActive(false);    
+        Hide();
     }
 }
