@@ -55,5 +55,6 @@ public class GameModel
         IsNewGame = false;
         IsPlayAgain = false;
         IsNewPlayerAdded = false;
+        IsReadyForGameStart = false;
     }
 }
