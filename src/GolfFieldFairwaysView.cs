@@ -65,8 +65,8 @@ public class GolfFieldFairwaysView : MonoBehaviour
 
     public void ShowWedgeMatrix(bool show)
     {
-        // Shows the fairways field but hides the dog-leg target.
-        ShowFairways(true);
+        // Shows or hides the fairways field; the dog-leg target stays hidden.
+        ShowFairways(show);
         _dogTarget.SetActive(false);
     }
 
