@@ -222,9 +222,9 @@ public class LimitedScrollRectView : MonoBehaviour
 			if (_lastMoveVector.y > vector.y)
 			{
 				_isMoveUp = true;
-				// Indexes the last slot directly, so the list must hold _scrollItemsCount items; a
-				// shorter collection throws here.
-				if (_downSpawnPoint.position.y - _scrollableRects[_scrollItemsCount - 1].Transform.position.y < 0f)
+				// Indexes the last item in the list, which may hold fewer than _scrollItemsCount
+				// items when the collection is shorter.
+				if (_downSpawnPoint.position.y - _scrollableRects[_scrollableRects.Count - 1].Transform.position.y < 0f)
 				{
 					if (SetNextItem(_index + 1))
 					{
@@ -251,7 +251,7 @@ public class LimitedScrollRectView : MonoBehaviour
 			if (_lastMoveVector.x < vector.x)
 			{
 				_isMoveLeft = true;
-				if (_rightSpawnPoint.position.x - _scrollableRects[_scrollItemsCount - 1].Transform.position.x > 0f)
+				if (_rightSpawnPoint.position.x - _scrollableRects[_scrollableRects.Count - 1].Transform.position.x > 0f)
 				{
 					if (SetNextItem(_index + 1))
 					{
