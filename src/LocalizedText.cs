@@ -194,6 +194,7 @@ public class LocalizedText : MonoBehaviour
         Vector2 relSize = _text.rectTransform.rect.size;
         TextGenerationSettings setting = _text.GetGenerationSettings(relSize);
         setting.scaleFactor = 1f;
+        _text.cachedTextGenerator.Populate(_text.text, setting);
         CurrentFontSize = _text.cachedTextGenerator.fontSizeUsedForBestFit;
     }
 }

@@ -119,6 +119,13 @@ namespace UnityEngine
         public void Invalidate()
         {
         }
+
+        // Lays the text out with the settings; the stand-in draws no glyphs, so best fit keeps the largest size it allows.
+        public bool Populate(string str, TextGenerationSettings settings)
+        {
+            fontSizeUsedForBestFit = settings.resizeTextForBestFit ? settings.resizeTextMaxSize : settings.fontSize;
+            return true;
+        }
     }
 
     public struct TextGenerationSettings
