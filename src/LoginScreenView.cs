@@ -104,6 +104,7 @@ public class LoginScreenView : UIScreen
 
 	private void SubscribeEvents()
 	{
+		UnsubscribeEvents();
 		LoginManager.OnStartAuthProcess += OnStartAuthProcess;
 		LoginManager.OnUserLogInComplete += UserLogInComplete;
 		LoginManager.OnUserLogInFail += OnUserLogInFail;
@@ -258,7 +259,7 @@ public class LoginScreenView : UIScreen
 			return;
 		}
 		// Subscribed before validation, so an empty-field error returns while still subscribed; a
-		// later Submit adds the handlers again.
+		// later Submit replaces the handlers rather than adding them again.
 		SubscribeEvents();
 		_userName = _usernameInput.text.Trim();
 		// Both values are trimmed, so input of spaces only counts as empty.
