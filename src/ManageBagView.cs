@@ -390,11 +390,9 @@ public class ManageBagView : MonoBehaviour
 			await Task.Run(() => { DatabaseManager.InsertOrUpdate(_userBag); });
 		}
 
-		_userClubs.ForEach(async c =>
-		{
-			c.IsReadyToBeSynchronized = true;
-			await Task.Run(() => { DatabaseManager.InsertOrUpdate(c); });
-		});
+		var clubsToSync = _userClubs.ToList();
+		clubsToSync.ForEach(c => c.IsReadyToBeSynchronized = true);
+		await Task.Run(() => { clubsToSync.ForEach(DatabaseManager.InsertOrUpdate); });
         EquipmentSyncManager.StartSyncEquipment();
 	}
 }
