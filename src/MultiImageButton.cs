@@ -12,10 +12,10 @@ public class MultiImageButton : Button
     {
         get
         {
-            if (_graphics == null)
+            if (_graphics == null || _graphics.Length == 0)
             {
                 // Collected once and cached; graphics added later are not tinted. This also runs
-                // on assigned empty arrays only if the serialized array is null.
+                // when the serialized array is empty.
                 _graphics = targetGraphic.transform.parent.GetComponentsInChildren<Graphic>();
             }
             return _graphics;
@@ -39,8 +39,11 @@ public class MultiImageButton : Button
             case SelectionState.Disabled:
                 tintColor = colors.disabledColor;
                 break;
+            case SelectionState.Selected:
+                tintColor = colors.selectedColor;
+                break;
             default:
-                // States not listed here, such as Selected in newer uGUI, fall back to black.
+                // States not listed here fall back to black.
                 tintColor = Color.black;
                 break;
         }
