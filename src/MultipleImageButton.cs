@@ -30,6 +30,9 @@ public class MultipleImageButton : Selectable , IPointerClickHandler, ISubmitHan
             case SelectionState.Disabled:
                 tintColor = colors.disabledColor;
                 break;
+            case SelectionState.Selected:
+                tintColor = colors.selectedColor;
+                break;
             default:
                 tintColor = Color.black;
                 break;
