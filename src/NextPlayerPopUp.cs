@@ -21,6 +21,7 @@ public class NextPlayerPopUp : MonoBehaviour
 
     private CanvasGroup _toggleObject;
     private bool _isActive = false;
+    private Coroutine _fade;
 
     /// <summary>
     /// Creates an instance of this popup
@@ -55,6 +56,14 @@ public class NextPlayerPopUp : MonoBehaviour
         _roundTxt.text = round;
         _playerLabel.text = name;
 
+        // Called every frame while the popup is due: once shown, only the texts change and the fade
+        // in runs on.
+        if (_isActive)
+        {
+            return;
+        }
+
+        StopFade();
         _toggleObject.alpha = 0;
         _toggleObject.gameObject.SetActive(true);
         _isActive = true;
@@ -63,7 +72,7 @@ public class NextPlayerPopUp : MonoBehaviour
         // alpha 0.
         if (gameObject.activeInHierarchy)
         {
-            StartCoroutine(FadeIn());
+            _fade = StartCoroutine(FadeIn());
         }
     }
 
@@ -76,6 +85,7 @@ public class NextPlayerPopUp : MonoBehaviour
     {
         _roundTxt.text = round;
         _playerLabel.text = name;
+        StopFade();
         _toggleObject.alpha = 1f;
         _toggleObject.gameObject.SetActive(true);
         _isActive = true;
@@ -90,9 +100,23 @@ public class NextPlayerPopUp : MonoBehaviour
         {
             return;
         }
-        // A new fade is started without stopping a running fade in, so the two coroutines can both
-        // write alpha.
-        StartCoroutine(FadeOut());
+        // Any running fade is stopped first, so only one coroutine writes alpha at a time, and the
+        // popup counts as off from here, so showing it again stops the fade out.
+        _isActive = false;
+        StopFade();
+        _fade = StartCoroutine(FadeOut());
+    }
+
+    /// <summary>
+    /// Stops the fade that is currently running, if any
+    /// </summary>
+    private void StopFade()
+    {
+        if (_fade != null)
+        {
+            StopCoroutine(_fade);
+            _fade = null;
+        }
     }
 
 
@@ -111,8 +135,7 @@ public class NextPlayerPopUp : MonoBehaviour
             _toggleObject.alpha = t;
             yield return null;
         }
-        // The child is hidden and the flag cleared only after the full fade, so a second
-        // TurnOffPopUp during the fade starts another fade.
+        // The child is hidden only after the full fade.
         _toggleObject.gameObject.SetActive(false);
         _isActive = false;
     }
