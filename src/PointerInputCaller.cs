@@ -41,7 +41,7 @@ public class PointerInputCaller : MonoBehaviour, IBeginDragHandler, IDragHandler
         // Targets that don't implement T are skipped, so a mixed list is allowed.
         if (!(obj is T)) { return; }
 
-        T handler = (T)System.Convert.ChangeType(obj, typeof(T));
+        T handler = (T)(object)obj;
         // The Contains check keeps a target listed twice from receiving each event twice.
         if (handler != null && !handlers.Contains(handler)) { handlers.Add(handler); }
     }
