@@ -206,8 +206,9 @@ public class PracticeAreaController : IPracticeAreaController
         
         _hudView.SetHeader("Practice_PracticeGreens");
 
-        // Added on every successful apply, so each apply without a ShutDown in between adds one
-        // more subscription to the shot-deleted event.
+        // Removed before being added, so repeated applies keep a single subscription to the
+        // shot-deleted event.
+        SessionAndActivityManager.Instance.OnShotWasDeleted -= UpdateGeneralPerfomance;
         SessionAndActivityManager.Instance.OnShotWasDeleted += UpdateGeneralPerfomance;
 
         // Only a fixed-distance green range (min and max near-equal) restarts the activity on club
@@ -231,6 +232,7 @@ public class PracticeAreaController : IPracticeAreaController
         
         _hudView.SetHeader("Practice_Fairways");
 
+        SessionAndActivityManager.Instance.OnShotWasDeleted -= UpdateGeneralPerfomance;
         SessionAndActivityManager.Instance.OnShotWasDeleted += UpdateGeneralPerfomance;
         // Fairways always restart the activity when the club changes.
         _clubPopUpManager.OnClubWasChanged += OnSettingsWasChanged;
