@@ -263,6 +263,7 @@ public class RegistrationScreen2 : MonoBehaviour
             StateTextError.gameObject.SetActive(true);
             // Copies the current state caption into the state text when the US is chosen.
             StateTextError.text = State.options[State.value].text;
+            _currentStateValue = State.options[State.value].text.Replace("\r", "");
             StateCaptionError.gameObject.SetActive(true);
 
             Zip.enabled = true;
