@@ -141,10 +141,10 @@ public class SAPerformanceOverview : MonoBehaviour {
     }
 
     private void CreateTargetGraph(int targetIndex, SkillAssessmentTargetSetup targetSetup) {
-        // The rounded distance in the current display units is used as the vertical position in
+        // The rounded distance in yards is used as the vertical position in
         // the scale set up above.
-        CreateTargetGreen(targetIndex + 1, Mathf.RoundToInt(UnitsConverter.Instance.GetDistance(targetSetup.Distance)));
-        CreateTendencyPoint(Mathf.RoundToInt(UnitsConverter.Instance.GetDistance(targetSetup.Distance)), targetSetup.AvgLeftRight, targetSetup.AvgShortLong);
+        CreateTargetGreen(targetIndex + 1, Mathf.RoundToInt(targetSetup.Distance));
+        CreateTendencyPoint(Mathf.RoundToInt(targetSetup.Distance), targetSetup.AvgLeftRight, targetSetup.AvgShortLong);
     }
 
     private void CreateTargetGreen(int targetNumber, int targetDistance) {
@@ -191,7 +191,7 @@ public class SAPerformanceOverview : MonoBehaviour {
         
         // Shifts by half the graph height because ellipse coordinates are measured from the graph
         // centre, while greens are placed from anchoredPosition.
-        var targetPosition = new Vector2(0f, Mathf.RoundToInt(UnitsConverter.Instance.GetDistance(target.Distance)) * yardsToPixelsCoef) - new Vector2(0, _graphTransform.rect.height * 0.5f) + target.EllipseCenterPoint * yardsToPixelsCoef;
+        var targetPosition = new Vector2(0f, Mathf.RoundToInt(target.Distance) * yardsToPixelsCoef) - new Vector2(0, _graphTransform.rect.height * 0.5f) + target.EllipseCenterPoint * yardsToPixelsCoef;
         var ellipseData = new EllipseData(target.EllipseAYards * yardsToPixelsCoef, target.EllipseBYards * yardsToPixelsCoef, target.EllipseAngle, targetPosition);
         ellipseData.SetEllipseColor(new Color(38 / 255f, 125 / 255f, 250 / 255f, 80 / 255f));
 
