@@ -159,9 +159,13 @@ public class ScreenController : MonoBehaviour
 
         HideCurrentScreen(null);
 
-        // The popped screen becomes current without Show being called, so it relies on having
-        // stayed visible underneath.
+        // The popped screen becomes current and is shown again if it was hidden when it was pushed.
         _prevScreen = _screensHistory.Pop();
+        if (_prevScreen.IsHidden)
+        {
+            _prevScreen.MoveBlurAboveScreen();
+            _prevScreen.Show();
+        }
 
         _currentScreen = _prevScreen;
         return true;

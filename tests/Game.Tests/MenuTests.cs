@@ -119,6 +119,18 @@ public class MenuTests : OnlineTests
     }
 
     [Fact]
+    public void BackFromTheUserListShowsTheProfileAgain()
+    {
+        Register("amy");
+
+        string output = Online().Run(Then(SignedIn("amy"), "click MainMenuUIController/_profileButton", "click PlayerProfileView/_manageUserButton",
+            "key Escape", "seconds 1", "show"));
+
+        Assert.DoesNotContain("[UserListView]", LastShow(output));
+        Assert.Contains("[PlayerProfileView]", LastShow(output));
+    }
+
+    [Fact]
     public void TabTogglesSwitchTheClubAndHistoryTabs()
     {
         Register("amy");
