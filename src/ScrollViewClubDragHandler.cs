@@ -41,6 +41,14 @@ public class ScrollViewClubDragHandler : DragHandler, IPointerEnterHandler, IPoi
             return;
         }
 
+        // A press released without a drag ends the hold and gives scrolling back to the list.
+        if (!Input.GetMouseButton(0) && Input.touchCount == 0)
+        {
+            StopTimer(false);
+            _scroll.enabled = true;
+            return;
+        }
+
         // Once the hold time passes, scrolling is disabled so the finger drags the item instead of
         // the list.
         _timer -= Time.deltaTime;

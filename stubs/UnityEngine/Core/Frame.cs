@@ -35,7 +35,14 @@ namespace UnityEngine
     {
         internal static readonly HashSet<KeyCode> Down = new HashSet<KeyCode>();
 
+        // Whether the pointer is held down, as during a typed drag; the stand-in has no touch screen.
+        internal static bool Held;
+
         public static bool GetKeyDown(KeyCode key) => Down.Contains(key);
+
+        public static bool GetMouseButton(int button) => button == 0 && Held;
+
+        public static int touchCount => 0;
     }
 
     public class YieldInstruction

@@ -147,6 +147,7 @@ namespace EnginePlayer
             var data = new PointerEventData(EventSystem.current) { position = Vector2.zero, pointerEnter = source, pointerPress = source };
             Execute<IPointerEnterHandler>(source, h => h.OnPointerEnter(data), true);
             Execute<IPointerDownHandler>(source, h => h.OnPointerDown(data));
+            Input.Held = true;
             Seconds(0.5f);
             GameObject dragged = Handler<IDragHandler>(source);
             data.pointerDrag = dragged;
@@ -163,6 +164,7 @@ namespace EnginePlayer
             if (dragged != null)
                 Execute<IDragHandler>(dragged, h => h.OnDrag(data));
             Frames(1);
+            Input.Held = false;
             Execute<IPointerUpHandler>(source, h => h.OnPointerUp(data));
             if (dragged != null)
                 Execute<IEndDragHandler>(dragged, h => h.OnEndDrag(data));
