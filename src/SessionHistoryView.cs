@@ -74,6 +74,7 @@ public class SessionHistoryView : UIScreen
     private Coroutine _dataLoadingCoroutine;
 
     private bool _asyncOpInProgress;
+    private int _historyRequestId;
 
     private void Awake()
     {
@@ -250,19 +251,39 @@ public class SessionHistoryView : UIScreen
         {
             // The flag is set before the query starts, so the coroutine below waits until the
             // callback clears it.
+            var requestId = ++_historyRequestId;
             _asyncOpInProgress = true;
 
-            // The callback only stores the list and clears the flag. Paging and filling run in
-            // WaitForAsyncOperation's callback once the flag is false.
+            // The callback stores the list of the latest request and clears the flag. Paging and
+            // filling run in WaitForAsyncOperation's callback once the flag is false.
             DatabaseManager.GetHistoryActivityDataByUserAsync(LoginManager.CurrentUserData.DalviRelId, _currentActivityType, historyData =>
             {
+                if (requestId != _historyRequestId)
+                {
+                    return;
+                }
+
                 _historyActivities = historyData.ToList();
                 _asyncOpInProgress = false;
             },
-            AppLog.LogException);
+            exception =>
+            {
+                if (requestId == _historyRequestId)
+                {
+                    _historyActivities = new List<HistoryActivityData>();
+                    _asyncOpInProgress = false;
+                }
+
+                AppLog.LogException(exception);
+            });
 
             StartCoroutine(WaitForAsyncOperation(() =>
             {
+                if (requestId != _historyRequestId)
+                {
+                    return;
+                }
+
                 CalculateTotalPages(_historyActivities.Count);
 
                 if (_historyActivities.Count == 0)
@@ -372,7 +393,7 @@ public class SessionHistoryView : UIScreen
         _currentPage = 0;
         // This stores the last page index, not a count. With 5 rows, 12 activities give 2 (pages 0
         // to 2), shown as "Page 3"-style label "1 of 3".
-        _totalPages = (activityCount / _historyItems.Length);
+        _totalPages = (Math.Max(0, activityCount - 1) / _historyItems.Length);
         UpdatePagesLabel();
         UpdateNavigationButtonsVisiblity();
     }
