@@ -142,7 +142,23 @@ public class SetupPresetsView : MonoBehaviour
 
         _presetDropdown.interactable = !block;
         _savePresetButton.interactable = !block;
-        _deletePresetButton.interactable = !block;
+        _deletePresetButton.interactable = !block && CanDeleteSelected();
+    }
+
+    private bool CanDeleteSelected()
+    {
+        if (_presetDropdown.value == 0)
+        {
+            return false;
+        }
+
+        string preset = _presetDropdown.options[_presetDropdown.value].text;
+        if (_localizedOptsMap.ContainsKey(preset))
+        {
+            preset = _localizedOptsMap[preset];
+        }
+
+        return CanDeleteCheck.Invoke(preset);
     }
 
     List<string> GetLocalizedOptions(List<string> locKeys)
@@ -209,7 +225,15 @@ public class SetupPresetsView : MonoBehaviour
                 // A new user preset goes to index 1, right after the first option, and becomes the
                 // selection. This fires OnActivePresetChanged.
                 _presetDropdown.options.Insert(1, new Dropdown.OptionData(presetName));
-                _presetDropdown.value = 1;
+                if (_presetDropdown.value == 1)
+                {
+                    _presetDropdown.RefreshShownValue();
+                    OnActivePresetChanged(1);
+                }
+                else
+                {
+                    _presetDropdown.value = 1;
+                }
             }
         }
 
