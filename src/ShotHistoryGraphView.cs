@@ -89,10 +89,12 @@ public class ShotHistoryGraphView : MonoBehaviour, IShotHistoryGraphView
 
     private void AddShotDispersionData(bool isAdd, ShotHistoryRowView rowView)
     {
-        // Groups are matched by club info and swing type only, so rows with the same club and
-        // swing but different players update the first matching group.
+        // Groups are matched as they were sorted: by club info and player for an event's groups,
+        // by club info and swing type otherwise.
         var data = _globalSortedData.FirstOrDefault(item =>
-            item.clubInfo.Equals(rowView.FlightData.ClubInfo) && (int)item.swingType == rowView.FlightData.swingLength);
+            item.clubInfo.Equals(rowView.FlightData.ClubInfo) && (string.IsNullOrEmpty(item.eventPlayer)
+                ? (int)item.swingType == rowView.FlightData.swingLength
+                : item.eventPlayer == rowView.FlightData.eventPlayer));
 
         if (data == null)
         {
