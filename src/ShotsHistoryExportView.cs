@@ -16,6 +16,7 @@ public class ShotsHistoryExportView : UIScreen
     [SerializeField] private Button _exportButton = default;
     private bool _isCsvEnabled = false;
     private List<SessionDataSort> _sessionDataSort = default;
+    private Coroutine _pdfExport = default;
     private const string IsCsvKey = "IsCsvEnabled";
 
     private void Awake()
@@ -56,7 +57,8 @@ public class ShotsHistoryExportView : UIScreen
     public void StartExport()
     {
         // The bar is timed, not driven by export work. It goes to half now, full after 0.5 s, is
-        // cleared 1 s later and the screen hides 0.1 s after that.
+        // cleared 1 s later and the screen hides 0.1 s after that, once any PDF export has finished.
+        _pdfExport = null;
         UpdateProgress(0.5f);
         StartCoroutine(ExportProgressBarUpdate());
         
@@ -68,7 +70,7 @@ public class ShotsHistoryExportView : UIScreen
         }
         
         // PDF export runs as a coroutine on this object.
-        StartCoroutine(new ShotsHistoryPdfExportController().ExportShotsHistory(_activityType.text, _activityDate.text, _playerNameInput.text, _notesInput.text, _sessionDataSort));
+        _pdfExport = StartCoroutine(new ShotsHistoryPdfExportController().ExportShotsHistory(_activityType.text, _activityDate.text, _playerNameInput.text, _notesInput.text, _sessionDataSort));
     }
 
     void ExportTypeToggleChanged()
@@ -84,6 +86,10 @@ public class ShotsHistoryExportView : UIScreen
         yield return new WaitForSeconds(1);
         _exportProgress.value = 0f;
         yield return new WaitForSeconds(0.1f);
+        if (_pdfExport != null)
+        {
+            yield return _pdfExport;
+        }
         gameObject.SetActive(false);
     }
 
