@@ -89,10 +89,14 @@ public class UIScreen : MonoBehaviour
     }
     public virtual void Hide()
     {
-        // The coroutine is started after the screen is deactivated here.
+        // The coroutine runs on the blur, since the screen is deactivated here.
         gameObject.SetActive(false);
         _isHidden = true;
-        MoveBlurInsideScreen();
+        if (_blur != null && _blur.isActiveAndEnabled)
+        {
+            _blur.DisabledManually = true;
+            _blur.StartCoroutine(MoveBlurInsideScreenCoroutine());
+        }
     }
 
     public virtual bool OnClose()
