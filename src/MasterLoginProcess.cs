@@ -64,7 +64,7 @@ public class MasterLoginProcess : UserLoginProcess
     {
         if (_rememberUser)
         {
-            User.SessionToken = Token;
+            User.SessionToken = string.IsNullOrEmpty(Token) ? User.SessionToken : Token;
 
             LoginManager.EnableAutoLogin("", User.NickName);
         }

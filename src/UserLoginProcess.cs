@@ -59,7 +59,7 @@ public class UserLoginProcess : ILoginProcess
         AuthenticateUserOffline();
         if (LoginManager.IsInternetAvailable)
         {
-            if (User != null && ! string.IsNullOrEmpty(User.SessionToken))
+            if (string.IsNullOrEmpty(hashedPassword) && User != null && ! string.IsNullOrEmpty(User.SessionToken))
             {
                 Token = User.SessionToken;
                 BuildUserOnline();
@@ -324,7 +324,7 @@ public class UserLoginProcess : ILoginProcess
     {
         if (_rememberUser)
         {
-            User.SessionToken = Token;
+            User.SessionToken = string.IsNullOrEmpty(Token) ? User.SessionToken : Token;
             LoginManager.EnableAutoLogin(User.NickName, User.NickName);
         }
         else

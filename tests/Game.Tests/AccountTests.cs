@@ -134,6 +134,20 @@ public class AccountTests : OnlineTests
     }
 
     [Fact]
+    public void ATypedPasswordSignsInWhenTheRememberedSessionHasExpired()
+    {
+        Register("eve", "Secret123!");
+        HostRun run = Online();
+        run.Run(SignIn("eve", "Secret123!", remember: true));
+        run.Query("UPDATE [User] SET sessionToken = $p0 WHERE nickName = $p1", "expired", "eve");
+
+        string output = run.Run(SignIn("eve", "Secret123!"));
+
+        Assert.Contains("_profileNameField = eve", LastShow(output));
+        Assert.DoesNotContain("[LoginScreenView]", LastShow(output));
+    }
+
+    [Fact]
     public void LogOutReturnsToTheLoginScreenAndForgetsTheUser()
     {
         Register("cat", "Secret123!");
