@@ -140,6 +140,7 @@ public class WedgeMatrixGameType
         // 1.
         _gameImprovementModel.CurrentPoint = -1;
         _gameImprovementModel.CurrentShot = -1;
+        _flightDataStorage.OnFlightWasDeleted -= OnFlightWasDeleted;
         _flightDataStorage.OnFlightWasDeleted += OnFlightWasDeleted;
         ShowNextTargetPopup();
         _nextPointView.ShowButtons(false, false, true);
@@ -389,6 +390,7 @@ public class WedgeMatrixGameType
     public void ExitGame()
     {
         _gameImprovementController.OnDeleteShot -= OnDeleteShot;
+        _flightDataStorage.OnFlightWasDeleted -= OnFlightWasDeleted;
         if (_setupView != null)
         {
             _setupView.Deinit();
