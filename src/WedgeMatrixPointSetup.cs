@@ -43,8 +43,8 @@ public class WedgeMatrixPointSetup
     }
 
     /// <summary>
-    /// Averages are not cleared or marked stale here, so GetAvgData can return values computed from
-    /// shots added before the reset.
+    /// Clears all shots and dispersion data and marks the averages stale, so they are rebuilt on the
+    /// next read.
     /// </summary>
     public void Reset()
     {
@@ -58,6 +58,7 @@ public class WedgeMatrixPointSetup
             dispersionData.Value.Clear();
         }
 
+        _isCalculated = false;
         _currentSwingNumber = 0;
     }
 
