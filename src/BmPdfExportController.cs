@@ -342,9 +342,9 @@ public class BmPdfExportController : ExportController
                 dataDict.Add(string.Format(TableCellTemplate, 1, j, 5), point.Shots[j].GetTendency());
             }
             dataDict.Add(string.Format(TableCellTemplate, 1, AvgTableRowIndex, 0), LocalizationManager.GetLocalizedString("ProfileHistory_Avg"));
-            // Averages row carry and total are rounded raw while roll is converted first.
+            // Averages row carry, roll and total are already in the current distance units.
             dataDict.Add(string.Format(TableCellTemplate, 1, AvgTableRowIndex, 1), Mathf.RoundToInt(point.AvgCarry).ToString());
-            dataDict.Add(string.Format(TableCellTemplate, 1, AvgTableRowIndex, 2), Mathf.RoundToInt(UnitsConverter.Instance.GetDistance(point.AvgRoll)).ToString());
+            dataDict.Add(string.Format(TableCellTemplate, 1, AvgTableRowIndex, 2), Mathf.RoundToInt(point.AvgRoll).ToString());
             dataDict.Add(string.Format(TableCellTemplate, 1, AvgTableRowIndex, 3), Mathf.RoundToInt(point.AvgTotal).ToString());
             dataDict.Add(string.Format(TableCellTemplate, 1, AvgTableRowIndex, 4), UnitsConverter.Instance.GetDistance(point.AvgOffline).ToString("F1"));
             dataDict.Add(string.Format(TableCellTemplate, 1, AvgTableRowIndex, 5), point.TendencyString);

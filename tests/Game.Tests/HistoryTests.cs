@@ -110,16 +110,38 @@ public class HistoryTests : OnlineTests
         Assert.Contains("Driver 1/4 SWING,Avg,,150,15.0,4000,0,0.0,-5,240,17,257", csv);
     }
 
+    // Three shots around a carry and an offline.
+    private static string[] Point(int carry, int offline) => Enumerable.Range(0, 3).SelectMany(i => Shot(carry + i - 1, offline + i - 1, carry / 2 + 30)).ToArray();
+
+    // A bag mapping of a driver and a 7 iron, three shots each, set up.
+    private static readonly string[] BagMapping =
+    {
+        "game BagMapping", "pick BagMappingSetupView/_numberOfClubsPopup 2", "pick BagMappingSetupView/_shotsPerPointPopup 3", "click BagMappingSetupView/_clubsPopups1",
+        "click ClubSelectionPanel/_woodClubButtons1", "click BagMappingSetupView/_clubsPopups2", "click ClubSelectionPanel/_ironClubButtons7", "click BagMappingSetupView/_applyButton"
+    };
+
+    [Fact]
+    public void ABagMappingLeftAfterItsFirstClubShowsAndExportsItsResultsInMetres()
+    {
+        HostRun run = Played(BagMapping.Concat(Point(240, -5)).ToArray());
+        GameServer.ServerStandIn.SetMetricUnits("amy");
+
+        string output = Play(run, OpenHistory.Concat(new[]
+        {
+            "click " + History + "_gameImprovementToggle", "seconds 2", "click " + History + "_historyItem1/_bmButton", "seconds 2", "show",
+            "click BagMappingResultsView/_exportButton", "seconds 15"
+        }).ToArray());
+
+        // One club gives no gap, and the averages row is in metres like the shots' rows (15, 15 and 16 m of roll).
+        Assert.Contains("BagMappingResultsView/_sideFinalOverview/_avgGapValue = 0.0 m", output);
+        Assert.Contains("\n Avg 219 15 234 -4.6 Center\n", Exported(run, "Export_BM_*.pdf"));
+    }
+
     [Fact]
     public void TheImprovementModesResultsInTheHistoryWriteTheirReports()
     {
-        string[] Point(int carry, int offline) => Enumerable.Range(0, 3).SelectMany(i => Shot(carry + i - 1, offline + i - 1, carry / 2 + 30)).ToArray();
-        const string bagMapping = "BagMappingSetupView/", wedgeMatrix = "WedgeMatrixSetupView/", next = "click BagMappingNextPointPopupView/_proceedButton";
-        string[] bag = new[]
-        {
-            "game BagMapping", "pick " + bagMapping + "_numberOfClubsPopup 2", "pick " + bagMapping + "_shotsPerPointPopup 3", "click " + bagMapping + "_clubsPopups1",
-            "click ClubSelectionPanel/_woodClubButtons1", "click " + bagMapping + "_clubsPopups2", "click ClubSelectionPanel/_ironClubButtons7", "click " + bagMapping + "_applyButton"
-        }.Concat(Point(240, -5)).Concat(new[] { "seconds 12" }).Concat(Point(160, 3)).ToArray();
+        const string wedgeMatrix = "WedgeMatrixSetupView/", next = "click BagMappingNextPointPopupView/_proceedButton";
+        string[] bag = BagMapping.Concat(Point(240, -5)).Concat(new[] { "seconds 12" }).Concat(Point(160, 3)).ToArray();
         string[] wedges = new[]
         {
             "game WedgeMatrix", "pick " + wedgeMatrix + "_numberOfClubsPopup 2", "pick " + wedgeMatrix + "_numberOfSwingTypesPopup 1",
