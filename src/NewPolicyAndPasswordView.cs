@@ -356,10 +356,10 @@ public class NewPolicyAndPasswordView : UIScreen
         // Success is read from Status here, whereas the privacy response uses response.Success.
         if (response.Status == "success")
         {
-            var nickName = _passwordInputField.text;
+            var password = _passwordInputField.text;
             AppLog.Log("Change password success");
             ScreenController.Instance.Back();
-            LoginManager.ContinueAuthUserAfterAgreeingToNewPolicy(nickName);
+            LoginManager.ContinueAuthUserAfterAgreeingToNewPolicy(password);
         }
         else
         {
