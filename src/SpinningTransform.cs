@@ -9,7 +9,7 @@ public class SpinningTransform : MonoBehaviour
 
 	private void Update()
 	{
-		float angle = -360f * Time.deltaTime;
+		float angle = DegreesPerSecond * Time.deltaTime;
 		base.gameObject.transform.Rotate(Vector3.forward, angle);
 	}
 }
