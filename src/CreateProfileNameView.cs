@@ -72,8 +72,7 @@ public class CreateProfileNameView : MonoBehaviour
             _user = user;
             _password = password;
             _profileNameInputField.text = user.NickName;
-            // 6 is the same minimum as MinimalCharactersCount.
-            _saveButton.interactable = user.NickName.Length >= 6;
+            _saveButton.interactable = user.NickName.Length >= MinimalCharactersCount;
 
             gameObject.SetActive(true);
             _profileNameInputField.colors = _normalColors;
@@ -92,7 +91,7 @@ public class CreateProfileNameView : MonoBehaviour
 
         _errorTip.color = _normalErrorTipColor;
         // Trim changes nothing once the regex has passed, since spaces fail it.
-        _saveButton.interactable = value.Trim().Length >= 6;
+        _saveButton.interactable = value.Trim().Length >= MinimalCharactersCount;
     }
 
     private void OnSaveButtonClick()
