@@ -94,7 +94,7 @@ public class GolfFieldFairwaysView : MonoBehaviour
         _dogTargetMat.SetTexture(Albedo, _wedgeMatrixTexture);
         _dogTargetMat.SetFloat(DogTargetWidth, widthMeters / MaxDistance);
         _dogTargetMat.SetFloat(DogTargetDistance, 0f);
-        _dogTargetMat.SetFloat(AngleDegrees, 0.001f);
+        _dogTargetMat.SetFloat(AngleDegrees, AngleOffsetDegrees);
         _dogTargetMat.SetFloat(TargetVerticalLimit, 0.45f);
     }
 #endregion
