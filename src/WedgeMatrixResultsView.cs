@@ -153,17 +153,17 @@ public class WedgeMatrixResultsView : UIScreen
             _sortedPointsTotal = GameData.GetSortedPoints(true);
         }
         
-        bool leftButtonIsActive = _currentPage < MaxPageNumber;
-        bool rightButtonIsActive = _currentPage > 1;
+        bool nextButtonIsActive = _currentPage < MaxPageNumber;
+        bool prevButtonIsActive = _currentPage > 1;
 
-        _nextButton.interactable = leftButtonIsActive;
+        _nextButton.interactable = nextButtonIsActive;
         // A disabled arrow has its first child greyed to 0.4.
-        _nextButton.transform.GetChild(0).GetComponent<Graphic>().color = leftButtonIsActive
+        _nextButton.transform.GetChild(0).GetComponent<Graphic>().color = nextButtonIsActive
             ? Color.white
             : new Color(.4f, .4f, .4f, 1);
 
-        _prevButton.interactable = rightButtonIsActive;
-        _prevButton.transform.GetChild(0).GetComponent<Graphic>().color = rightButtonIsActive
+        _prevButton.interactable = prevButtonIsActive;
+        _prevButton.transform.GetChild(0).GetComponent<Graphic>().color = prevButtonIsActive
             ? Color.white
             : new Color(.4f, .4f, .4f, 1);
 
