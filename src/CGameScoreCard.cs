@@ -281,9 +281,7 @@ public class CGameScoreCard
 
         // Sorting a copy keeps _playerScores in player/round order for index-based access.
         _sortedPlayerScores = new List<CLeaderboardEntry>(_playerScores);
-        bool isDescending2 = sortDirection != SORT_DIRECTION.ASCENDING;
-
-		if(!isDescending2)
+		if(!isDescending)
 		{
 			CReverseComparer icReverseComparer = new CReverseComparer();
 			_sortedPlayerScores.Sort(icReverseComparer);
@@ -307,7 +305,7 @@ public class CGameScoreCard
                 return new CLeaderboardEntry { playerName = player.Name, score = totalScore };
             }).ToList();
 
-            if (!isDescending2)
+            if (!isDescending)
             {
                 CReverseComparer icReverseComparer = new CReverseComparer();
                 summedScores.Sort(icReverseComparer);
