@@ -889,7 +889,7 @@ public class ChallengeLeaderboard : UIScreen
         _eventPlayerEmailInput.GetComponent<InputFieldFocusModifier>().ResetInputField();
         // A switch value at or below 0.5 maps to true. Init sets the value to 1, so the default is
         // false.
-        var handness = _eventPlayerHandness.value <= 0.5f;
+        var isLefty = _eventPlayerHandness.value <= 0.5f;
         // Initials come from the first letters of the first two words, for example "Ann Lee" gives
         // "AL". A single word gives its first and last letters, for example "Sam" gives "Sm". The
         // name must be non-empty, and each word used must have a letter, or Substring throws.
@@ -907,7 +907,7 @@ public class ChallengeLeaderboard : UIScreen
         // Controls stay locked until EventGame.ShowEndLeaderboard unlocks them after the new
         // player's round.
         DisableEventControls(true);
-        OnStartedEventPlayerCallback.Invoke(pName, initials, handness, false, null, default(Color), eventEmail);
+        OnStartedEventPlayerCallback.Invoke(pName, initials, isLefty, false, null, default(Color), eventEmail);
     }
 
     private void DisableEventControls(bool disable)
