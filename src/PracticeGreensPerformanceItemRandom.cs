@@ -37,7 +37,7 @@ public class PracticeGreensPerformanceItemRandom : MonoBehaviour, IPerformaceIte
             var itemRandom = shotItem.GetComponent<PracticeGreensPerformanceShotItem>();
             itemRandom.ShotNumber.text = (i + 1).ToString();
             itemRandom.ClubName.text = Club.GetLocalizedClubName(perfomanceData.Shots[i].ClubName);
-            itemRandom.Distance.text = Mathf.RoundToInt(UnitsConverter.Instance.GetDistance((float) perfomanceData.Shots[i].TargetDistance)).ToString();
+            itemRandom.Distance.text = Mathf.RoundToInt(UnitsConverter.Instance.GetDistance(perfomanceData.Shots[i].TargetDistance)).ToString();
             // Any value other than Miss is shown as a hit.
             itemRandom.HitMiss.SetLocalizedText(perfomanceData.Shots[i].ChallengeScoreDetail == (int) PracticeShotResult.Miss ? "PracticeGreens_Miss" : "PracticeGreens_Hit");
             shotItem.SetActive(true);
