@@ -72,18 +72,18 @@ public class DistanceLineManager : MonoBehaviour
 
         arrow2.transform.localPosition = Vector3.zero;
 
-        float distanceFromCar = Mathf.Abs((lookAtTarget.transform.position - arrow2.transform.position).magnitude);
+        float distanceToTarget = Mathf.Abs((lookAtTarget.transform.position - arrow2.transform.position).magnitude);
 
         // set size of square tractor that connects the anchors
         arrow.transform.localScale = new Vector3(lineWidth, 1, 1);
         arrow2.transform.localScale = new Vector3(lineWidth, 1, 1);
-        arrow2.transform.localPosition = new Vector3(0, 0.01f, (distanceFromCar) - (segmentDepth / 2));
-        square.transform.localPosition = new Vector3(0, 0.01f, distanceFromCar / 2);
+        arrow2.transform.localPosition = new Vector3(0, 0.01f, (distanceToTarget) - (segmentDepth / 2));
+        square.transform.localPosition = new Vector3(0, 0.01f, distanceToTarget / 2);
 
         // The square is centred halfway and shortened by both arrows' y scales. For example,
         // distance 20 with arrow y scales of 1 gives a square 18 long centred at z 10. The texture
         // scale matches the length so the stripes keep their size.
-        float squareDistance = distanceFromCar - ((arrow.transform.localScale.y) + (arrow2.transform.localScale.y));
+        float squareDistance = distanceToTarget - ((arrow.transform.localScale.y) + (arrow2.transform.localScale.y));
         square.transform.localScale = new Vector3(lineWidth, squareDistance, 1);
         squareMaterial.SetTextureScale("_MainTex", new Vector2(1, squareDistance)); // texture to match square size
 
