@@ -39,15 +39,7 @@ public class ChallengeUserColorSequence
         _userColorsMap.Remove(username);
         // Matches with NearEquals and the same tolerance as SetUserWithColor, so the palette entry
         // taken for a near colour is given back to the free list.
-        int colorSettingsIndex = -1;
-        for (int i = 0; i < _colorSettings.ProfileColors.Count; i++)
-        {
-            if (_colorSettings.ProfileColors[i].NearEquals(releasedColor, 4))
-            {
-                colorSettingsIndex = i;
-                break;
-            }
-        }
+        int colorSettingsIndex = _colorSettings.ProfileColors.FindIndex(c => c.NearEquals(releasedColor, 4));
         if (colorSettingsIndex >= 0)
         {
             releasedColor = _colorSettings.ProfileColors[colorSettingsIndex];
