@@ -127,13 +127,12 @@ public class EditUserDialogView : UserDialogView
 
     private void OnDeleteUserClick()
     {
-        // This is set before the offline check, so an offline failure also keeps the dialog open.
-        canHideScreen = false;
         if (!LoginManager.IsInternetAvailable)
         {
             ShowOfflineError();
             return;
         }
+        canHideScreen = false;
         _userListView.DeleteUser(User, this, _userItem);
     }
 

@@ -131,6 +131,21 @@ public class MenuTests : OnlineTests
     }
 
     [Fact]
+    public void OfflineBackClosesTheEditDialogThatRefusedADelete()
+    {
+        Register("amy", "bob");
+        HostRun run = Online();
+        run.Run(Then(SignedIn("amy"), AccountTests.AddFriend("bob", Password)));
+        run.Settings["UNITY_OFFLINE"] = "1";
+
+        string output = run.Run("click MainMenuUIController/_profileButton", "click PlayerProfileView/_manageUserButton",
+            "click UserListView/_userListItem(Clone)#2/_editButton", "click " + EditUser + "_deleteUserButton", "key Escape", "show");
+
+        Assert.Contains("[UserListView]", LastShow(output));
+        Assert.DoesNotContain(EditUser, LastShow(output));
+    }
+
+    [Fact]
     public void TabTogglesSwitchTheClubAndHistoryTabs()
     {
         Register("amy");
