@@ -51,10 +51,9 @@ public class UserListItem : MonoBehaviour
 
     public void Init(Data.User user, UserListView friendListView)
     {
-        // Activation happens before _friendListView is set, so OnEnable on the first Init cannot
-        // subscribe to OnBeginEditUser yet. Only later enables can.
-        gameObject.SetActive(true);
+        // Set before activation, so OnEnable on the first Init subscribes to OnBeginEditUser.
         _friendListView = friendListView;
+        gameObject.SetActive(true);
         User = user;
         _userName.text = User.NickName.ToUpper();
         _isMasterAccount.SetActive(user == LoginManager.MasterUser);
