@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine.UI;
 
 public static class BlurManager
@@ -34,10 +35,13 @@ public static class BlurManager
 
     public static void DisableBlurForLastImage(Image image)
     {
-        // Ignored unless the image is the current top, so closing a lower blur out of order leaves
-        // the stack unchanged.
+        // A lower blur closed out of order only leaves the stack, so it is not shown again when
+        // the blurs above it close.
         if (_blurredImages.Count == 0 || image != _blurredImages.Peek())
+        {
+            _blurredImages = new Stack<Image>(_blurredImages.Where(blurredImage => blurredImage != image).Reverse());
             return;
+        }
         
         _blurredImages.Pop().enabled = false;
 
@@ -62,8 +66,7 @@ public static class BlurManager
         for (int i = 0; i < _onFinishBlurActions.Count; i++)
         {
             _onFinishBlurActions[i]?.Invoke();
-            // A first-finish registration stops after the list's first action and drops the rest.
-            // The flag covers the whole list, not just its own action.
+            // A first-finish registration puts its action first; it runs and the rest are dropped.
             if (firstFinishBlurAction)
             {
                 firstFinishBlurAction = false;
@@ -101,6 +104,6 @@ public static class BlurManager
     public static void AddActionOnFirstFinishBlur(Action action)
     {
         firstFinishBlurAction = true;
-        _onFinishBlurActions.Add(action);
+        _onFinishBlurActions.Insert(0, action);
     }
 }
