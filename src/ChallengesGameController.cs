@@ -167,13 +167,12 @@ public class ChallengesGameController
         // if multi, set up handedness and club of the current player.
         if (_gameModel.GamePlayersType != GAME_TYPE.SINGLE_PLAYER)
         {
-            // CurrentPlayer starts at 1, hence the -1. With no players only the handedness step is
-            // skipped, and the club line below would throw.
+            // CurrentPlayer starts at 1, hence the -1. With no players both steps are skipped.
             if (_gameModel.Players.Count > 0)
             {
                 _gameUiHolder.GameSettings.UpdateHandnessValue(_gameModel.Players[_challengesTurnModel.CurrentPlayer - 1].IsLHanded);
+                _gameUiHolder.ClubPopUpManager.SetClub(_gameModel.Players[_challengesTurnModel.CurrentPlayer - 1].SelectedClub);
             }
-            _gameUiHolder.ClubPopUpManager.SetClub(_gameModel.Players[_challengesTurnModel.CurrentPlayer - 1].SelectedClub);
         }
 
         if (!LeaderboardMenuView.AreButtonsActive())
