@@ -314,11 +314,11 @@ public class UIStatsManager : MonoBehaviour
         // The span only decides whether anything is drawn; its length does not change the scale.
         if (_sliderStatsView.value == 0)
         {
-            startDate = GetStartDateMonths();
+            startDate = GetStartDateWeeks();
         }
         else
         {
-            startDate = GetStartDateWeeks();
+            startDate = GetStartDateMonths();
         }
 
         TimeSpan span = new TimeSpan();
