@@ -16,15 +16,17 @@ internal static class EquipmentSyncManager
     public static void StartSyncEquipment()
     {
         // Runs on a worker thread, and exceptions go to the log only.
-        ThreadingUtilities.Run(SyncEquipment, null, ex => { AppLog.LogException(ex); });
+        ThreadingUtilities.Run(SyncEquipment, null, ex => { _isSyncInProgress = false; AppLog.LogException(ex); });
     }
 
     /// <summary>
-    /// Makes the next sync contact the server even with no local changes.
+    /// Makes the next sync contact the server even with no local changes. A sync still running is
+    /// let go, as the log-out that resets this drops its answer.
     /// </summary>
     public static void Reset()
     {
         _bagWasPulled = false;
+        _isSyncInProgress = false;
     }
 
     private static void SyncEquipment()
@@ -45,15 +47,19 @@ internal static class EquipmentSyncManager
             return;
         }
 
+        // Held until the sync ends, so a sync started meanwhile returns at once.
+        _isSyncInProgress = true;
         SyncUserBag(() =>
         {
             AppLog.Log(String.Format("Sync Bag was success. Dirty data length = {0}", dirtyData.Length));
             // Recorded only on success, so a failed sync is forced again next time.
             UpdateLastBagSyncUpdateVersion();
             _bagWasPulled = true;
+            _isSyncInProgress = false;
         }, error =>
         {
             AppLog.LogError($"Sync bag was failed with error: {error}");
+            _isSyncInProgress = false;
         }, dirtyData);
     }
 
