@@ -15,7 +15,7 @@ internal static class EquipmentSyncManager
 
     public static void StartSyncEquipment()
     {
-        // Runs on a worker thread, and exceptions go to the log only.
+        // Runs on a worker thread. An exception goes to the log and lets the sync go.
         ThreadingUtilities.Run(SyncEquipment, null, ex => { _isSyncInProgress = false; AppLog.LogException(ex); });
     }
 
